@@ -1,0 +1,3 @@
+namespace GARSALIX.Components.PDF4NET.Cos
+{
+}

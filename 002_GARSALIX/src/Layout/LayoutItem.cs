@@ -1,0 +1,6 @@
+namespace Layout
+{
+    class LayoutItem
+    {
+    }
+}

@@ -1,0 +1,149 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using GARSALIX.Components.PDF4NET;
+using GARSALIX.Components.PDF4NET.Cos;
+using GARSALIX.Components.PDF4NET.Graphics.Shapes;
+
+namespace PdfUtilities
+{
+	/// <summary>
+	/// Builds PDF image objects and soft masks from bitmaps.
+	/// </summary>
+	internal class PDFImageHelper
+	{
+        #region Class Methods
+		/// <summary>
+		/// Gives the image a grayscale soft mask at the given opacity, or rescales an existing one;
+		/// opacity is expected in 0..1, so 0.5 gives alpha 128.
+		/// </summary>
+		internal static void ApplyOpacity(PDFCosObject image, double opacity)
+		{
+			int width = image.Dictionary.pdf4net_symbol01("/Width", 0);
+			int height = image.Dictionary.pdf4net_symbol01("/Height", 0);
+            PDFCosObject mask = image.Dictionary.pdf4net_symbol01("/SMask", (PDFCosObject)null);
+			if (mask == null)
+			{
+                // One byte per pixel because the mask is 8-bit gray; a missing /Width or /Height
+                // reads as 0 and yields an empty mask.
+                byte[] maskData = new byte[(int)width * height];
+				for (int i = 0; i < maskData.Length; i++)
+				{
+					// Adding 0.5 before the cast rounds to nearest instead of truncating, e.g. 0.3
+					// gives 77 rather than 76.
+					maskData[i] = (byte)(255.0D * opacity + 0.5D);
+				}
+                mask = new PDFCosObject();
+                mask.Dictionary.bpn("/Width", width);
+                mask.Dictionary.bpn("/Height", height);
+                mask.Dictionary.bpn("/BitsPerComponent", 8);
+                mask.Dictionary.bpo("/Filter", "/FlateDecode");
+                mask.Dictionary.bpo("/Subtype", "/Image");
+                mask.Dictionary.bpo("/ColorSpace", "/DeviceGray");
+                mask.Stream = pdf4net_symbol04.pdf4net_symbol05(maskData);
+                // /Length must match the compressed bytes actually stored, so it is written after
+                // the stream is set.
+                mask.Dictionary.bpn("/Length", mask.Stream.Length);
+                image.Dictionary.bpl("/SMask", mask);
+				return;
+			}
+            string filter = mask.Dictionary.pdf4net_symbol01("/Filter", "");
+			// The existing mask is decoded with its own /Filter before editing, then recompressed
+			// below.
+			byte[] data = pdf4net_symbol04.pdf4net_symbol00(mask.Stream, filter);
+			byte alpha = (byte)(255.0D * opacity + 0.5D);
+			for (int i = 0; i < data.Length; i++)
+			{
+				// Fully transparent pixels stay 0; every other pixel takes the one new alpha, so
+				// partial levels are flattened.
+				if (data[i] != 0)
+				{
+					data[i] = alpha;
+				}
+			}
+            // Recompressing here keeps /Length in step with the new stream.
+            mask.Stream = pdf4net_symbol04.pdf4net_symbol05(data);
+            mask.Dictionary.bpn("/Length", mask.Stream.Length);
+		}
+		
+		internal static PDFCosObject CreateImageObject(Bitmap bitmap)
+		{
+			return CreateImageObject(bitmap, 0);
+		}
+		
+		/// <summary>
+		/// reserved is passed along but not used in building the image.
+		/// </summary>
+		internal static PDFCosObject CreateImageObject(Bitmap bitmap, int reserved)
+		{
+			return CreateImageObject(bitmap, reserved, PDFImageCompression.Default);
+		}
+		
+		internal static PDFCosObject CreateImageObject(Bitmap bitmap, int reserved, PDFImageCompression compression)
+		{
+			// Output is always RGB; the CMYK builder is not reached from here.
+			PDFCosObject image = null;
+			image = CreateRgbImageObject(bitmap, compression);
+			return image;
+		}
+		
+		private static PDFCosObject CreateCmykImageObject(Bitmap bitmap, PDFImageCompression compression)
+		{
+			int width = bitmap.Width;
+			int height = bitmap.Height;
+            PDFCosObject image = new PDFCosObject();
+            image.Dictionary.bpn("/Width", width);
+            image.Dictionary.bpn("/Height", height);
+            image.Dictionary.bpn("/BitsPerComponent", 8);
+            image.Dictionary.bpo("/Subtype", "/Image");
+            image.Dictionary.bpo("/ColorSpace", "/DeviceCMYK");
+            // The inverted decode array maps each CMYK component from 1 down to 0.
+            image.Dictionary.pdf4net_symbol06("/Decode", "[1 0 1 0 1 0 1 0]");
+			
+			// jpg filter!
+            image.Dictionary.bpo("/Filter", "/DCTDecode");
+            MemoryStream stream = new MemoryStream();
+			// DCTDecode data is the whole JPEG file, so the saved bytes are stored unchanged.
+			bitmap.Save(stream, ImageFormat.Jpeg);
+            image.Stream = stream.ToArray();
+			stream.Close();
+            image.Dictionary.bpn("/Length", image.Stream.Length);
+			return image;
+		}
+		
+		private static PDFCosObject CreateRgbImageObject(Bitmap bitmap, PDFImageCompression compression)
+		{
+			int width = bitmap.Width;
+			int height = bitmap.Height;
+            PDFCosObject image = new PDFCosObject();
+            image.Dictionary.bpn("/Width", width);
+            image.Dictionary.bpn("/Height", height);
+            image.Dictionary.bpn("/BitsPerComponent", 8);
+            image.Dictionary.bpo("/Subtype", "/Image");
+            image.Dictionary.bpo("/ColorSpace", "/DeviceRGB");
+            if (compression == PDFImageCompression.JPEG)
+			{
+                image.Dictionary.bpo("/Filter", "/DCTDecode");
+                MemoryStream stream = new MemoryStream();
+				bitmap.Save(stream, ImageFormat.Jpeg);
+                image.Stream = stream.ToArray();
+				stream.Close();
+			}
+			else
+			{
+                image.Dictionary.bpo("/Filter", "/FlateDecode");
+                MemoryStream stream = new MemoryStream();
+				// The bitmap is saved as BMP and its bytes passed on, so the image data comes from
+				// the BMP encoding, not raw pixels.
+				bitmap.Save(stream, ImageFormat.Bmp);
+				byte[] bmpData = stream.ToArray();
+				stream.Close();
+                image.Stream = global::pdf4net_symbol00.pdf4net_symbol08.pdf4net_symbol00(bmpData);
+			}
+            // Set for both branches after the stream exists so it reflects the final stored bytes.
+            image.Dictionary.bpn("/Length", image.Stream.Length);
+			return image;
+		}
+        #endregion
+	}
+}

@@ -1,0 +1,40 @@
+using System.IO;
+using GARSALIX.Components.PDF4NET.Cos;
+using GARSALIX.Components.PDF4NET.IO;
+
+namespace pdf4net_symbol04
+{
+    internal class pdf4net_symbol01 : global::pdf4net_symbol02.pdf4net_symbol00
+    {
+        internal pdf4net_symbol01() : base()
+        {
+        }
+
+        /// <summary>
+        /// Bytes below 127 are written as value+1. Others become two bytes: 235, then value-128+1.
+        /// For example, 65 gives 66, and 200 gives 235, 73. Null input returns null.
+        /// </summary>
+        public byte[] pdf4net_symbol00(byte[] data)
+        {
+            if (data == null)
+            {
+                return null;
+            }
+
+            MemoryStream ms = new MemoryStream();
+            for (int i = 0; i < data.Length; ++i)
+            {
+                if (data[i] < 127)
+                {
+                    ms.WriteByte((byte)(data[i] + 1));
+                }
+                else
+                {
+                    ms.WriteByte((byte)(235));
+                    ms.WriteByte((byte)(data[i] - 128 + 1));
+                }
+            }
+            return ms.ToArray();
+        }
+    }
+}
