@@ -19,85 +19,6 @@ namespace reportToGovs
 {
     public partial class Form1 : Form
     {
-        /// <summary>
-        /// Splits the budgetProof text of row ai_row into one calculation line per grid row, then
-        /// totals each line. It returns false only after the error dialog has been shown and the
-        /// form has been closed, so callers must stop when it returns false.
-        /// </summary>
-        private bool AnalysisIncome(int ai_row)
-        {
-            // A null proof clears bdata and counts as success. A proof that is only whitespace
-            // leaves bdata unchanged.
-            if (dataGridView1.Rows[ai_row].Cells["budgetProof"].Value == null)
-            {
-                dataGridView1.Rows[ai_row].Cells["bdata"].Value = "";
-                return true;
-            }
-
-            string proofText = dataGridView1.Rows[ai_row].Cells["budgetProof"].Value.ToString();
-            // A Latin X or x is turned into '*' here, and CalculIncomeTotalInRow later turns '*'
-            // back into x.
-            proofText = proofText.Replace("X", "*").Replace("x", "*");
-
-            if (proofText.Trim() != "")
-            {
-                try
-                {
-                    List<string> lines = new List<string>();
-                    int lineEnd = 1;
-                    int lineStart = 0;
-                    // Lines are split on CRLF only, so a lone LF stays inside a line. For example,
-                    // "a\r\nb" gives the lines "a" and "b".
-                    while (lineEnd > 0 && lineEnd < proofText.Length - 1)
-                    {
-                        lineEnd = proofText.IndexOf("\r\n", lineStart);
-                        if (lineEnd < 0) { lineEnd = proofText.Length; }
-                        lines.Add(proofText.Substring(lineStart, lineEnd - lineStart));
-                        lineStart = lineEnd + 2;
-                    }
-
-                    int targetRow = 0;
-                    foreach (string line in lines)
-                    {
-                        string formula = line;
-                        // The first line reuses ai_row itself. Each later line gets a copy of the
-                        // row before it, inserted at targetRow, so it keeps that row's scode and
-                        // is grouped with it.
-                        if (targetRow == 0)
-                        {
-                            targetRow = ai_row;
-                        }
-                        else
-                        {
-                            AddNewRow(1, targetRow - 1);
-                        }
-
-                        // Everything from the first '=' onward is dropped, so a written result
-                        // never feeds the calculation. For example, "100 x 3 = 300" becomes "100 x
-                        // 3".
-                        int equalPos = formula.IndexOf("=");
-                        if (equalPos > -1)
-                        {
-                            formula = formula.Substring(0, equalPos);
-                        }
-
-                        dataGridView1.Rows[targetRow].Cells["bdata"].Value = trimEndString(formula);
-                        // Passing an empty as_data makes the total for this scode be summed again
-                        // after every line.
-                        CalculIncomeTotalInRow(targetRow, "");
-                        targetRow++;
-                    }
-                }
-                catch (Exception)
-                {
-                    MessageBox.Show("산출 기초 확인에 문제가 있습니다.\r\n\r\n고객 센터로 문의주십시오.");
-                    Close();
-                    return false;
-                }
-            }
-            return true;
-        }
-
         private string checkScodeByYear(string as_code, int ai_nowYear, int ai_type)
         {
             if (ai_nowYear >= 2017)
@@ -362,119 +283,6 @@ namespace reportToGovs
         }
 
         /// <summary>
-        /// Does the same job as CalculOutputTotalInRow for income rows. The bdata text is not
-        /// trimmed here before it is evaluated.
-        /// </summary>
-        private void CalculIncomeTotalInRow(int ai_row, string as_data)
-        {
-            if (ai_row < 0) { return; }
-
-            string formula = "";
-            as_data = as_data.Trim();
-            if (as_data.Length > 0)
-            {
-                formula = as_data;
-            }
-            else
-            {
-                formula = dataGridView1.Rows[ai_row].Cells["bdata"].Value.ToString();
-            }
-
-            formula = formula.Replace("*", "x");
-            formula = formula.Replace("X", "x");
-            formula = formula.Replace("÷", "/");
-            formula = formula.Replace("퍼센트", " 구분 x 0.01 구분");
-            formula = formula.Replace("%", " 구분 x 0.01 구분");
-
-            double result = 0d;
-            double number = 0d;
-            int position = formula.IndexOf(":");
-            int operatorPosition = 0;
-            bool isFirstNumber = true;
-            string numberText = "";
-
-            if (position < 0)
-            {
-                position = 0;
-            }
-
-            while (operatorPosition > -1)
-            {
-                try
-                {
-                    if (isFirstNumber)
-                    {
-                        numberText = GetOnlyNumbersFromText(true, formula.Substring(position));
-                        if (numberText == "") { break; }
-                        number = Convert.ToDouble(numberText);
-                        result = number;
-                        isFirstNumber = false;
-                    }
-                    else
-                    {
-                        char operatorChar = '\0';
-                        int nearest = 10000;
-                        foreach (char candidate in new[] { 'x', '/', '+', '-' })
-                        {
-                            int found = formula.IndexOf(candidate.ToString(), position + 1);
-                            if (found > -1 && found - position < nearest)
-                            {
-                                operatorChar = candidate;
-                                operatorPosition = found;
-                                nearest = found - position;
-                            }
-                        }
-                        if (operatorChar == '\0') { break; }
-
-                        position = operatorPosition + 1;
-                        numberText = GetOnlyNumbersFromText(false, formula.Substring(position));
-                        if (numberText == "")
-                        {
-                            result = 0d;
-                            break;
-                        }
-                        number = Convert.ToDouble(numberText);
-
-                        switch (operatorChar)
-                        {
-                            case 'x':
-                                result *= number;
-                                break;
-                            case '/':
-                                if (result != 0d) { result /= number; }
-                                break;
-                            case '+':
-                                if (result != 0d) { result += number; }
-                                break;
-                            case '-':
-                                if (result > 0d) { result -= number; }
-                                break;
-                        }
-                    }
-                }
-                catch (Exception)
-                {
-                    break;
-                }
-            }
-
-            try
-            {
-                dataGridView1.Rows[ai_row].Cells["totalmoney"].Value = Convert.ToInt64(Math.Floor(result));
-            }
-            catch (Exception)
-            {
-                MessageBox.Show("고객 센터로 문의주십시오. CIT-1");
-                return;
-            }
-
-            if (as_data == "")
-            {
-                SumSCodeIncome(dataGridView1.Rows[ai_row].Cells["scode"].Value.ToString().Trim());
-            }
-        }
-
-        /// <summary>
         /// Adds up totalmoney over all rows that share as_code, leaving out the last grid row. The
         /// whole sum goes into the budget cell of the first matching row, and every other match
         /// gets 0, so the budget column counts each code only once.
@@ -561,33 +369,6 @@ namespace reportToGovs
         }
 
         /// <summary>
-        /// Returns the leading run of digits and dots after removing spaces, commas and colons. For
-        /// example, "1,000 원" gives "1000", and text that starts with a letter gives "".
-        /// </summary>
-        private string GetOnlyNumbersFromText(bool includeMinus, string as_data)
-        {
-            StringBuilder digits = new StringBuilder();
-            as_data = as_data.Replace(" ", "").Replace(",", "").Replace(":", "");
-
-            foreach (char c in as_data)
-            {
-                // When includeMinus is set, a '-' anywhere in the leading run is kept and does not
-                // end the run.
-                if (includeMinus && c == '-')
-                {
-                    digits.Append(c);
-                    continue;
-                }
-                if (c != '.' && (c < '0' || c > '9'))
-                {
-                    break;
-                }
-                digits.Append(c);
-            }
-            return digits.ToString();
-        }
-
-        /// <summary>
         /// Inserts a copy of the DataTable row ai_row at ai_row + 1 and clears bdata on the copy.
         /// Grid indexes are used as DataTable indexes, so the grid must not be sorted or filtered.
         /// </summary>
@@ -603,35 +384,6 @@ namespace reportToGovs
             table.Rows.InsertAt(newRow, newRowIndex);
             dataGridView1.DataSource = table;
             dataGridView1.Rows[newRowIndex].Cells["bdata"].Value = "";
-        }
-
-        /// <summary>
-        /// Strips trailing spaces by cutting at the start of the last run of spaces. For example,
-        /// "a b  " becomes "a b", and a string made only of spaces becomes "".
-        /// </summary>
-        private string trimEndString(string textValue)
-        {
-            int length = textValue.Length;
-            if (length < 1) { return textValue; }
-
-            // previous starts as the last character, a space, so a space at index 0 is never taken
-            // as a cut point.
-            string previous = textValue.Substring(length - 1, 1);
-            if (previous != " ") { return textValue; }
-
-            int cutIndex = -1;
-            for (int i = 0; i < length; i++)
-            {
-                string current = textValue.Substring(i, 1);
-                if (current == " " && previous != " ")
-                {
-                    cutIndex = i;
-                }
-                previous = current;
-            }
-
-            if (cutIndex < 0) { return ""; }
-            return textValue.Substring(0, cutIndex);
         }
 
         /// <summary>

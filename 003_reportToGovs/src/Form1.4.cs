@@ -80,8 +80,8 @@ namespace reportToGovs
                     // The break assumes the grid rows are ordered by notedate ascending: the first
                     // later date ends the search for this transaction. Dates are compared as whole
                     // integers, so a non-numeric notedate or ccnDlngDe throws FormatException.
-                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                     // Income rows (datatype "1") pair only with "I" transactions and output rows
                     // only with "O". A datatype other than "1" or "2" passes both tests and is
@@ -96,7 +96,7 @@ namespace reportToGovs
                     {
                         // Amounts are compared as text with commas removed, so "1,500,000" equals
                         // "1500000", but "1500000.00" never equals "1500000".
-                        if (dataGridView1.Rows[j].Cells["realincome"].Value.ToString().Replace(",", "") != accggDlngDataArr[i].rcpmAmt.Replace(",", "")) continue;
+                        if (dataGridView1.Rows[j].Cells["realincome"].Value.ToString().Replace(",", "") != accggDlngDataArr[i].ReceiptAmount.Replace(",", "")) continue;
                     }
                     else
                     {
@@ -145,8 +145,8 @@ namespace reportToGovs
                         // pass. The search then moves on to the next row instead of ending.
                         if (accgSn != "")
                         {
-                            accggDlngDataArr[i].accgSn = accgSn;
-                            accggDlngDataArr[i].accgNm = accgNm;
+                            accggDlngDataArr[i].AccountSerialNo = accgSn;
+                            accggDlngDataArr[i].AccountName = accgNm;
                             if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                             {
                                 accggDlngDataArr[i].accgIppSecd = "I";
@@ -162,14 +162,14 @@ namespace reportToGovs
                             // "Y" sets drnrSpmnAt. "N" sets neither. These flags are only ever set
                             // to "Y" here and never cleared.
                             if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "Y" && dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "N")
-                                accggDlngDataArr[i].sbsdAt = "Y";
+                                accggDlngDataArr[i].SubsidyFlag = "Y";
 
                             if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() == "Y")
-                                accggDlngDataArr[i].drnrSpmnAt = "Y";
+                                accggDlngDataArr[i].DonorSampleFlag = "Y";
 
                             // The settlement code comes from the grid's bankby text, per matched
                             // row.
-                            accggDlngDataArr[i].stlmMtcd = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
+                            accggDlngDataArr[i].SettlementCode = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
 
                             // Marking the row "N" at once keeps later transactions, and later
                             // passes for this one, from claiming it again.
@@ -194,8 +194,8 @@ namespace reportToGovs
                         if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                         string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                         if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1" && accggDlngDataArr[i].ippSecd == "I")
                             continue;
@@ -214,7 +214,7 @@ namespace reportToGovs
                         }
                         else
                         {
-                            if (dataGridView1.Rows[j].Cells["realoutput"].Value.ToString().Replace(",", "") != "-" + accggDlngDataArr[i].rcpmAmt.Replace(",", "")) continue;
+                            if (dataGridView1.Rows[j].Cells["realoutput"].Value.ToString().Replace(",", "") != "-" + accggDlngDataArr[i].ReceiptAmount.Replace(",", "")) continue;
                         }
 
                         if (dataGridView1.Rows[j].Cells["notememo"].Value.ToString().IndexOf(accggDlngDataArr[i].dlngMemo) >= 0)
@@ -243,8 +243,8 @@ namespace reportToGovs
 
                             if(accgSn != "")
                             {
-                                accggDlngDataArr[i].accgSn = accgSn;
-                                accggDlngDataArr[i].accgNm = accgNm;
+                                accggDlngDataArr[i].AccountSerialNo = accgSn;
+                                accggDlngDataArr[i].AccountName = accgNm;
                                 if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                 {
                                     accggDlngDataArr[i].accgIppSecd = "I";
@@ -257,12 +257,12 @@ namespace reportToGovs
                                 accggDlngDataArr[i].chitMemo = chit_memo;
 
                                 if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "Y" && dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "N")
-                                    accggDlngDataArr[i].sbsdAt = "Y";
+                                    accggDlngDataArr[i].SubsidyFlag = "Y";
 
                                 if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() == "Y")
-                                    accggDlngDataArr[i].drnrSpmnAt = "Y";
+                                    accggDlngDataArr[i].DonorSampleFlag = "Y";
 
-                                accggDlngDataArr[i].stlmMtcd = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
+                                accggDlngDataArr[i].SettlementCode = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
 
                                 accggDlngDataMatchResult[i] = "2";
                                 dataGridView1.Rows[j].Cells["row_status"].Value = "N";
@@ -280,7 +280,7 @@ namespace reportToGovs
                                     dValue = Double.Parse(dataGridView1.Rows[j].Cells["realoutput"].Value.ToString());
                                 }
                                 dValue = dValue * (-1);
-                                accggDlngDataArr[i].prtnAmt = dValue.ToString();
+                                accggDlngDataArr[i].PartialAmount = dValue.ToString();
                                 
                                 bmatched = true;
                                 break;
@@ -301,8 +301,8 @@ namespace reportToGovs
                             if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                             string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                            if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                            if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                            if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                            if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
                             // Each groupindex is collected once, so every group is summed once per
                             // transaction.
                             if (groupIndex.Contains(dataGridView1.Rows[j].Cells["groupindex"].Value.ToString()))
@@ -397,8 +397,8 @@ namespace reportToGovs
                                 if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                 string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                 // Only rows with the keyword memo are counted, the same filter
                                 // that was used to collect the group.
@@ -451,7 +451,7 @@ namespace reportToGovs
                                 // dlngAmt.ToString() prints a whole double without separators or
                                 // decimals, for example 20000 as "20000", so the transaction
                                 // amount must also be written without decimals to match.
-                                if(accggDlngDataArr[i].rcpmAmt.Replace(",","")== dlngAmt.ToString() || accggDlngDataArr[i].dfryAmt.Replace(",", "") == dlngAmt.ToString())
+                                if(accggDlngDataArr[i].ReceiptAmount.Replace(",","")== dlngAmt.ToString() || accggDlngDataArr[i].dfryAmt.Replace(",", "") == dlngAmt.ToString())
                                 {
                                     string gIndex = groupIndex[p];
                                     dlngAmt = 0;
@@ -460,8 +460,8 @@ namespace reportToGovs
                                         if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                         string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                         // The split walks the same rows that were summed: same
                                         // date, same group, keyword memo and known code. Rows
@@ -554,12 +554,12 @@ namespace reportToGovs
 
                                                     if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
 
                                                     }
                                                     else
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
                                                     }
                                                 }
                                                 else
@@ -577,20 +577,20 @@ namespace reportToGovs
                                                     dValue = dValue * (-1);
                                                     if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
 
                                                     }
                                                     else
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
                                                     }
                                                 }
 
                                                 // The record takes the code, name and direction of
                                                 // its grid row, not of the transaction, so split
                                                 // parts can differ in direction.
-                                                accggDlngDataArr[insertindex].accgSn = accgSn;
-                                                accggDlngDataArr[insertindex].accgNm = accgNm;
+                                                accggDlngDataArr[insertindex].AccountSerialNo = accgSn;
+                                                accggDlngDataArr[insertindex].AccountName = accgNm;
                                                 if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                                 {
                                                     accggDlngDataArr[insertindex].accgIppSecd = "I";
@@ -603,12 +603,12 @@ namespace reportToGovs
                                                 accggDlngDataArr[insertindex].chitMemo = chit_memo;
 
                                                 if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "Y" && dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "N")
-                                                    accggDlngDataArr[insertindex].sbsdAt = "Y";
+                                                    accggDlngDataArr[insertindex].SubsidyFlag = "Y";
 
                                                 if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() == "Y")
-                                                    accggDlngDataArr[insertindex].drnrSpmnAt = "Y";
+                                                    accggDlngDataArr[insertindex].DonorSampleFlag = "Y";
 
-                                                accggDlngDataArr[insertindex].stlmMtcd = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
+                                                accggDlngDataArr[insertindex].SettlementCode = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
                                                 // Each row used by a split is consumed at once, so
                                                 // another group or run of a later transaction cannot
                                                 // claim it.
@@ -667,8 +667,8 @@ namespace reportToGovs
                                 if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                 string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                 if (dataGridView1.Rows[j].Cells["notememo"].Value.ToString().IndexOf(dlngMemo) >= 0)
                                 {
@@ -692,8 +692,8 @@ namespace reportToGovs
                                         if (dataGridView1.Rows[j2].Cells["row_status"].Value.ToString() == "N") continue;
 
                                         row_date = dataGridView1.Rows[j2].Cells["notedate"].Value.ToString();
-                                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
                                         // Rows without the keyword memo are passed over but do not
                                         // end the run.
                                         if (dataGridView1.Rows[j2].Cells["notememo"].Value.ToString().IndexOf(dlngMemo) >= 0 && searchIndex.Contains(j2)==false)
@@ -735,7 +735,7 @@ namespace reportToGovs
                                                 // direction amount is "0".
                                                 if(checkAmt != 0)
                                                 {
-                                                    if (accggDlngDataArr[i].rcpmAmt.Replace(",", "") == checkAmt.ToString() || accggDlngDataArr[i].dfryAmt.Replace(",", "") == checkAmt.ToString())
+                                                    if (accggDlngDataArr[i].ReceiptAmount.Replace(",", "") == checkAmt.ToString() || accggDlngDataArr[i].dfryAmt.Replace(",", "") == checkAmt.ToString())
                                                     {
                                                         isFound = true;
                                                         break;
@@ -825,12 +825,12 @@ namespace reportToGovs
 
                                                     if (dataGridView1.Rows[j3].Cells["datatype"].Value.ToString() == "1")
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
 
                                                     }
                                                     else
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
                                                     }
                                                 }
                                                 else
@@ -848,17 +848,17 @@ namespace reportToGovs
                                                     dValue = dValue * (-1);
                                                     if (dataGridView1.Rows[j3].Cells["datatype"].Value.ToString() == "1")
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
 
                                                     }
                                                     else
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
                                                     }
                                                 }
 
-                                                accggDlngDataArr[insertindex].accgSn = accgSn;
-                                                accggDlngDataArr[insertindex].accgNm = accgNm;
+                                                accggDlngDataArr[insertindex].AccountSerialNo = accgSn;
+                                                accggDlngDataArr[insertindex].AccountName = accgNm;
                                                 if (dataGridView1.Rows[j3].Cells["datatype"].Value.ToString() == "1")
                                                 {
                                                     accggDlngDataArr[insertindex].accgIppSecd = "I";
@@ -871,12 +871,12 @@ namespace reportToGovs
                                                 accggDlngDataArr[insertindex].chitMemo = chit_memo;
 
                                                 if (dataGridView1.Rows[j3].Cells["nuri"].Value.ToString() != "Y" && dataGridView1.Rows[j3].Cells["nuri"].Value.ToString() != "N")
-                                                    accggDlngDataArr[insertindex].sbsdAt = "Y";
+                                                    accggDlngDataArr[insertindex].SubsidyFlag = "Y";
 
                                                 if (dataGridView1.Rows[j3].Cells["nuri"].Value.ToString() == "Y")
-                                                    accggDlngDataArr[insertindex].drnrSpmnAt = "Y";
+                                                    accggDlngDataArr[insertindex].DonorSampleFlag = "Y";
 
-                                                accggDlngDataArr[insertindex].stlmMtcd = GetAccggStlmMtcd(dataGridView1.Rows[j3].Cells["bankby"].Value.ToString());
+                                                accggDlngDataArr[insertindex].SettlementCode = GetAccggStlmMtcd(dataGridView1.Rows[j3].Cells["bankby"].Value.ToString());
                                                 // The row is consumed as soon as its record is
                                                 // filled.
                                                 dataGridView1.Rows[j3].Cells["row_status"].Value = "N";
@@ -904,8 +904,8 @@ namespace reportToGovs
                                     if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                     string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                     if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1" && accggDlngDataArr[i].ippSecd == "O")
                                         continue;
@@ -915,7 +915,7 @@ namespace reportToGovs
 
                                     if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                     {
-                                        if (dataGridView1.Rows[j].Cells["realincome"].Value.ToString().Replace(",", "") != accggDlngDataArr[i].rcpmAmt.Replace(",", "")) continue;
+                                        if (dataGridView1.Rows[j].Cells["realincome"].Value.ToString().Replace(",", "") != accggDlngDataArr[i].ReceiptAmount.Replace(",", "")) continue;
                                     }
                                     else
                                     {
@@ -944,8 +944,8 @@ namespace reportToGovs
                                     }
                                     if(accgSn != "")
                                     {
-                                        accggDlngDataArr[i].accgSn = accgSn;
-                                        accggDlngDataArr[i].accgNm = accgNm;
+                                        accggDlngDataArr[i].AccountSerialNo = accgSn;
+                                        accggDlngDataArr[i].AccountName = accgNm;
                                         if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                         {
                                             accggDlngDataArr[i].accgIppSecd = "I";
@@ -958,12 +958,12 @@ namespace reportToGovs
                                         accggDlngDataArr[i].chitMemo = chit_memo;
 
                                         if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "Y" && dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "N")
-                                            accggDlngDataArr[i].sbsdAt = "Y";
+                                            accggDlngDataArr[i].SubsidyFlag = "Y";
 
                                         if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() == "Y")
-                                            accggDlngDataArr[i].drnrSpmnAt = "Y";
+                                            accggDlngDataArr[i].DonorSampleFlag = "Y";
 
-                                        accggDlngDataArr[i].stlmMtcd = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
+                                        accggDlngDataArr[i].SettlementCode = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
 
                                         accggDlngDataMatchResult[i] = "2";
                                         dataGridView1.Rows[j].Cells["row_status"].Value = "N";
@@ -984,8 +984,8 @@ namespace reportToGovs
                                     if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                     string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                     if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1" && accggDlngDataArr[i].ippSecd == "I")
                                         continue;
@@ -1002,7 +1002,7 @@ namespace reportToGovs
                                     }
                                     else
                                     {
-                                        if (dataGridView1.Rows[j].Cells["realoutput"].Value.ToString().Replace(",", "") != "-"+ accggDlngDataArr[i].rcpmAmt.Replace(",", "")) continue;
+                                        if (dataGridView1.Rows[j].Cells["realoutput"].Value.ToString().Replace(",", "") != "-"+ accggDlngDataArr[i].ReceiptAmount.Replace(",", "")) continue;
                                     }
 
                                     string accgSn = "";
@@ -1028,8 +1028,8 @@ namespace reportToGovs
 
                                     if(accgSn != "")
                                     {
-                                        accggDlngDataArr[i].accgSn = accgSn;
-                                        accggDlngDataArr[i].accgNm = accgNm;
+                                        accggDlngDataArr[i].AccountSerialNo = accgSn;
+                                        accggDlngDataArr[i].AccountName = accgNm;
                                         if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                         {
                                             accggDlngDataArr[i].accgIppSecd = "I";
@@ -1042,12 +1042,12 @@ namespace reportToGovs
                                         accggDlngDataArr[i].chitMemo = chit_memo;
 
                                         if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "Y" && dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "N")
-                                            accggDlngDataArr[i].sbsdAt = "Y";
+                                            accggDlngDataArr[i].SubsidyFlag = "Y";
 
                                         if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() == "Y")
-                                            accggDlngDataArr[i].drnrSpmnAt = "Y";
+                                            accggDlngDataArr[i].DonorSampleFlag = "Y";
 
-                                        accggDlngDataArr[i].stlmMtcd = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
+                                        accggDlngDataArr[i].SettlementCode = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
 
                                         accggDlngDataMatchResult[i] = "2";
                                         dataGridView1.Rows[j].Cells["row_status"].Value = "N";
@@ -1063,7 +1063,7 @@ namespace reportToGovs
                                             dValue = Double.Parse(dataGridView1.Rows[j].Cells["realoutput"].Value.ToString());
                                         }
                                         dValue = dValue * (-1);
-                                        accggDlngDataArr[i].prtnAmt = dValue.ToString();
+                                        accggDlngDataArr[i].PartialAmount = dValue.ToString();
                                         
 
                                         bmatched = true;
@@ -1083,8 +1083,8 @@ namespace reportToGovs
                                     if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                     string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
                                     if (groupIndex.Contains(dataGridView1.Rows[j].Cells["groupindex"].Value.ToString()))
                                         continue;
 
@@ -1127,8 +1127,8 @@ namespace reportToGovs
                                         if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                         string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                         string accgSn = "";
                                         for (int k = 0; k < accggEstimateJsonData.Count; k++)
@@ -1169,7 +1169,7 @@ namespace reportToGovs
                                     {
                                         if (dlngAmt < 0) dlngAmt = dlngAmt * (-1);
                                         
-                                        if (accggDlngDataArr[i].rcpmAmt.Replace(",","") == dlngAmt.ToString() || accggDlngDataArr[i].dfryAmt.Replace(",","") == dlngAmt.ToString())
+                                        if (accggDlngDataArr[i].ReceiptAmount.Replace(",","") == dlngAmt.ToString() || accggDlngDataArr[i].dfryAmt.Replace(",","") == dlngAmt.ToString())
                                         {
                                             string gIndex = groupIndex[p];
                                             dlngAmt = 0;
@@ -1178,8 +1178,8 @@ namespace reportToGovs
                                                 if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                                 string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                                if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                                if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                                if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                                if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                                 if (dataGridView1.Rows[j].Cells["groupindex"].Value.ToString() != gIndex) continue;
 
@@ -1253,12 +1253,12 @@ namespace reportToGovs
 
                                                         if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                                         {
-                                                            accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                            accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
 
                                                         }
                                                         else
                                                         {
-                                                            accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                            accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
                                                         }
                                                     }
                                                     else
@@ -1276,17 +1276,17 @@ namespace reportToGovs
                                                         dValue = dValue * (-1);
                                                         if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                                         {
-                                                            accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                            accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
 
                                                         }
                                                         else
                                                         {
-                                                            accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                            accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
                                                         }
                                                     }
 
-                                                    accggDlngDataArr[insertindex].accgSn = accgSn;
-                                                    accggDlngDataArr[insertindex].accgNm = accgNm;
+                                                    accggDlngDataArr[insertindex].AccountSerialNo = accgSn;
+                                                    accggDlngDataArr[insertindex].AccountName = accgNm;
                                                     if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
                                                     {
                                                         accggDlngDataArr[insertindex].accgIppSecd = "I";
@@ -1299,12 +1299,12 @@ namespace reportToGovs
                                                     accggDlngDataArr[insertindex].chitMemo = chit_memo;
 
                                                     if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "Y" && dataGridView1.Rows[j].Cells["nuri"].Value.ToString() != "N")
-                                                        accggDlngDataArr[insertindex].sbsdAt = "Y";
+                                                        accggDlngDataArr[insertindex].SubsidyFlag = "Y";
 
                                                     if (dataGridView1.Rows[j].Cells["nuri"].Value.ToString() == "Y")
-                                                        accggDlngDataArr[insertindex].drnrSpmnAt = "Y";
+                                                        accggDlngDataArr[insertindex].DonorSampleFlag = "Y";
 
-                                                    accggDlngDataArr[insertindex].stlmMtcd = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
+                                                    accggDlngDataArr[insertindex].SettlementCode = GetAccggStlmMtcd(dataGridView1.Rows[j].Cells["bankby"].Value.ToString());
                                                     dataGridView1.Rows[j].Cells["row_status"].Value = "N";
                                                     
                                                     bmatched = true;
@@ -1333,8 +1333,8 @@ namespace reportToGovs
                                     if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N") continue;
 
                                     string row_date = dataGridView1.Rows[j].Cells["notedate"].Value.ToString();
-                                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                    if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                    if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                     // Every free row of the date may start a run, so a long day
                                     // costs one forward scan per start row.
@@ -1348,8 +1348,8 @@ namespace reportToGovs
                                         if (dataGridView1.Rows[j2].Cells["row_status"].Value.ToString() == "N") continue;
 
                                         row_date = dataGridView1.Rows[j2].Cells["notedate"].Value.ToString();
-                                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) break;
-                                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].ccnDlngDe)) continue;
+                                        if (Int32.Parse(row_date) > Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) break;
+                                        if (Int32.Parse(row_date) < Int32.Parse(accggDlngDataArr[i].CcnTransactionDate)) continue;
 
                                         // A row can appear only once in a run.
                                         if (searchIndex.Contains(j2) == false)
@@ -1388,7 +1388,7 @@ namespace reportToGovs
                                                 // run, for the same reason.
                                                 if (checkAmt != 0)
                                                 {
-                                                    if (accggDlngDataArr[i].rcpmAmt.Replace(",", "") == checkAmt.ToString() || accggDlngDataArr[i].dfryAmt.Replace(",", "") == checkAmt.ToString())
+                                                    if (accggDlngDataArr[i].ReceiptAmount.Replace(",", "") == checkAmt.ToString() || accggDlngDataArr[i].dfryAmt.Replace(",", "") == checkAmt.ToString())
                                                     {
                                                         isFound = true;
                                                         break;
@@ -1471,12 +1471,12 @@ namespace reportToGovs
 
                                                     if (dataGridView1.Rows[j3].Cells["datatype"].Value.ToString() == "1")
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
 
                                                     }
                                                     else
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
                                                     }
                                                 }
                                                 else
@@ -1494,17 +1494,17 @@ namespace reportToGovs
                                                     dValue = dValue * (-1);
                                                     if (dataGridView1.Rows[j3].Cells["datatype"].Value.ToString() == "1")
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
 
                                                     }
                                                     else
                                                     {
-                                                        accggDlngDataArr[insertindex].prtnAmt = dValue.ToString();
+                                                        accggDlngDataArr[insertindex].PartialAmount = dValue.ToString();
                                                     }
                                                 }
 
-                                                accggDlngDataArr[insertindex].accgSn = accgSn;
-                                                accggDlngDataArr[insertindex].accgNm = accgNm;
+                                                accggDlngDataArr[insertindex].AccountSerialNo = accgSn;
+                                                accggDlngDataArr[insertindex].AccountName = accgNm;
                                                 if (dataGridView1.Rows[j3].Cells["datatype"].Value.ToString() == "1")
                                                 {
                                                     accggDlngDataArr[insertindex].accgIppSecd = "I";
@@ -1517,12 +1517,12 @@ namespace reportToGovs
                                                 accggDlngDataArr[insertindex].chitMemo = chit_memo;
 
                                                 if (dataGridView1.Rows[j3].Cells["nuri"].Value.ToString() != "Y" && dataGridView1.Rows[j3].Cells["nuri"].Value.ToString() != "N")
-                                                    accggDlngDataArr[insertindex].sbsdAt = "Y";
+                                                    accggDlngDataArr[insertindex].SubsidyFlag = "Y";
 
                                                 if (dataGridView1.Rows[j3].Cells["nuri"].Value.ToString() == "Y")
-                                                    accggDlngDataArr[insertindex].drnrSpmnAt = "Y";
+                                                    accggDlngDataArr[insertindex].DonorSampleFlag = "Y";
 
-                                                accggDlngDataArr[insertindex].stlmMtcd = GetAccggStlmMtcd(dataGridView1.Rows[j3].Cells["bankby"].Value.ToString());
+                                                accggDlngDataArr[insertindex].SettlementCode = GetAccggStlmMtcd(dataGridView1.Rows[j3].Cells["bankby"].Value.ToString());
                                                 dataGridView1.Rows[j3].Cells["row_status"].Value = "N";
                                                 
                                                 bmatched = true;

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 using Microsoft.Web.WebView2.WinForms;
 using Microsoft.Web.WebView2.Core;
 
-namespace WindowsFormsApp1
+namespace reportToGovs
 {
     public partial class Form1 : Form
     {

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
-namespace WindowsFormsApp1
+namespace reportToGovs
     {
 	public partial class Form1 : Form
 	{

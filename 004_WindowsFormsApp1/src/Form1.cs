@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using WebView2.DevTools.Dom;
 using HtmlElement = WebView2.DevTools.Dom.HtmlElement;
 
-namespace WindowsFormsApp1
+namespace reportToGovs
 {
     public partial class Form1 : Form
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-namespace WindowsFormsApp1
+namespace reportToGovs
 {
     public partial class Form1 : Form
     {
@@ -269,7 +269,7 @@ namespace WindowsFormsApp1
             }
         }
 
-        private async void SaveAccggData3(bool saveBankTransList)
+        private async Task SaveAccggData3(bool saveBankTransList)
         {
             timer1.Stop();
             AddLog("SaveAccggData3-1");
