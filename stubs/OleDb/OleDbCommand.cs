@@ -1,0 +1,89 @@
+// Stand-in for System.Data.OleDb.OleDbCommand, OleDbDataReader and OleDbDataAdapter, which Mono
+// does not implement: the SQL runs on the Mono.Data.Sqlite connection behind the OleDbConnection.
+using Mono.Data.Sqlite;
+
+namespace System.Data.OleDb
+{
+	public partial class OleDbCommand : IDisposable
+	{
+		public OleDbCommand()
+		{
+		}
+
+		public OleDbCommand(string cmdText, OleDbConnection connection)
+		{
+			CommandText = cmdText;
+			Connection = connection;
+		}
+
+		public string CommandText { get; set; }
+
+		public OleDbConnection Connection { get; set; }
+
+		internal SqliteCommand CreateInner()
+		{
+			return Connection.CreateInnerCommand(CommandText);
+		}
+
+		public OleDbDataReader ExecuteReader()
+		{
+			return new OleDbDataReader(CreateInner().ExecuteReader());
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+
+	public partial class OleDbDataReader : IDisposable
+	{
+		private readonly SqliteDataReader inner;
+
+		internal OleDbDataReader(SqliteDataReader inner)
+		{
+			this.inner = inner;
+		}
+
+		public bool Read()
+		{
+			return inner.Read();
+		}
+
+		public void Close()
+		{
+			inner.Close();
+		}
+
+		public void Dispose()
+		{
+			Close();
+		}
+	}
+
+	public partial class OleDbDataAdapter : IDisposable
+	{
+		public OleDbDataAdapter(string selectCommandText, OleDbConnection selectConnection)
+		{
+			SelectCommand = new OleDbCommand(selectCommandText, selectConnection);
+		}
+
+		public OleDbCommand SelectCommand { get; set; }
+
+		public bool AcceptChangesDuringFill { get; set; } = true;
+
+		/// <summary>Adds the result as the DataSet's table "Table" and returns the number of rows.</summary>
+		public int Fill(DataSet dataSet)
+		{
+			using (var command = SelectCommand.CreateInner())
+			using (var adapter = new SqliteDataAdapter(command))
+			{
+				adapter.AcceptChangesDuringFill = AcceptChangesDuringFill;
+				return adapter.Fill(dataSet);
+			}
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+}
