@@ -423,7 +423,7 @@ namespace reportToGovs
                 string sql = " select ";
                 sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
                 sql += "\tfrom ";
-                sql += "\t\t[noteData" + userTableID + " ";
+                sql += "\t\t[noteData" + userTableID + "] ";
                 sql += "\twhere ";
                 sql += "\t\tnoteDateYear + noteDateMonth <= ? ";
                 sql += "\t\tand dataType = '" + dataTypes[i] + "' ";

@@ -217,7 +217,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\ttype, sCode, sCodeText, mcode  ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[codeTable" + this.userTableID + " ";
+            sql = sql + "\t\t[codeTable" + this.userTableID + "] ";
             sql += "\twhere ";
             // Account codes come from a code-table year chosen by the report period. 2020 codes
             // apply from March 2020, 2017 codes from March 2017, and 2012 codes from March 2012.
@@ -348,7 +348,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             sql = sql + "\t\tnoteDateYear + noteDateMonth <= '" + prevMonthKey + "' ";
             sql += "\t\tand dataType = '1' ";
@@ -378,7 +378,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             sql = sql + "\t\t(noteDateYear + noteDateMonth between '" + yearStartKey + "' and '" + prevMonthKey + "') ";
             sql += "\t\tand dataType = '1' ";
@@ -402,7 +402,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             sql = sql + "\t\tnoteDateYear + noteDateMonth <= '" + prevMonthKey + "' ";
             sql += "\t\tand dataType = '1' ";
@@ -424,7 +424,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             sql = sql + "\t\t(noteDateYear + noteDateMonth between '" + yearStartKey + "' and '" + prevMonthKey + "') ";
             sql += "\t\tand dataType = '1' ";
@@ -446,7 +446,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             sql = sql + "\t\tnoteDateYear + noteDateMonth <= '" + prevMonthKey + "' ";
             sql += "\t\tand dataType = '2' ";
@@ -468,7 +468,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             sql = sql + "\t\t(noteDateYear + noteDateMonth between '" + yearStartKey + "' and '" + prevMonthKey + "') ";
             sql += "\t\tand dataType = '2' ";
@@ -490,7 +490,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             sql = sql + "\t\tnoteDateYear + noteDateMonth <= '" + prevMonthKey + "' ";
             sql += "\t\tand dataType = '2' ";
@@ -512,7 +512,7 @@ namespace reportToGovs
             sql = " select ";
             sql += "\t\tsum (Convert(BIGINT, noteMoney)) ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             sql = sql + "\t\t(noteDateYear + noteDateMonth between '" + yearStartKey + "' and '" + prevMonthKey + "') ";
             sql += "\t\tand dataType = '2' ";
@@ -547,7 +547,7 @@ namespace reportToGovs
             sql += "\t\tnoteNo, noteDateYear, noteDateMonth, noteDateDay, noteMemo, ";
             sql += "\t\tsCode, proofNo, noteMoney, minus, dataType, printDate, noteType, noteOrder, reportMemo, sdcode, groupIndex, nuri, CONVERT(NVARCHAR,bankby), CONVERT(NVARCHAR,bankClient), accgg_sd, receiptFile ";
             sql += "\tfrom ";
-            sql = sql + "\t\t[noteData" + this.userTableID + " ";
+            sql = sql + "\t\t[noteData" + this.userTableID + "] ";
             sql += "\twhere ";
             int ii_month2 = this.ii_month;
             if (ii_month2 < 10)
@@ -614,10 +614,6 @@ namespace reportToGovs
                 string noteDateShort = noteReader.GetString(2) + noteReader.GetString(3);
                 string dataType = noteReader.GetString(9);
                 string sCode = noteReader.GetString(5);
-                // sCodeText uses accountName as it was left by the previous row, because
-                // accountName is set further down in this iteration. The first entry gets an empty
-                // account name.
-                string sCodeText = this.replaceLongSCodeTextToShort(accountName + this.getSDCodeText(noteReader.GetString(14)));
                 string noteMemo = noteReader.GetString(4);
                 string minus = noteReader.GetString(8);
                 int groupIndex = noteReader.GetInt32(15);
@@ -671,6 +667,7 @@ namespace reportToGovs
                         accountName = "[계정 미설정]";
                     }
                 }
+                string sCodeText = this.replaceLongSCodeTextToShort(accountName + this.getSDCodeText(noteReader.GetString(14)));
                 if (noteReader.GetString(9) == "1")
                 {
                     // noteMoney is read as Int32 here but summed as BIGINT above, so a single
@@ -745,8 +742,8 @@ namespace reportToGovs
                             sql = " select ";
                             sql += "\t\tntable.noteNo, rtable.receiptFile  ";
                             sql += "\tfrom ";
-                            sql = sql + "\t\teasyNoteWebServerDB.dbo.[noteData" + this.userTableID + " ntable, ";
-                            sql = sql + "\t\teasyNoteWebServerDB.dbo.[receiptTable" + this.userTableID + " rtable ";
+                            sql = sql + "\t\teasyNoteWebServerDB.dbo.[noteData" + this.userTableID + "] ntable, ";
+                            sql = sql + "\t\teasyNoteWebServerDB.dbo.[receiptTable" + this.userTableID + "] rtable ";
                             sql += "\twhere ";
                             sql += "\t\tntable.noteNo = rtable.noteNo ";
                             // Joins on noteNo taken from the reader as an integer, through the
@@ -859,20 +856,20 @@ namespace reportToGovs
             {
                 if (dataType == "i")
                 {
-                    sql = sql + "\t\t[budgetIncomeTable" + this.userTableID + " ";
+                    sql = sql + "\t\t[budgetIncomeTable" + this.userTableID + "] ";
                 }
                 else
                 {
-                    sql = sql + "\t\t[budgetOutputTable" + this.userTableID + " ";
+                    sql = sql + "\t\t[budgetOutputTable" + this.userTableID + "] ";
                 }
             }
             else if (dataType == "i")
             {
-                sql = sql + "\t\t[budgetAddIncomeTable" + this.userTableID + " ";
+                sql = sql + "\t\t[budgetAddIncomeTable" + this.userTableID + "] ";
             }
             else
             {
-                sql = sql + "\t\t[budgetAddOutputTable" + this.userTableID + " ";
+                sql = sql + "\t\t[budgetAddOutputTable" + this.userTableID + "] ";
             }
             sql += "\twhere ";
             // This reads the ii_year field directly, the same value as the local year.
@@ -1256,7 +1253,7 @@ namespace reportToGovs
             as_data = as_data.Replace(" ", "").Replace(",", "").Replace(":", "");
             for (int i = 0; i < as_data.Length; i++)
             {
-                if (includeMinus && as_data[i] == '-')
+                if (includeMinus && as_data[i] == '-' && numbers == "")
                 {
                     numbers += as_data[i].ToString();
                 }

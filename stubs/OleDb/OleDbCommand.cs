@@ -22,8 +22,13 @@ namespace System.Data.OleDb
 
 		internal SqliteCommand CreateInner()
 		{
-			return Connection.CreateInnerCommand(CommandText);
+			var inner = Connection.CreateInnerCommand(CommandText);
+			BindParameters(inner);
+			return inner;
 		}
+
+		/// <summary>Hands the command's parameters on to the SQLite command (LedgerSource.cs).</summary>
+		partial void BindParameters(SqliteCommand inner);
 
 		public OleDbDataReader ExecuteReader()
 		{
