@@ -1,0 +1,162 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Mono.Data.Sqlite;
+using Xunit;
+
+namespace reportToGovs.Tests
+{
+    /// <summary>
+    /// Starts the window as the parent ledger program does, on a ledger file made from the shipped
+    /// schema (test-ledger.db, named in this assembly's config).
+    /// </summary>
+    public class WindowTests : IDisposable
+    {
+        private static readonly string LedgerPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "test-ledger.db");
+        private Form1 form;
+
+        public WindowTests()
+        {
+            File.Delete(LedgerPath);
+        }
+
+        public void Dispose()
+        {
+            if (form != null)
+            {
+                form.Dispose();
+            }
+            File.Delete(LedgerPath);
+        }
+
+        /// <summary>Creates the shipped schema's tables with the table-name suffix, then runs sql.</summary>
+        private static void MakeLedger(string suffix, string sql)
+        {
+            string schema = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ledger.sql"));
+            schema = Regex.Replace(schema, @"create table (\w+)", m => m.Value + (m.Groups[1].Value == "easyNoteInformation" ? "" : suffix));
+            using (var connection = new SqliteConnection("Data Source=" + LedgerPath))
+            {
+                connection.Open();
+                using (var command = new SqliteCommand(schema + sql, connection))
+                {
+                    command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        private const string Codes =
+            "insert into codeTable{0} (noteid, c_year, type, SCode, SCodeText, MCode) values " +
+            "('u1', '2020', '1', '101', '보조금', '100'), ('u1', '2020', '2', '211', '인건비', '110'), ('u1', '2020', '2', '221', '운영비', '120');" +
+            "insert into easyNoteInformation values ('u1', 'N');";
+
+        private static string Note(string table, int no, string date, string memo, string code, int money, string minus, string type, string receipt, string noteid = "u1")
+        {
+            return string.Format("insert into noteData{0} values ({1}, '{2}', '{3}', '{4}', '{5}', '{6}', '', {7}, '{8}', '{9}', '', '', {1}, '', '', 0, 'N', '계좌이체', '', '', '{10}', '{11}');",
+                table, no, date.Substring(0, 4), date.Substring(4, 2), date.Substring(6, 2), memo, code, money, minus, type, receipt, noteid);
+        }
+
+        private Form1 Start(params string[] args)
+        {
+            form = new Form1(args);
+            form.Show();
+            return form;
+        }
+
+        private DataTable Grid()
+        {
+            var grid = (DataGridView)form.Controls.Find("dataGridView1", true)[0];
+            return (DataTable)grid.DataSource;
+        }
+
+        [Fact]
+        public void LoadsTheMonthWithCarriedOverBalanceRunningBalanceAndNames()
+        {
+            MakeLedger("", string.Format(Codes, "") +
+                Note("", 1, "20240410", "4월 보조금", "101", 500000, "N", "1", ".") +
+                Note("", 2, "20240415", "반납", "101", 20000, "Y", "1", ".") +
+                Note("", 3, "20240502", "5월 보조금", "101", 300000, "N", "1", ".") +
+                Note("", 4, "20240503", "급여", "211", 200000, "N", "2", "") +
+                Note("", 5, "20240504", "사무용품", "221", 15000, "N", "2", ".") +
+                Note("", 6, "20240505", "환불", "221", 5000, "Y", "2", ".") +
+                Note("", 7, "20240506", "다른 장부", "101", 999, "N", "1", ".", "u2") +
+                "insert into receiptTable values (4, 'pay-0503-a.jpg'), (4, 'pay-0503-b.jpg');");
+
+            Start("year=2024", "month=5", "noteid=u1");
+            DataTable rows = Grid();
+
+            Assert.Equal(5, rows.Rows.Count);
+            DataRow carried = rows.Rows[0];
+            Assert.Equal("지난달 이월 잔액", carried["notememo"]);
+            Assert.Equal(480000, carried["remain"]);
+            Assert.Equal(new[] { 780000, 580000, 565000, 570000 }, new[] { 1, 2, 3, 4 }.Select(i => (int)rows.Rows[i]["remain"]));
+            Assert.Equal(new[] { "보조금", "인건비", "운영비", "운영비" }, new[] { 1, 2, 3, 4 }.Select(i => (string)rows.Rows[i]["scodetext"]));
+            Assert.Equal(-5000, rows.Rows[4]["realoutput"]);
+            Assert.Equal("pay-0503-a.jpg;pay-0503-b.jpg", rows.Rows[2]["receiptfile"]);
+            Assert.Equal("570000", ((Label)form.Controls.Find("labelEzRemain", true)[0]).Text);
+        }
+
+        [Fact]
+        public void OpeningBalanceOfAYearRunsToFebruaryFrom2016AndToTheYearBeforeUntil2015()
+        {
+            MakeLedger("", string.Format(Codes, "") +
+                Note("", 1, "20140105", "2014", "101", 70000, "N", "1", ".") +
+                Note("", 2, "20231110", "이월", "101", 100000, "N", "1", ".") +
+                Note("", 3, "20231201", "지출", "211", 30000, "N", "2", ".") +
+                Note("", 4, "20240210", "반납", "101", 5000, "Y", "1", ".") +
+                Note("", 5, "20240215", "환불", "211", 1000, "Y", "2", ".") +
+                Note("", 6, "20240302", "3월", "101", 400000, "N", "1", "."));
+
+            Start("year=2024", "month=3", "noteid=u1");
+
+            Assert.Equal(70000 + 100000 - 30000 - 5000 + 1000, form.getStartMoney(2024));
+            Assert.Equal(70000, form.getStartMoney(2015));
+        }
+
+        [Fact]
+        public void LoadsTheBudgetAndEvaluatesItsFormulas()
+        {
+            MakeLedger("", string.Format(Codes, "") +
+                "insert into budgetIncomeTable values " +
+                "(1, 0, '', '100', '', 2024, 'u1')," +
+                "(2, 0, '단가: 1,000 x 12', '101', '', 2024, 'u1')," +
+                "(3, 0, '보조금: 120000 / 12 + 500', '102', '', 2024, 'u1')," +
+                "(4, 0, '자부담: 100000 - 20000', '103', '', 2024, 'u1')," +
+                "(5, 0, '이자: 50000 % x 2', '104', '', 2024, 'u1')," +
+                "(6, 0, '후원: 1000 x 2' || char(13, 10) || '후원: 3000 x 1', '105', '', 2024, 'u1')," +
+                "(7, 0, '', '106', '', 2024, 'u1');");
+
+            Start("year=2024", "month=3", "noteid=u1", "sendType=1");
+            DataTable rows = Grid();
+
+            Assert.Equal(new[] { "100", "101", "102", "103", "104", "105", "105", "106" }, rows.Rows.Cast<DataRow>().Select(r => (string)r["scode"]));
+            Assert.Equal(new long[] { 0, 12000, 10500, 80000, 1000, 2000, 3000, 0 }, rows.Rows.Cast<DataRow>().Select(r => (long)r["totalmoney"]));
+            Assert.Equal("후원: 1000 * 2", rows.Rows[5]["bdata"]);
+            Assert.Equal("후원: 3000 * 1", rows.Rows[6]["bdata"]);
+            Assert.Equal(5000L, rows.Rows[5]["budget"]);
+            Assert.Equal(0L, rows.Rows[6]["budget"]);
+        }
+
+        [Fact]
+        public void TheStartTakesItsArgumentsAndSettings()
+        {
+            MakeLedger("_7", string.Format(Codes, "_7") +
+                Note("_7", 1, "20240301", "3월 보조금", "101", 1000, "N", "1", ".") +
+                Note("_7", 2, "20240402", "4월 보조금", "101", 2000, "N", "1", ".") +
+                Note("_7", 3, "20240403", "다른 장부", "101", 4000, "N", "1", ".", "u2"));
+
+            Start("year=2024", "month=4", "noteid=u1", "table=_7");
+
+            Assert.Equal(2, Grid().Rows.Count);
+            Assert.Equal(3000, Grid().Rows[1]["remain"]);
+            var browser = (Microsoft.Web.WebView2.WinForms.WebView2)form.Controls.Find("webView21", true)[0];
+            for (int i = 0; i < 100 && (browser.Source == null || browser.Source.AbsoluteUri == "about:blank"); i++)
+            {
+                Application.DoEvents();
+            }
+            Assert.Equal("http://127.0.0.1:15099/start", browser.Source.AbsoluteUri);
+        }
+    }
+}
