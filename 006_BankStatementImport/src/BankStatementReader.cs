@@ -1528,13 +1528,13 @@ namespace BankStatementImport
                         // marker) falls once spaces, dashes, slashes and dots are gone.
                         // "2012.05.04 오후 3:10" becomes "20120504오후3:10"; 오 is at index 8, so
                         // "20120504" is kept. "12.05.04 오전 9:00" becomes "120504오전9:00"; 오 is at
-                        // index 6, so "20" + "120504" is stored. When 오 is absent, IndexOf gives
-                        // -1 and the second branch runs too. Fewer than six characters left
+                        // index 6, so "20" + "120504" is stored. A date of eight characters without 오
+                        // ("20120504") is kept as it is. Fewer than six characters left
                         // throws, and the read fails.
                         li_pos = ls_date.IndexOf("오");
 
                         
-                        if (li_pos > 7)
+                        if (li_pos > 7 || ls_date.Length == 8)
                         {
                             ls_date1 = ls_date.Substring(0, 8);
                         }
@@ -2326,12 +2326,12 @@ namespace BankStatementImport
                     // A space after index 7 means the value starts with a four-digit year.
                     // "2012-05-04 10:23" becomes "20120504 10:23"; the space is at 8, so
                     // "20120504" is stored. "12/05/04 10:23" becomes "120504 10:23"; the space is
-                    // at 6, so "20" + "120504" is stored. A value with no space at all gives -1
-                    // and takes the second branch.
+                    // at 6, so "20" + "120504" is stored. A value of eight characters with no
+                    // space ("20120504") is kept as it is.
                     li_pos = ls_date.IndexOf(" ");
 
                     
-                    if (li_pos > 7)
+                    if (li_pos > 7 || ls_date.Length == 8)
                     {
                         ls_date = ls_date.Substring(0, 8);  
                     }
@@ -2574,7 +2574,7 @@ namespace BankStatementImport
                     // characters; otherwise "20" is put in front of the first six.
                     li_pos1 = ls_date.IndexOf(" ");
 
-                    if (li_pos1 > 7)
+                    if (li_pos1 > 7 || ls_date.Length == 8)
                     {
                         ls_date = ls_date.Substring(0, 8);
                     }
@@ -4217,12 +4217,13 @@ namespace BankStatementImport
                     // x:num="0">0</td> first becomes <td x:num="0</td> and then <td >0</td>. An
                     // empty <td x:num=""></td> first becomes <td x:num="</td> and then <td ></td>.
                     // The first two replacements must run before the third, which turns x:num="
-                    // into '>'.
+                    // into '>', taking a value and its closing quote with it: <td
+                    // x:num="15000">15,000</td> becomes <td >15,000</td>.
                     if (ls_tmpStr.IndexOf("0000") < 0)
                     {
                         ls_tmpStr = ls_tmpStr.Replace("\">0</td>", "</td>");
                         ls_tmpStr = ls_tmpStr.Replace("\"></td>", "</td>");
-                        ls_tmpStr = ls_tmpStr.Replace("x:num=\"",">");
+                        ls_tmpStr = System.Text.RegularExpressions.Regex.Replace(ls_tmpStr, "x:num=\"([-0-9.]*\">)?", ">");
                     }
                     if (lb_start)
                     {
@@ -5001,16 +5002,6 @@ namespace BankStatementImport
                         {
                             ls_temp = "0";
                         }
-                        if (ls_temp == "0")
-                        {
-                            ls_temp = dr[3].ToString().Replace(",", "");
-                            ls_temp = ls_temp.Replace(" ", "");
-                            ls_temp = ls_temp.Replace("원", "");
-                            if (ls_temp.Trim() == "")
-                            {
-                                ls_temp = "0";
-                            }
-                        }
                         li_temp = System.Convert.ToInt32(ls_temp);
                     }
                     catch (Exception e)
@@ -5441,7 +5432,6 @@ namespace BankStatementImport
             bool lb_true = false;
 
             string ls_tmpFile2 = "tmpFile.htm2";
-            lb_true = true;
 
             int li_begCnt = 0;
             int li_cnt = 0;
