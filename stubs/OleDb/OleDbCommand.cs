@@ -16,9 +16,8 @@ namespace System.Data.OleDb
 			Connection = connection;
 		}
 
-		public string CommandText { get; set; }
-
-		public OleDbConnection Connection { get; set; }
+		internal string CommandText;
+		internal OleDbConnection Connection;
 
 		internal SqliteCommand CreateInner()
 		{
@@ -35,7 +34,7 @@ namespace System.Data.OleDb
 		}
 	}
 
-	public partial class OleDbDataReader : IDisposable
+	public partial class OleDbDataReader
 	{
 		private readonly SqliteDataReader inner;
 
@@ -53,11 +52,6 @@ namespace System.Data.OleDb
 		{
 			inner.Close();
 		}
-
-		public void Dispose()
-		{
-			Close();
-		}
 	}
 
 	public partial class OleDbDataAdapter : IDisposable
@@ -67,7 +61,7 @@ namespace System.Data.OleDb
 			SelectCommand = new OleDbCommand(selectCommandText, selectConnection);
 		}
 
-		public OleDbCommand SelectCommand { get; set; }
+		internal OleDbCommand SelectCommand;
 
 		public bool AcceptChangesDuringFill { get; set; } = true;
 

@@ -8,7 +8,7 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-	public partial class OleDbConnection : IDisposable
+	public partial class OleDbConnection
 	{
 		internal SqliteConnection Inner;
 		private bool isJet;
@@ -50,11 +50,6 @@ namespace System.Data.OleDb
 			if (Inner != null)
 				Inner.Dispose();
 			Inner = null;
-		}
-
-		public void Dispose()
-		{
-			Close();
 		}
 
 		internal SqliteCommand CreateInnerCommand(string sql)
