@@ -16,9 +16,8 @@ namespace System.Data.OleDb
 			Connection = connection;
 		}
 
-		public string CommandText { get; set; }
-
-		public OleDbConnection Connection { get; set; }
+		internal string CommandText;
+		internal OleDbConnection Connection;
 
 		internal SqliteCommand CreateInner()
 		{
@@ -40,7 +39,7 @@ namespace System.Data.OleDb
 		}
 	}
 
-	public partial class OleDbDataReader : IDisposable
+	public partial class OleDbDataReader
 	{
 		private readonly SqliteDataReader inner;
 
@@ -58,11 +57,6 @@ namespace System.Data.OleDb
 		{
 			inner.Close();
 		}
-
-		public void Dispose()
-		{
-			Close();
-		}
 	}
 
 	public partial class OleDbDataAdapter : IDisposable
@@ -72,7 +66,7 @@ namespace System.Data.OleDb
 			SelectCommand = new OleDbCommand(selectCommandText, selectConnection);
 		}
 
-		public OleDbCommand SelectCommand { get; set; }
+		internal OleDbCommand SelectCommand;
 
 		public bool AcceptChangesDuringFill { get; set; } = true;
 
