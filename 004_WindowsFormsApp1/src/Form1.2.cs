@@ -28,7 +28,7 @@ namespace reportToGovs
         {
             int li_year = this.ii_year;
             int li_month = this.ii_month;
-            string url = "http://service.example/EasyNoteWeb/updateReportAccountDate.php";
+            string url = this.easyNoteWebBaseAddress + "updateReportAccountDate.php";
             string result = "";
             string manager = this.managerID;
             NameValueCollection nvc = new NameValueCollection();
@@ -62,7 +62,7 @@ namespace reportToGovs
         private void SaveReportLog(int ai_type)
         {
             WebResponse response = null;
-            string apiUrl = "http://service.example/EasyNoteWeb/LogReportAccount.php";
+            string apiUrl = this.easyNoteWebBaseAddress + "LogReportAccount.php";
             char[] delimiters = { '?', '=', '&' };
             byte[] arrBytes = null;
             int testIndex = 0;

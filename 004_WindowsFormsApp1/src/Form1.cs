@@ -3211,11 +3211,11 @@ namespace reportToGovs
                     return;
                 }
                 string lastDigit = userCode.Substring(userCode.Length - 1, 1);
-                string receiptUrl = "http://203.0.113.10/receiptei/" + lastDigit + "/" + userCode + "/";
+                string receiptUrl = receiptServerBaseAddress + "receiptei/" + lastDigit + "/" + userCode + "/";
                 // Receipts from before March 2024 are read from the prev_receiptei path.
                 if (ii_year < 2024 || ii_year == 2024 && ii_month < 3)
                 {
-                    receiptUrl = "http://203.0.113.10/prev_receiptei/" + lastDigit + "/" + userCode + "/";
+                    receiptUrl = receiptServerBaseAddress + "prev_receiptei/" + lastDigit + "/" + userCode + "/";
                 }
                 for (int row = 1; row < dataGridView1.RowCount; row++)
                 {
