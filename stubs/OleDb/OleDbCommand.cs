@@ -6,6 +6,9 @@ namespace System.Data.OleDb
 {
 	public partial class OleDbCommand : IDisposable
 	{
+		internal string CommandText;
+		internal OleDbConnection Connection;
+
 		public OleDbCommand()
 		{
 		}
@@ -15,9 +18,6 @@ namespace System.Data.OleDb
 			CommandText = cmdText;
 			Connection = connection;
 		}
-
-		internal string CommandText;
-		internal OleDbConnection Connection;
 
 		internal SqliteCommand CreateInner()
 		{
@@ -56,12 +56,12 @@ namespace System.Data.OleDb
 
 	public partial class OleDbDataAdapter : IDisposable
 	{
+		internal OleDbCommand SelectCommand;
+
 		public OleDbDataAdapter(string selectCommandText, OleDbConnection selectConnection)
 		{
 			SelectCommand = new OleDbCommand(selectCommandText, selectConnection);
 		}
-
-		internal OleDbCommand SelectCommand;
 
 		public bool AcceptChangesDuringFill { get; set; } = true;
 
