@@ -112,6 +112,8 @@ namespace reportToGovs.Tests
             Start("year=2024", "month=3", "noteid=u1");
 
             Assert.Equal(70000 + 100000 - 30000 - 5000 + 1000, form.getStartMoney(2024));
+            Assert.Equal("전년도 이월금", Grid().Rows[0]["notememo"]);
+            Assert.Equal(136000, Grid().Rows[0]["remain"]);
             Assert.Equal(70000, form.getStartMoney(2015));
         }
 
