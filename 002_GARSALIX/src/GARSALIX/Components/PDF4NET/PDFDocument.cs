@@ -233,8 +233,8 @@ namespace GARSALIX.Components.PDF4NET
             if (names != null)
             {
                 // parse the attachments
-                Cos.pdf4net_symbol06 embeddedFilesDictionary =
-                    names.bpi("/EmbeddedFiles") as Cos.pdf4net_symbol06;
+                PDFCosObject embeddedFilesDictionary =
+                    names.bpi("/EmbeddedFiles") as PDFCosObject;
                 // This branch and the else branch below yield the same result: an empty collection
                 // when there are no embedded files.
                 if (embeddedFilesDictionary == null)
@@ -259,8 +259,8 @@ namespace GARSALIX.Components.PDF4NET
             if (names != null)
             {
                 // parse the javascripts
-                Cos.pdf4net_symbol06 javaScriptDictionary = 
-                    names.bpi("/JavaScript") as Cos.pdf4net_symbol06;
+                PDFCosObject javaScriptDictionary = 
+                    names.bpi("/JavaScript") as PDFCosObject;
                 if (javaScriptDictionary == null)
                     javascripts = new PDFJavaScriptCollection(catalog);
             }

@@ -12,7 +12,7 @@ namespace GARSALIX.Components.PDF4NET
 	/// graphics states already present in a resource dictionary, so identical items are stored only
 	/// once.
 	/// </summary>
-	public abstract class PDFGraphicsContainer
+	public abstract partial class PDFGraphicsContainer
 	{
 		#region Fields
 		protected PDFObject rawGraphicsContainer;

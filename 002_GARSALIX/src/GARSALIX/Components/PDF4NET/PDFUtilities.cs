@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using GARSALIX.Components.PDF4NET.Cos;
-using GARSALIX.Components.PDF4NET.Fonts;
 using SM = GARSALIX.Components.PDF4NET.Security;
 using System.Reflection;
 using System.Globalization;
@@ -11,7 +10,7 @@ using GARSALIX.Components.PDF4NET;
 using CharacterSet = global::pdf4net_symbol05.pdf4net_symbol04;
 
 namespace GARSALIX.Components.PDF4NET {
-    internal class PDFUtilities {
+    internal partial class PDFUtilities {
         internal PDFUtilities() {
         }
 

@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Text;
 
 using GARSALIX.Components.PDF4NET.Cos;
-using GARSALIX.Components.PDF4NET.PDFFile;
+using PDFReference = GARSALIX.Components.PDF4NET.Cos.PDFObjectReference;
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Annotations;
 using GARSALIX.Components.PDF4NET.Actions;
@@ -17,7 +17,7 @@ namespace GARSALIX.Components.PDF4NET
     /// <summary>
     /// Inherits <see cref="PDFGraphicsContainer"/>, represents the PDF document pages.
     /// </summary>
-    public class PDFPage : PDFGraphicsContainer
+    public partial class PDFPage : PDFGraphicsContainer
     {
         #region Fields
 

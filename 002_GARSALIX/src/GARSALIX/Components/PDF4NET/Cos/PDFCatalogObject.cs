@@ -39,7 +39,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// Walks the catalog entries with the page tree first, passes the running offset through
         /// each child, and returns the final offset.
         /// </summary>
-        internal override long pdf4net_symbol05(PDFDictionary dictionary, pdf4net_symbol021 writer, long offset)
+        internal override long AssignObjects(PDFDictionary dictionary, pdf4net_symbol021 writer, long offset)
         {
             string[] keys = GetKeysWithPagesFirst(dictionary);
 
@@ -50,26 +50,26 @@ namespace GARSALIX.Components.PDF4NET.Cos
                 PDFCosObject cosObject = dictionary.GetValue(key, (PDFCosObject) null);
                 if(cosObject != null)
                 {
-                    offset = cosObject.pdf4net_symbol04(writer, offset);
+                    offset = cosObject.AssignObjects(writer, offset);
                     continue;
                 }
 
                 PDFDictionary childDictionary = dictionary.GetValue(key, (PDFDictionary) null);
                 if(childDictionary != null)
                 {
-                    offset = this.pdf4net_symbol05(childDictionary, writer, offset);
+                    offset = this.AssignObjects(childDictionary, writer, offset);
                     continue;
                 }
 
                 PDFArray array = dictionary.GetValue(key, (PDFArray) null);
                 if(array != null)
-                    offset = this.pdf4net_symbol09(array, writer, offset);
+                    offset = this.AssignObjects(array, writer, offset);
             }
 
             return offset;
         }
 
-        internal override void pdf4net_symbol06(PDFDictionary dictionary, pdf4net_symbol021 writer, PDFSecurityManager securityManager)
+        internal override void SaveObjects(PDFDictionary dictionary, pdf4net_symbol021 writer, PDFSecurityManager securityManager)
         {
             // The result is thrown away, and the GetValue call has no other effect on the
             // dictionary.
@@ -82,24 +82,24 @@ namespace GARSALIX.Components.PDF4NET.Cos
                 if(cosObject != null)
                 {
                     // Passes 0 as the parent object id to each indirect object it writes.
-                    cosObject.pdf4net_symbol00(writer, securityManager, 0);
+                    cosObject.Save(writer, securityManager, 0);
                     continue;
                 }
 
                 PDFDictionary childDictionary = dictionary.GetValue(key, (PDFDictionary) null);
                 if(childDictionary != null)
                 {
-                    this.pdf4net_symbol06(childDictionary, writer, securityManager);
+                    this.SaveObjects(childDictionary, writer, securityManager);
                     continue;
                 }
 
                 PDFArray array = dictionary.GetValue(key, (PDFArray) null);
                 if(array != null)
-                    this.pdf4net_symbol04(array, writer, securityManager);
+                    this.SaveObjects(array, writer, securityManager);
             }
         }
 
-        internal override void pdf4net_symbol08(PDFDictionary dictionary, pdf4net_symbol021 writer)
+        internal override void SaveXref(PDFDictionary dictionary, pdf4net_symbol021 writer)
         {
             dictionary.GetValue("/Type", "");
             string[] keys = GetKeysWithPagesFirst(dictionary);
@@ -109,20 +109,20 @@ namespace GARSALIX.Components.PDF4NET.Cos
                 PDFCosObject cosObject = dictionary.GetValue(key, (PDFCosObject) null);
                 if(cosObject != null)
                 {
-                    cosObject.pdf4net_symbol01(writer);
+                    cosObject.SaveXref(writer);
                     continue;
                 }
 
                 PDFDictionary childDictionary = dictionary.GetValue(key, (PDFDictionary) null);
                 if(childDictionary != null)
                 {
-                    this.pdf4net_symbol08(childDictionary, writer);
+                    this.SaveXref(childDictionary, writer);
                     continue;
                 }
 
                 PDFArray array = dictionary.GetValue(key, (PDFArray) null);
                 if(array != null)
-                    this.pdf4net_symbol04(array, writer);
+                    this.SaveXref(array, writer);
             }
         }
     }

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using GARSALIX.Components.PDF4NET.Security;
+using PDFSaveSession = GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol021;
 
 namespace GARSALIX.Components.PDF4NET.Cos
 {
@@ -18,7 +19,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 	/// <para>COS objects consists of dictionaries and streams.</para>
 	/// <para>For more information on these objects see ISO32000</para>
 	/// </remarks>
-	public class PDFCosObject : PDFObject
+	public partial class PDFCosObject : PDFObject
 	{
         /// <summary>
         /// Byte position in the destination stream where this object's "N 0 obj" header was last
@@ -865,70 +866,5 @@ namespace GARSALIX.Components.PDF4NET.Cos
         }
 
         #endregion IDisposable Members
-    }
-
-    /// <summary>
-    /// Represents a cos that contains no type.
-    /// </summary>
-    internal class PDFNull : PDFObject
-    {
-        private object m_data;
-
-        internal PDFNull()
-        {
-        }
-
-        internal PDFNull(object data)
-        {
-            this.m_data = data;
-        }
-        
-        #region Properties
-
-        /// <summary>
-        /// Gets or sets the data value associated with this object.
-        /// </summary>
-        internal object Data
-        {
-            get { return m_data; }
-            set { m_data = value; }
-        }
-        
-        #endregion Properties
-
-        #region Methods
-
-        /// <summary>
-        /// Returns a <see cref="System.String"/> that represents the current <see cref="PDFNull"/>.
-        /// </summary>
-        /// <returns>A <see cref="System.String"/> that represents the current <see cref="PDFObject"/>.</returns>
-        public override string ToString()
-        {
-            // Whatever data it holds, the written form is always the keyword null.
-            return "null";
-        }
-
-        internal override void Save(PDFSaveSession session, PDFSecurityManager securityManager, long originalObjectNumber)
-        {
-            this.WriteValueToStream(session.DestinationStream, this.ToString());
-            return;
-        }
-        
-        protected internal override PDFObject CloneObject(Hashtable cloningCache)
-        {
-            return new PDFNull(this.m_data);
-        }
-
-        protected internal override bool IsLogicalMatch(PDFObject objectToMatch)
-        {
-            PDFNull o = objectToMatch as PDFNull;
-            if (o == null)
-                return false;
-
-            // Any two PDFNull values match, whatever data they hold.
-            return true;
-        }
-        
-        #endregion Methods
     }
 }

@@ -10,7 +10,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
     /// <summary>
     /// Represents dictionary PDF object, which is a Hashtable.
     /// </summary>    
-    public class PDFDictionary : PDFObject
+    public partial class PDFDictionary : PDFObject
     {
         /// <summary>
         /// Starts true so a newly built dictionary counts as changed until SetModified(false) is
@@ -184,12 +184,12 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// Builds a copy through pdf4net_symbol04 on each value. Unlike CloneObject, it takes no
         /// cloning cache.
         /// </summary>
-        internal override PDFObject pdf4net_symbol04()
+        internal override PDFObject Copy()
         {
             PDFDictionary rv = new PDFDictionary();
 
             foreach(string key in Keys)
-                rv.SetValue(key, this[key].pdf4net_symbol04());
+                rv.SetValue(key, this[key].Copy());
 
             return rv;
         }
@@ -289,7 +289,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// plus the value's estimate, plus one. For example, "/Type" with the name "/Page" gives 5
         /// + 1 + 5 + 1 = 12. The parents map stops cycles, so a dictionary seen again counts as 0.
         /// </summary>
-        internal override long pdf4net_symbol03(Dictionary<PDFObject, bool> parents)
+        internal override long EstimateSize(Dictionary<PDFObject, bool> parents)
         {
             long rv = 0;
             if(!parents.ContainsKey(this))
@@ -297,7 +297,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
                 parents[this] = true;
 
                 foreach(string key in Keys)
-                    rv += key.Length + 1 + this[key].pdf4net_symbol03(parents) + 1;
+                    rv += key.Length + 1 + this[key].EstimateSize(parents) + 1;
             }
 
             return rv;
@@ -307,7 +307,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// Each key is written directly from its stored bytes, so the output matches the key bytes
         /// exactly. Only non-reference values are passed the securityManager and parentObjectId.
         /// </summary>
-        internal override void pdf4net_symbol00(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+        internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
         {
             WriteValueToStream(encryptor.DestinationStream, "<<\n");
 
@@ -325,7 +325,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 
                     encryptor.DestinationStream.WriteByte((byte) ' ');
 
-                    pair.Value.pdf4net_symbol00(encryptor, securityManager, parentObjectId);
+                    pair.Value.Save(encryptor, securityManager, parentObjectId);
 
                     //newline too, so that the end operator is in a newline, and not
                     //after the last char on the same line. Necessary for cases = <obj>endobj
@@ -350,10 +350,10 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// Calls pdf4net_symbol02 on every child and then empties this dictionary. Afterwards the
         /// instance holds no entries.
         /// </summary>
-        internal override void pdf4net_symbol02()
+        internal override void Close()
         {
             foreach(var item in _items)
-                item.Value.pdf4net_symbol02();
+                item.Value.Close();
 
             _items.Clear();
         }
@@ -670,7 +670,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             //Clone dictionary with internal copy.
             string[] keys = sourceDictionary.Keys;
             foreach(string key in keys)
-                this.SetValue(key, sourceDictionary[key].pdf4net_symbol04());
+                this.SetValue(key, sourceDictionary[key].Copy());
 
             PDFString str = sourceDictionary["/Contents"] as PDFString;
 
@@ -715,7 +715,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         }
         private long _byteRangeOffset = 0;
 
-        internal override void pdf4net_symbol00(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+        internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
         {
             string[] keys = Keys;
 
@@ -742,7 +742,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
                     {
                         this._contentsStartOffset = encryptor.DestinationStream.Position;
                     }
-                    value.pdf4net_symbol00(encryptor, securityManager, parentObjectId);
+                    value.Save(encryptor, securityManager, parentObjectId);
                     if(key == "/Contents")
                     {
                         // The end offset is taken before the newline, so the range covers only the

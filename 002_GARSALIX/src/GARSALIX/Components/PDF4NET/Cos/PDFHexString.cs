@@ -7,7 +7,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 	/// <summary>
 	/// Hex string is represented as text in PDF document.
 	/// </summary>
-	public class PDFHexString : PDFObject
+	public partial class PDFHexString : PDFObject
 	{
 		private string _value;
 		private byte[] _binaryValue;
@@ -71,7 +71,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 			return _value;
 		}
 
-		internal override void pdf4net_symbol00(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+		internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
 		{
 			// When binary content is set it takes priority over the text value. The text is still
 			// encoded first.

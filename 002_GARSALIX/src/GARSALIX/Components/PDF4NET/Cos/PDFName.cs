@@ -8,7 +8,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 	/// <summary>
 	/// Represents the PDF Name object.
 	/// </summary>
-	public class PDFName : PDFObject
+	public partial class PDFName : PDFObject
 	{
 		private string _value;
 
@@ -62,12 +62,12 @@ namespace GARSALIX.Components.PDF4NET.Cos
 		/// <summary>
 		/// Throws NullReferenceException if Value has never been set.
 		/// </summary>
-		internal override long pdf4net_symbol03(Dictionary<PDFObject, bool> parents)
+		internal override long EstimateSize(Dictionary<PDFObject, bool> parents)
 		{
 			return _value.Length;
 		}
 
-		internal override void pdf4net_symbol00(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+		internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
 		{
 			WriteValueToStream(encryptor.DestinationStream, this.ToString());
 		}
@@ -88,7 +88,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 			return o.Value == this.Value;
 		}
 
-		internal override PDFObject pdf4net_symbol04()
+		internal override PDFObject Copy()
 		{
 			return new PDFName(_value);
 		}

@@ -29,12 +29,12 @@ namespace GARSALIX.Components.PDF4NET.Cos
 		/// <summary>
 		/// Always 4, the length of "null".
 		/// </summary>
-		internal override long pdf4net_symbol03(Dictionary<PDFObject, bool> parents)
+		internal override long EstimateSize(Dictionary<PDFObject, bool> parents)
 		{
 			return 4;
 		}
 
-		internal override void pdf4net_symbol00(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+		internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
 		{
 			WriteValueToStream(encryptor.DestinationStream, this.ToString());
 		}

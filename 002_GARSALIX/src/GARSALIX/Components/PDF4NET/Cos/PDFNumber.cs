@@ -55,12 +55,12 @@ namespace GARSALIX.Components.PDF4NET.Cos
 			return this.Value.ToString("0.#########", CultureInfo.InvariantCulture);
 		}
 
-		internal override long pdf4net_symbol03(Dictionary<PDFObject, bool> parents)
+		internal override long EstimateSize(Dictionary<PDFObject, bool> parents)
 		{
 			return this.ToString().Length;
 		}
 
-		internal override void pdf4net_symbol00(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+		internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
 		{
 			WriteValueToStream(encryptor.DestinationStream, this.ToString());
 		}
@@ -84,7 +84,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 			return p.Value == Value;
 		}
 
-		internal override PDFObject pdf4net_symbol04()
+		internal override PDFObject Copy()
 		{
 			return new PDFNumber(_value);
 		}

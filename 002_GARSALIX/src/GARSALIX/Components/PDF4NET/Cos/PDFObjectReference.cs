@@ -70,7 +70,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 		/// <summary>
 		/// Reports the length of the text form. For example, "234 0 R" has length 7.
 		/// </summary>
-		internal override long pdf4net_symbol03(System.Collections.Generic.Dictionary<PDFObject, bool> parents)
+		internal override long EstimateSize(System.Collections.Generic.Dictionary<PDFObject, bool> parents)
 		{
 			return this.ToString().Length;
 		}
@@ -78,7 +78,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 		/// <summary>
 		/// The reference is written as plain text and never passes through the security step.
 		/// </summary>
-		internal override void pdf4net_symbol00(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+		internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
 		{
 			WriteValueToStream(encryptor.DestinationStream, this.ToString());
 		}

@@ -63,12 +63,12 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// The length counts UTF-16 characters, which equals the written byte count only for
         /// single-byte output.
         /// </summary>
-        internal override long pdf4net_symbol03(System.Collections.Generic.Dictionary<PDFObject, bool> visitedObjects)
+        internal override long EstimateSize(System.Collections.Generic.Dictionary<PDFObject, bool> visitedObjects)
         {
             return _value.Length;
         }
 
-        internal override void pdf4net_symbol00(pdf4net_symbol021 session, PDFSecurityManager securityManager, long objectNumber)
+        internal override void Save(pdf4net_symbol021 session, PDFSecurityManager securityManager, long objectNumber)
         {
             WriteValueToStream(session.DestinationStream, ToString());
         }

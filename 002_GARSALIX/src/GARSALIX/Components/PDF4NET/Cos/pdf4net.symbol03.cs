@@ -5,7 +5,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
     /// <summary>
     /// Represents a PDF string object.
     /// </summary>
-    public class PDFString : PDFObject
+    public partial class PDFString : PDFObject
     {
         /// <summary>
         /// Value.
@@ -83,7 +83,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// The length is measured before encryption and escaping, so it can differ from the bytes
         /// actually written.
         /// </summary>
-        internal override long pdf4net_symbol03(System.Collections.Generic.Dictionary<PDFObject, bool> visitedObjects)
+        internal override long EstimateSize(System.Collections.Generic.Dictionary<PDFObject, bool> visitedObjects)
         {
             byte[] resArray = GARSALIX.Components.PDF4NET.pdf4net_symbol03.brv(value);
             if (binaryValue != null)
@@ -91,7 +91,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             return resArray.Length;
         }
 
-        internal override void pdf4net_symbol00(pdf4net_symbol021 session, Security.PDFSecurityManager securityManager, long objectNumber)
+        internal override void Save(pdf4net_symbol021 session, Security.PDFSecurityManager securityManager, long objectNumber)
         {
             byte[] resArray = GARSALIX.Components.PDF4NET.pdf4net_symbol03.brv(value);
             if (binaryValue != null)
@@ -193,7 +193,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             return (other.Value == Value);
         }
 
-        internal override PDFObject pdf4net_symbol04()
+        internal override PDFObject Copy()
         {
             return new PDFString(this.value);
         }

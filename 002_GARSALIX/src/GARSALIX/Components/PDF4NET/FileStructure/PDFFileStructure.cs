@@ -6,6 +6,7 @@ using System.Text;
 
 using GARSALIX.Components.PDF4NET.Cos;
 using GARSALIX.Components.PDF4NET.Security;
+using PDFFileDestination = GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol021;
 
 namespace GARSALIX.Components.PDF4NET.FileStructure
 {
@@ -13,7 +14,7 @@ namespace GARSALIX.Components.PDF4NET.FileStructure
     /// Builds and writes the body, cross-reference table and trailer of a PDF file around a catalog
     /// and optional info and encryption dictionaries.
     /// </summary>
-    internal class PDFFileStructure
+    internal partial class PDFFileStructure
     {
         internal PDFFileStructure()
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GARSALIX.Components.PDF4NET.Cos;
-using GARSALIX.Components.PDF4NET.Graphics.Shapes;
 
 namespace GARSALIX.Components.PDF4NET.Portfolios
 {

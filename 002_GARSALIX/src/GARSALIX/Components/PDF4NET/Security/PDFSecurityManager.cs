@@ -11,7 +11,7 @@ namespace GARSALIX.Components.PDF4NET.Security
     /// In addition to the standard user/owner passwords and document permissions, it supports
     /// additional user controlled privileges such as text copy and accessibility.
     /// </summary>
-    public class PDFSecurityManager
+    public partial class PDFSecurityManager
     {
         #region Fields
 
