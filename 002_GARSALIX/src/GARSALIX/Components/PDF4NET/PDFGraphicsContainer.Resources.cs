@@ -1,4 +1,5 @@
 using GARSALIX.Components.PDF4NET.Cos;
+using GARSALIX.Components.PDF4NET.TemplatesInternal;
 
 namespace GARSALIX.Components.PDF4NET
 {
@@ -38,20 +39,11 @@ namespace GARSALIX.Components.PDF4NET
             if (resources == null || currentObject == null)
                 return null;
             string name = currentObject.Dictionary.GetValue("/Name", "");
-            foreach (string category in resources.Keys)
+            foreach (PDFCosObject resource in PageResourcesUtility.IndirectResources(resources))
             {
-                PDFDictionary entries = resources.GetValue(category, (PDFDictionary)null);
-                if (entries == null)
-                    continue;
-                foreach (string key in entries.Keys)
-                {
-                    PDFCosObject resource = entries.GetValue(key, (PDFCosObject)null);
-                    if (resource == null)
-                        continue;
-                    if (byContent ? resource.IsLogicalMatch(currentObject)
-                        : (name != "" && resource.Dictionary.GetValue("/Name", "") == name))
-                        return resource;
-                }
+                if (byContent ? resource.IsLogicalMatch(currentObject)
+                    : (name != "" && resource.Dictionary.GetValue("/Name", "") == name))
+                    return resource;
             }
             return null;
         }

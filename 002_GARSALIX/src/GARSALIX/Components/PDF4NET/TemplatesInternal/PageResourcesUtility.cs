@@ -54,6 +54,18 @@ namespace GARSALIX.Components.PDF4NET.TemplatesInternal
         /// </summary>
         internal static void RemovePdf4NetResources(PDFDictionary resources)
         {
+            foreach (PDFCosObject resource in IndirectResources(resources))
+            {
+                resource.Dictionary.Remove("/Src");
+                resource.Dictionary.Remove("/ResName");
+            }
+        }
+
+        /// <summary>
+        /// The indirect objects of every category (/Font, /XObject, ...) of a resources dictionary.
+        /// </summary>
+        internal static System.Collections.Generic.IEnumerable<PDFCosObject> IndirectResources(PDFDictionary resources)
+        {
             foreach (string category in resources.Keys)
             {
                 PDFDictionary entries = resources.GetValue(category, (PDFDictionary)null);
@@ -62,10 +74,8 @@ namespace GARSALIX.Components.PDF4NET.TemplatesInternal
                 foreach (string key in entries.Keys)
                 {
                     PDFCosObject resource = entries.GetValue(key, (PDFCosObject)null);
-                    if (resource == null)
-                        continue;
-                    resource.Dictionary.Remove("/Src");
-                    resource.Dictionary.Remove("/ResName");
+                    if (resource != null)
+                        yield return resource;
                 }
             }
         }
