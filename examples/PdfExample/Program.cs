@@ -27,6 +27,7 @@ namespace PdfExample
             document.PageHeight = 300;
             PDFPage third = document.AddPage();
             third.CropBox = new PDFRectangle(10, 10, 390, 290);
+            DrawingExample.AddDrawingPage(document);
 
             document.Bookmarks.Add("First page", new PDFRgbColor(0, 0, 255), true,
                 PDFBookmarkDisplayStyle.Bold, first, 842);

@@ -4,8 +4,8 @@ using System.Text;
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Graphics.Fonts;
 using GARSALIX.Components.PDF4NET.Graphics.Shapes;
-using TextDirection = pdf4net_symbol04.pdf4net_symbol04;
-using LayoutContext = pdf4net_symbol00.pdf4net_symbol06;
+using TextDirection = Layout.VerticalDirection;
+using LayoutContext = Geometry.HorizontalDirection;
 
 namespace pdf4net_symbol05
 {
@@ -96,7 +96,7 @@ namespace pdf4net_symbol05
             // is written back into x and y.
             double newX = x - shiftX;
             double newY = y + shiftY;
-            global::pdf4net_symbol06.pdf4net_symbol00.zf(x, y, newX, newY, angle, context, direction, out x, out y);
+            global::ContentStream.ContentWriter.Transform(x, y, newX, newY, angle, context, direction, out x, out y);
         }
 
         /// <summary>

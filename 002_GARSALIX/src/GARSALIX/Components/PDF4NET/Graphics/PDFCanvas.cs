@@ -9,7 +9,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
     /// /PDF4NET:Type /Canvas and opens with "q"; PDFDocument closes it with "Q", drops the tag
     /// and compresses it when the document is saved.
     /// </summary>
-    public class PDFBasicCanvas
+    public partial class PDFBasicCanvas
     {
         private PDFCosObject rawStream;
         private double[] boundingRectangle;
@@ -53,6 +53,16 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         internal PDFCanvas(PDFPage page)
         {
             this.page = page;
+        }
+
+        internal override PDFGraphicsContainer Container
+        {
+            get { return page; }
+        }
+
+        internal override int Rotation
+        {
+            get { return (int)page.Rotation; }
         }
     }
 

@@ -40,6 +40,22 @@ namespace GARSALIX.Components.PDF4NET.Graphics.ColorSpaces
     }
 
     /// <summary>
+    /// The device RGB colour space: no resource entry, selected as /DeviceRGB.
+    /// </summary>
+    public class PDFRgbColorSpace : PDFColorSpace
+    {
+        public PDFRgbColorSpace()
+            : base(new PDFName("/DeviceRGB"), "/DeviceRGB")
+        {
+        }
+
+        public override PDFColorSpaceType Type
+        {
+            get { return PDFColorSpaceType.DeviceRGB; }
+        }
+    }
+
+    /// <summary>
     /// Pattern colour space: registered in /Pattern under its pattern's name.
     /// </summary>
     public class PDFPatternColorSpace : PDFColorSpace
