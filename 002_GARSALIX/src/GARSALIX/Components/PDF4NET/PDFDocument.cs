@@ -786,6 +786,9 @@ namespace GARSALIX.Components.PDF4NET
             // compress resources
             if (resources != null)
                 this.compressResources(resources);
+
+            // drop the canvas's bookkeeping keys (/Src, /ResName) from the saved resources
+            this.Pages[index].RemovePdf4NetResources();
         }
 
 
