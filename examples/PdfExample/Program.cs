@@ -47,6 +47,7 @@ namespace PdfExample
             document.ViewerPreferences = new PDFViewerPreferences();
             document.ViewerPreferences.DisplayDocTitle = true;
 
+            AttachmentExample.AddTo(document);
             document.Save(fileName);
             Console.WriteLine("Saved " + fileName);
         }

@@ -581,14 +581,14 @@ namespace GARSALIX.Components.PDF4NET
             // draw page appearance
             this.drawAppearances();
 
+            // update portfolio information (folder IDs, which the attachment names carry)
+            this.updatePortfolioInformation();
+
             // update pages resources
             this.updateAttachments();
 
             // update javascripts
             this.updateJavaScripts();
-
-            // update portfolio information
-            this.updatePortfolioInformation();
 
             // update metadata 
             this.updateMetadata();
@@ -895,8 +895,9 @@ namespace GARSALIX.Components.PDF4NET
                 // rebuild the attachment names from the file names
                 for (int i=0;i<this.attachments.DocumentAttachmentArray.Length;i+=2)
                 { 
-                    // get the name
-                    string name = "";
+                    // get the name: the folder's ID prefix, none in the root folder
+                    PDFPortfolioFolder folder = this.attachments[i/2].Folder;
+                    string name = folder != null ? "<" + folder.ID + ">" : "";
 
                     // get the unicode string
                     PDFString str = new PDFString(name+this.attachments[i/2].FileName);
@@ -964,10 +965,9 @@ namespace GARSALIX.Components.PDF4NET
                     javascriptsSorted.Add(this.javascripts[i]);
                 }
 
-                // The sort uses string.CompareTo, which is culture-sensitive and not a plain
-                // byte-order comparison.
+                // Name tree keys sort in the order of their bytes.
                 javascriptsSorted.Sort(delegate(PDFJavaScript j1, PDFJavaScript j2) 
-                { return j1.Name.CompareTo(j2.Name); });
+                { return PDFNameTree.Compare(j1.Name, j2.Name); });
 
                 // The collection is refilled in sorted order so that JavaScriptArray reflects it.
                 this.javascripts.Clear();
@@ -981,8 +981,16 @@ namespace GARSALIX.Components.PDF4NET
             }
         }
 
+        /// <summary>
+        /// Numbers the portfolio's folders in pre-order, the root folder 0.
+        /// </summary>
         private void updatePortfolioInformation()
         {
+            if (this.portfolioInformation != null && this.portfolioInformation.RootFolder != null)
+            {
+                int id = 0;
+                this.portfolioInformation.RootFolder.SetFolderID(ref id);
+            }
         }
 
         /// <summary>

@@ -44,6 +44,7 @@ namespace GARSALIX.Components.PDF4NET
             xmp.Append("<?xpacket begin=\"\uFEFF\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>\n");
             xmp.Append("<x:xmpmeta xmlns:x=\"adobe:ns:meta/\"><rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">\n");
             xmp.Append("<rdf:Description rdf:about=\"\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\" xmlns:pdf=\"http://ns.adobe.com/pdf/1.3/\" xmlns:xmp=\"http://ns.adobe.com/xap/1.0/\">\n");
+            xmp.Append("<dc:format>application/pdf</dc:format>\n");
             if (information != null)
             {
                 appendElement(xmp, "dc:title", information.Title, "rdf:Alt");
@@ -52,11 +53,22 @@ namespace GARSALIX.Components.PDF4NET
                 appendElement(xmp, "pdf:Keywords", information.Keywords, null);
                 appendElement(xmp, "pdf:Producer", information.Producer, null);
                 appendElement(xmp, "xmp:CreatorTool", information.Creator, null);
+                appendDate(xmp, "xmp:CreateDate", information.CreationDate);
+                appendDate(xmp, "xmp:ModifyDate", information.ModifiedDate);
             }
             xmp.Append("</rdf:Description>\n</rdf:RDF></x:xmpmeta>\n<?xpacket end=\"w\"?>");
             metadataObject.Dictionary.SetName("/Type", "/Metadata");
             metadataObject.Dictionary.SetName("/Subtype", "/XML");
             metadataObject.Stream = Encoding.UTF8.GetBytes(xmp.ToString());
+        }
+
+        /// <summary>
+        /// A date of the information dictionary in XMP form, with the same time and offset.
+        /// </summary>
+        private static void appendDate(StringBuilder xmp, string name, System.DateTime date)
+        {
+            if (date != System.DateTime.MinValue)
+                appendElement(xmp, name, PdfTextHelper.FormatXmpDate(date), null);
         }
 
         private static void appendElement(StringBuilder xmp, string name, string value, string container)

@@ -38,38 +38,36 @@ namespace GARSALIX.Components.PDF4NET.Cos
     }
 
     /// <summary>
-    /// Name escaping of PDFUtilities (#xx for delimiters, white space, '#' and bytes above 127)
-    /// under the name the portfolio attributes use.
+    /// Text as the body of a PDF name: its UTF-8 bytes, with #xx for delimiters, white space, '#'
+    /// and bytes above 127 (the name escaping of PDFUtilities). Portfolio attribute keys use it.
     /// </summary>
     internal class PDFNameEncoder : PDFUtilities
     {
         internal static string Encode(string name)
         {
-            return EscapeName(name);
+            return EscapeName(PdfTextHelper.ToLatinString(System.Text.Encoding.UTF8.GetBytes(name)));
         }
 
         internal static string Decode(string name)
         {
-            return UnescapeName(name);
+            return System.Text.Encoding.UTF8.GetString(PdfTextHelper.ToBytes(UnescapeName(name)));
         }
     }
 
     /// <summary>
-    /// Text written as hex digits of its UTF-16BE code units, as portfolio keys use it.
+    /// PDFNameEncoder under the name the portfolio schema and sort keys use, so that schema,
+    /// sort and attribute (/CI) keys of one field agree.
     /// </summary>
     internal class PDFTextObject
     {
         internal static string UnicodeToHex(string text)
         {
-            return PdfTextHelper.ToHex(System.Text.Encoding.BigEndianUnicode.GetBytes(text));
+            return PDFNameEncoder.Encode(text);
         }
 
         internal static string HexToUnicode(string hex)
         {
-            byte[] data = new byte[hex.Length / 2];
-            for (int i = 0; i < data.Length; i++)
-                data[i] = System.Convert.ToByte(hex.Substring(2 * i, 2), 16);
-            return System.Text.Encoding.BigEndianUnicode.GetString(data);
+            return PDFNameEncoder.Decode(hex);
         }
     }
 }

@@ -39,6 +39,10 @@ namespace GARSALIX.Components.PDF4NET.Cos
         internal void AddInt(string key, int value) { SetNumber(key, value); }
         internal void AddItem(string key, PDFObject value) { SetValue(key, value); }
         internal void AddCosObject(string key, PDFCosObject value) { SetCosObject(key, value); }
+        internal void AddElement(string key, PDFCosObject value) { SetCosObject(key, value); }
+        internal void AddObject(string key, PDFCosObject value) { SetCosObject(key, value); }
+        internal PDFCosObject GetObject(string key, PDFCosObject defaultValue) { return GetValue(key, defaultValue); }
+        internal void SetString(string key, System.DateTime value) { SetDate(key, value); }
         internal void SetInteger(string key, int value) { SetNumber(key, value); }
         internal string GetName(string key, string defaultValue) { return GetValue(key, defaultValue); }
         internal string GetString(string key, string defaultValue) { return GetValue(key, defaultValue); }

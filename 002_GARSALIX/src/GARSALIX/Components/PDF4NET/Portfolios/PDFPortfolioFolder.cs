@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using GARSALIX.Components.PDF4NET.Cos;
 using GARSALIX.Components.PDF4NET.Graphics.Shapes;
-using GARSALIX.Components.PDF4NET.Graphics.Text;
 
 namespace GARSALIX.Components.PDF4NET.Portfolios
 {

@@ -13,6 +13,7 @@ namespace GARSALIX.Components.PDF4NET.Portfolios
         PDFDocumentAttachment document;
         PDFPortfolioSortInformation sort;
         PDFPortfolioSchema schema;
+        PDFPortfolioFolder rootFolder;
 
         /// <summary>
         /// Creates a new <see cref="PDFPortfolioInformation"/> instance.
@@ -141,6 +142,27 @@ namespace GARSALIX.Components.PDF4NET.Portfolios
                     {
                         this.collection.RemoveElement("/Schema");
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the portfolio's root folder (/Folders); its child folders hold the files
+        /// whose Folder they are. This property can be null when folders are not used.
+        /// </summary>
+        public PDFPortfolioFolder RootFolder
+        {
+            get { return this.rootFolder; }
+            set
+            {
+                this.rootFolder = value;
+                if (value != null)
+                {
+                    this.collection["/Folders"] = value.FolderObject;
+                }
+                else
+                {
+                    this.collection.RemoveElement("/Folders");
                 }
             }
         }
