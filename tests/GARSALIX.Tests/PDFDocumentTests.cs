@@ -19,7 +19,7 @@ namespace GARSALIX.Tests
             return ((List<object>)array).Select(n => (double)n).ToArray();
         }
 
-        private static PdfFile Reopen(PDFDocument document)
+        internal static PdfFile Reopen(PDFDocument document)
         {
             MemoryStream stream = new MemoryStream();
             document.Save(stream);
