@@ -53,7 +53,7 @@ namespace PdfExample
 
             PDFJavaScript script = new PDFJavaScript();
             script.Name = "Greeting";
-            script.Script = "app.alert('GARSALIX example');";
+            script.Script = "console.println('GARSALIX example opened');";
             document.JavaScripts.Add(script);
 
             document.Metadata = new PDFXMPMetadata();
