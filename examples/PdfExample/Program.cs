@@ -49,6 +49,7 @@ namespace PdfExample
 
             document.Save(fileName);
             Console.WriteLine("Saved " + fileName);
+            SecurityExample.SaveEncrypted(document, fileName);
         }
     }
 }

@@ -9,10 +9,11 @@ namespace GARSALIX.Components.PDF4NET.Encryption
     {
         private AESCipher cipher;
         byte[] buf = new byte[16];
+        private byte[] iv;
         
         /// <summary>
-        /// When encrypting, the IV goes through the cipher first. Its output is discarded, which
-        /// leaves the cipher state advanced by the IV.
+        /// When encrypting, the IV is kept to be written ahead of the encrypted data, where the
+        /// reader takes it from.
         /// </summary>
         public PDFAesStreamCipher(bool forEncryption, byte[] key, byte[] iv)
         {
@@ -20,7 +21,7 @@ namespace GARSALIX.Components.PDF4NET.Encryption
             this.cipher.Init(forEncryption, iv, key);
             if (forEncryption)
             {
-                Process(iv, 0, iv.Length);
+                this.iv = iv;
             }
         }
 
@@ -70,6 +71,8 @@ namespace GARSALIX.Components.PDF4NET.Encryption
 		{
 			using (MemoryStream stream = new MemoryStream())
 			{
+				if (iv != null)
+				stream.Write(iv, 0, iv.Length);
 				byte[] outp = Process(input, 0, input.Length);
 				if (outp != null && outp.Length > 0)
 				stream.Write(outp, 0, outp.Length);
