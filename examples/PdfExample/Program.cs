@@ -50,6 +50,7 @@ namespace PdfExample
             AttachmentExample.AddTo(document);
             document.Save(fileName);
             Console.WriteLine("Saved " + fileName);
+            SecurityExample.SaveEncrypted(document, fileName);
         }
     }
 }
