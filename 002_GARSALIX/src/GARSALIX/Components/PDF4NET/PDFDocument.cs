@@ -965,7 +965,7 @@ namespace GARSALIX.Components.PDF4NET
                     javascriptsSorted.Add(this.javascripts[i]);
                 }
 
-                // Name tree keys sort in the order of their bytes.
+                // Name tree keys sort by character code (PDFNameTree).
                 javascriptsSorted.Sort(delegate(PDFJavaScript j1, PDFJavaScript j2) 
                 { return PDFNameTree.Compare(j1.Name, j2.Name); });
 
