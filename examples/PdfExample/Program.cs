@@ -48,8 +48,10 @@ namespace PdfExample
             document.ViewerPreferences = new PDFViewerPreferences();
             document.ViewerPreferences.DisplayDocTitle = true;
 
+            AttachmentExample.AddTo(document);
             document.Save(fileName);
             Console.WriteLine("Saved " + fileName);
+            SecurityExample.SaveEncrypted(document, fileName);
         }
     }
 }

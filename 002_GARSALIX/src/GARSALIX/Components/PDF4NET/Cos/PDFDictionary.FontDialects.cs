@@ -7,6 +7,5 @@ namespace GARSALIX.Components.PDF4NET.Cos
     {
         internal void AddNumber(string key, double value) { SetNumber(key, value); }
         internal void AddArray(string key, string array) { SetRawValue(key, array); }
-        internal void AddObject(string key, PDFCosObject value) { SetCosObject(key, value); }
     }
 }
