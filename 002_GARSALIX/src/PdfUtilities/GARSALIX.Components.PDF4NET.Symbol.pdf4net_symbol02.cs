@@ -7,6 +7,8 @@ using GARSALIX.Components.PDF4NET.Graphics.Shapes;
 
 namespace PdfUtilities
 {
+	using pdf4net_symbol04 = GARSALIX.Components.PDF4NET.pdf4net_symbol04;
+
 	/// <summary>
 	/// Builds PDF image objects and soft masks from bitmaps.
 	/// </summary>
@@ -138,7 +140,7 @@ namespace PdfUtilities
 				bitmap.Save(stream, ImageFormat.Bmp);
 				byte[] bmpData = stream.ToArray();
 				stream.Close();
-                image.Stream = global::pdf4net_symbol00.pdf4net_symbol08.pdf4net_symbol00(bmpData);
+                image.Stream = global::pdf4net_symbol00.BmpDecoder.DecodeToRgb(bmpData);
 			}
             // Set for both branches after the stream exists so it reflects the final stored bytes.
             image.Dictionary.bpn("/Length", image.Stream.Length);

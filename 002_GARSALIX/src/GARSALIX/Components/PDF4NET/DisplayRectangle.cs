@@ -164,5 +164,15 @@ namespace GARSALIX.Components.PDF4NET
             // The narrowing to float can lose precision for large or finely detailed coordinates.
             return new RectangleF((float) left, (float) top, (float) width, (float) height);
         }
+
+        internal RectangleF ToRectangleF() { return pdf4net_symbol00(); }
+
+        /// <summary>
+        /// This rectangle, in the page's display coordinates, as a rectangle in PDF coordinates.
+        /// </summary>
+        internal PDFRectangle ToPDFRectangle(PDFPage page)
+        {
+            return TemplatesInternal.PageResourcesUtility.Align(this, page);
+        }
     }
 }

@@ -1,5 +1,7 @@
 using GARSALIX.Components.PDF4NET.Cos;
+using GARSALIX.Components.PDF4NET.Annotations;
 using GARSALIX.Components.PDF4NET.Graphics;
+using GARSALIX.Components.PDF4NET.TemplatesInternal;
 
 namespace GARSALIX.Components.PDF4NET
 {
@@ -19,11 +21,26 @@ namespace GARSALIX.Components.PDF4NET
         }
 
         /// <summary>
-        /// Draws the appearances that belong to the page contents before they are closed and
-        /// compressed: those of its annotations, which come in with the annotations issue.
+        /// Draws the appearances of the page's annotations before the page contents are closed
+        /// and compressed: an annotation without one gets its standard appearance
+        /// (SelectAppearanceObject), and each appearance's drawing is closed and compressed.
         /// </summary>
         internal void bre()
         {
+            foreach (PDFAnnotation annotation in this.Annotations)
+            {
+                annotation.SelectAppearanceObject();
+                if (annotation.Appearance != null)
+                    annotation.Appearance.Close();
+            }
+        }
+
+        private readonly FormResourceTracker formResourceTracker = new FormResourceTracker();
+
+        /// <summary>The keeper of the resources of the page's annotation appearances.</summary>
+        internal FormResourceTracker FormResourceTracker
+        {
+            get { return formResourceTracker; }
         }
 
         /// <summary>All layers (optional content groups) of the page canvas.</summary>

@@ -232,6 +232,14 @@ namespace GARSALIX.Components.PDF4NET
         {
             return rectangle.ToArray();
         }
+
+        /// <summary>
+        /// This rectangle in the page's display coordinates (top-left origin, page rotation applied).
+        /// </summary>
+        internal DisplayRectangle ToDisplayRectangle(PDFPage page)
+        {
+            return TemplatesInternal.PageResourcesUtility.Unalign(this, page);
+        }
         #endregion
 
         #region Fields

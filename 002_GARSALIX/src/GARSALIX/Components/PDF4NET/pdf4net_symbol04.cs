@@ -18,6 +18,11 @@ namespace GARSALIX.Components.PDF4NET
             WriteString(stream, text);
         }
 
+        internal static byte[] pdf4net_symbol00(byte[] data, string filter)
+        {
+            return DecodeStream(data, filter);
+        }
+
         internal static byte[] pdf4net_symbol05(byte[] data)
         {
             return EncodeFlate(data);

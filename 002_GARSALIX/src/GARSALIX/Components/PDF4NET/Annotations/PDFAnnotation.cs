@@ -4,6 +4,9 @@ using GARSALIX.Components.PDF4NET;
 using GARSALIX.Components.PDF4NET.Cos;
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Actions;
+using GARSALIX.Components.PDF4NET.TemplatesInternal;
+using PDFDate = GARSALIX.Components.PDF4NET.Cos.PDFDateTime;
+using PDFTextString = GARSALIX.Components.PDF4NET.Cos.PDFString;
 
 namespace GARSALIX.Components.PDF4NET.Annotations
 {
@@ -770,6 +773,15 @@ namespace GARSALIX.Components.PDF4NET.Annotations
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Drops the library's bookkeeping keys from the resources of the appearances, as the
+		/// page does from its own when the document is saved.
+		/// </summary>
+		internal void RemovePdf4NetResources()
+		{
+			UpdateAnnotationResources();
 		}
 
 		/// <summary>

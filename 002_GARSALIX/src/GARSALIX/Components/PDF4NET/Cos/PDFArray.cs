@@ -22,6 +22,12 @@ namespace GARSALIX.Components.PDF4NET.Cos
                 items.Add(new PDFNumber(value));
         }
 
+        public PDFArray(int[] values)
+        {
+            foreach (int value in values)
+                items.Add(new PDFNumber(value));
+        }
+
         internal bool Modified
         {
             get
@@ -128,6 +134,13 @@ namespace GARSALIX.Components.PDF4NET.Cos
         }
 
         internal double[] boy() { return ToArray(); }
+        internal double[] ToDoubleArray() { return ToArray(); }
+
+        /// <summary>The numbers of the array as integers (truncated).</summary>
+        internal int[] box()
+        {
+            return System.Array.ConvertAll(ToArray(), value => (int)value);
+        }
 
         /// <summary>
         /// Sets the flag on this array and every nested dictionary and array.

@@ -134,7 +134,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             MemoryStream stream = rawStream.InternalStream;
             stream.Seek(0, SeekOrigin.End);
             ContentWriter.SaveState(stream);
-            double[] box = boundingRectangle;
+            double[] box = BoundingRectangle;
             ContentWriter.WriteRotation(stream, box[0], box[1], box[2], box[3], Rotation);
             return stream;
         }

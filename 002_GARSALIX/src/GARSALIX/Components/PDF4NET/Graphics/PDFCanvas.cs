@@ -20,7 +20,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             this.rawStream = new PDFCosObject();
             this.rawStream.Dictionary.SetName("/PDF4NET:Type", "/Canvas");
             this.rawStream.Stream = Encoding.ASCII.GetBytes("q\n");
-            this.layers = new PDFLayerCollection();
+            this.layers = new PDFLayerCollection(this);
         }
 
         internal PDFCosObject RawStream
@@ -31,7 +31,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         /// <summary>
         /// The box drawn into: [llx lly urx ury] of the page's crop box, else its media box.
         /// </summary>
-        internal double[] BoundingRectangle
+        internal virtual double[] BoundingRectangle
         {
             get { return boundingRectangle; }
             set { boundingRectangle = value; }
@@ -72,7 +72,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
     public class PDFLayer
     {
         private PDFCosObject layerObject = new PDFCosObject();
-        private PDFBasicCanvas canvas = new PDFBasicCanvas();
+        private PDFLayerCanvas canvas = new PDFLayerCanvas();
         private string id;
 
         public PDFLayer(string name)
@@ -96,6 +96,32 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         {
             get { return canvas; }
         }
+
+        internal PDFLayerCanvas LayerCanvas
+        {
+            get { return canvas; }
+        }
+
+        /// <summary>The name viewers list the layer by.</summary>
+        public string Name
+        {
+            get { return layerObject.Dictionary.GetValue("/Name", ""); }
+            set { layerObject.Dictionary.SetString("/Name", value); }
+        }
+
+        /// <summary>Whether the layer is shown when the document opens (/ON, else /OFF).</summary>
+        public bool Visible
+        {
+            get { return layerObject.Dictionary.GetValue("/Visible", true); }
+            set { layerObject.Dictionary.SetBoolean("/Visible", value); }
+        }
+
+        /// <summary>Whether viewers keep the layer's visibility from being changed (/Locked).</summary>
+        public bool Locked
+        {
+            get { return layerObject.Dictionary.GetValue("/Locked", false); }
+            set { layerObject.Dictionary.SetBoolean("/Locked", value); }
+        }
     }
 
     /// <summary>
@@ -103,24 +129,51 @@ namespace GARSALIX.Components.PDF4NET.Graphics
     /// </summary>
     public class PDFLayerCollection : System.Collections.ObjectModel.Collection<PDFLayer>
     {
+        private PDFBasicCanvas owner;
+
+        internal PDFLayerCollection(PDFBasicCanvas owner)
+        {
+            this.owner = owner;
+        }
+
+        /// <summary>A layer draws in the coordinates and resources of the canvas it is added to.</summary>
+        protected override void InsertItem(int index, PDFLayer item)
+        {
+            base.InsertItem(index, item);
+            item.LayerCanvas.Owner = owner;
+        }
+
+        protected override void SetItem(int index, PDFLayer item)
+        {
+            base.SetItem(index, item);
+            item.LayerCanvas.Owner = owner;
+        }
+
         internal List<PDFLayer> pdf4net_symbol00()
         {
             return new List<PDFLayer>(this.Items);
         }
 
         /// <summary>
-        /// The layers' content streams in drawing order: for each layer its opening marker
-        /// (/OC name BDC), its canvas and its closing marker (EMC).
+        /// The layers' content streams in drawing order, after an /EndCanvasLayer stream that
+        /// the save closes the canvas's "q" in: for each layer its opening marker (/OC name BDC),
+        /// its canvas (which opens with "q"), "Q" and its closing marker (EMC).
         /// </summary>
         internal PDFArray bqz()
         {
             PDFArray starts = GetLayerEnvelopeLineStarts();
+            PDFArray after = GetLayerEnvelopeLinesAfter();
             PDFArray ends = GetLayerEnvelopeLineEnds();
+            PDFCosObject endCanvas = new PDFCosObject();
+            endCanvas.Dictionary.SetName("/PDF4NET:Type", "/EndCanvasLayer");
+            endCanvas.Stream = new byte[0];
             PDFArray streams = new PDFArray();
+            streams.Add(endCanvas);
             for (int i = 0; i < this.Count; i++)
             {
                 streams.Add(starts[i]);
                 streams.Add(this[i].Canvas.RawStream);
+                streams.Add(after[i]);
                 streams.Add(ends[i]);
             }
             return streams;

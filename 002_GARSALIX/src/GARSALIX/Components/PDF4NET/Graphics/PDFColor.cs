@@ -34,7 +34,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
     /// <summary>
     /// RGB colour, 0-255 per component.
     /// </summary>
-    public class PDFRgbColor : PDFColor
+    public class PDFRgbColor : PDFDeviceColor
     {
         private static readonly PDFRgbColorSpace rgbColorSpace = new PDFRgbColorSpace();
         private byte r;
@@ -75,6 +75,11 @@ namespace GARSALIX.Components.PDF4NET.Graphics
                 return string.Format(CultureInfo.InvariantCulture, "{0:0.####} {1:0.####} {2:0.####}",
                     r / 255.0, g / 255.0, b / 255.0);
             }
+        }
+
+        internal override double[] GetRawArray()
+        {
+            return new double[] { r / 255.0, g / 255.0, b / 255.0 };
         }
     }
 }

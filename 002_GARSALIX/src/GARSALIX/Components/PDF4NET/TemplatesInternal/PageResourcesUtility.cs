@@ -49,6 +49,34 @@ namespace GARSALIX.Components.PDF4NET.TemplatesInternal
         }
 
         /// <summary>
+        /// The reverse of Align: a rectangle in default user space turned into display coordinates.
+        /// </summary>
+        internal static DisplayRectangle Unalign(PDFRectangle rectangle, PDFPage page)
+        {
+            PDFRectangle media = page.MediaBox;
+            PDFRectangle visible = page.CropBox ?? page.MediaBox;
+            double pageWidth = System.Math.Abs(media.URX - media.LLX);
+            double pageHeight = System.Math.Abs(media.URY - media.LLY);
+            double llx = rectangle.LLX - media.LLX;
+            double lly = rectangle.LLY - media.LLY;
+            double width = rectangle.Width;
+            double height = rectangle.Height;
+            switch (page.Dictionary.GetValue("/Rotate", 0))
+            {
+                case 90:
+                    return new DisplayRectangle(lly - visible.LLY, llx - visible.LLX, height, width);
+                case 180:
+                    return new DisplayRectangle(pageWidth - llx - width - (media.URX - visible.URX), lly - visible.LLY, width, height);
+                case 270:
+                case -90:
+                    return new DisplayRectangle(pageHeight - lly - height - (media.URY - visible.URY),
+                        pageWidth - llx - width - (media.URX - visible.URX), height, width);
+                default:
+                    return new DisplayRectangle(llx - visible.LLX, pageHeight - lly - height - (media.URY - visible.URY), width, height);
+            }
+        }
+
+        /// <summary>
         /// Removes the library's private bookkeeping keys (/Src, /ResName) from the resources the
         /// canvas registered (fonts, images, forms, graphics states).
         /// </summary>
