@@ -25,7 +25,7 @@ namespace GARSALIX.Tests
         }
 
         /// <summary>Saves the document to a temporary file and runs a poppler tool on it ({0} is the file).</summary>
-        private static byte[] Run(PDFDocument document, string tool, string arguments)
+        internal static byte[] Run(PDFDocument document, string tool, string arguments)
         {
             string file = Path.GetTempFileName();
             try
@@ -61,7 +61,7 @@ namespace GARSALIX.Tests
         }
 
         /// <summary>The first page's crop box rendered at 72 dpi (one pixel a point): RGB of the pixel at (x, y).</summary>
-        private static Func<int, int, int[]> Render(PDFDocument document)
+        internal static Func<int, int, int[]> Render(PDFDocument document)
         {
             byte[] ppm = Run(document, "pdftoppm", "-f 1 -l 1 -cropbox -r 72 {0}");
             string[] header = Encoding.ASCII.GetString(ppm, 0, 20).Split(new[] { ' ', '\n' }, 5);

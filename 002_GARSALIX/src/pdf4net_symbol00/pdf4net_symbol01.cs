@@ -1,6 +1,5 @@
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Graphics.Barcodes;
-using GARSALIX.Components.PDF4NET.Graphics.Barcodes.TwoDimensional;
 
 namespace pdf4net_symbol00
 {

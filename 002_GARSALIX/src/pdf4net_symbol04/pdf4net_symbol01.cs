@@ -1,6 +1,5 @@
 using System.IO;
 using GARSALIX.Components.PDF4NET.Cos;
-using GARSALIX.Components.PDF4NET.IO;
 
 namespace pdf4net_symbol04
 {

@@ -1,5 +1,4 @@
 using System.Drawing.Imaging;
-using GARSALIX.Components.PDF4NET.Graphics.Barcodes.TwoDimensional;
 using GARSALIX.Components.PDF4NET.Graphics;
 
 namespace pdf4net_symbol04

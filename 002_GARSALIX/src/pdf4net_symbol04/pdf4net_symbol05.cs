@@ -1,7 +1,6 @@
 using System.Drawing.Imaging;
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Graphics.Barcodes;
-using GARSALIX.Components.PDF4NET.Graphics.Barcodes.TwoDimensional;
 
 namespace pdf4net_symbol04
 {

@@ -49,7 +49,8 @@ namespace GARSALIX.Components.PDF4NET.Functions
         /// <param name="exponent">The interpolation exponent.</param>
         public PDFType2Function(double[] c0, double[] c1, int exponent)
         {
-            // This constructor sets neither Domain nor Range, yet evaluation reads Range.
+            // This constructor sets neither Domain nor Range; evaluation then takes the output
+            // count from C0.
             this.C0 = c0;
             this.C1 = c1;
             this.Exponent = exponent;
@@ -135,10 +136,10 @@ namespace GARSALIX.Components.PDF4NET.Functions
 		// of this function type (2)
 		internal override double[] pdf4net_symbol00( double[] args)
 		{
-			// The output count comes from Range, so C0 and C1 need at least that many entries.
-			// Only args[0] is used and it is not clipped to Domain. With C0 {0}, C1 {1}, exponent
-			// 2 and x 0.5, the result is 0.25.
-			int noc = this.Range.Length / 2; //this number of elements in "Range" or in "c0", "c1" arrays
+			// The output count comes from Range, else from C0, so C0 and C1 need at least that many
+			// entries. Only args[0] is used and it is not clipped to Domain. With C0 {0}, C1 {1},
+			// exponent 2 and x 0.5, the result is 0.25.
+			int noc = this.Range != null ? this.Range.Length / 2 : this.C0.Length; //this number of elements in "Range" or in "c0", "c1" arrays
 
 			double[] c0 = this.C0;
 			double[] c1 = this.C1;
