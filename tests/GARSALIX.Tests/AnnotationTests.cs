@@ -97,9 +97,14 @@ namespace GARSALIX.Tests
             Assert.Equal(new double[] { 50, 100, 90, 300 }, square.Dictionary.Array("/Rect").ToArray());
             Assert.Equal(new RectangleF(100, 50, 200, 40), square.Rectangle);
             Assert.Equal(PDFRotationMode.Rotate90Degrees, square.Rotation);
+            // the standard appearance is drawn on in the coordinates of the page as shown
+            square.Color = new PDFRgbColor(0, 0, 0);
+            square.Appearance.Canvas.DrawRectangle(null, new PDFBrush(new PDFRgbColor(0, 0, 255)), 150, 10, 40, 20, 0);
+            Func<int, int, int[]> pixel = DrawingTests.Render(document);
+            Assert.Equal(new[] { 0, 0, 255 }, pixel(270, 70));
+            Assert.Equal(new[] { 255, 255, 255 }, pixel(130, 70));
 
             // reversed corners are put in order; the appearance takes the new size
-            square.Color = new PDFRgbColor(0, 0, 0);
             square.PDFRectangle = new PDFRectangle(300, 400, 100, 250);
             Assert.Equal(new double[] { 100, 250, 300, 400 }, square.Dictionary.Array("/Rect").ToArray());
             Assert.Equal(200, square.Appearance.Width);

@@ -677,6 +677,7 @@ namespace GARSALIX.Components.PDF4NET.Annotations
 					// generate default appearance based on info from annotation dictionary
 					PDFCosObject ao = PDFAnnotationAppearance.GetSimpleAppearanceObject(RawAnnotation, null);
 					PDFAnnotationAppearance ca = (ao != null ? new PDFAnnotationAppearance(ao) : new PDFAnnotationAppearance());
+					ca.Rotation = this.Rotation;
 					this.Appearance = ca;
 					// The Appearance setter has just marked this appearance as custom, so the flag
 					// is set back here to keep it eligible for regeneration.
