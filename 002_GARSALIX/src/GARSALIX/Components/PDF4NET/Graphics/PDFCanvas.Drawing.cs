@@ -17,7 +17,8 @@ namespace GARSALIX.Components.PDF4NET.Graphics
     public partial class PDFBasicCanvas
     {
         /// <summary>
-        /// The page or form whose resources the fonts are registered in; none for a layer's canvas.
+        /// The page or form whose resources the fonts and images are registered in (for a layer's
+        /// canvas, that of the canvas the layer was added to).
         /// </summary>
         internal virtual PDFGraphicsContainer Container
         {
