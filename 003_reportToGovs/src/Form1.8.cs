@@ -158,6 +158,14 @@ namespace reportToGovs
         }
 
         /// <summary>
+        /// Removes the grid's row at index from the DataTable the grid shows.
+        /// </summary>
+        private void RemoveRow(int index)
+        {
+            ((DataTable)dataGridView1.DataSource).Rows.RemoveAt(index);
+        }
+
+        /// <summary>
         /// The site's settlement-method code for the ledger's way of payment (bankby).
         /// </summary>
         private string GetAccggStlmMtcd(string bankBy)

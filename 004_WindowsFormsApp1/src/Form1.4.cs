@@ -540,7 +540,7 @@ namespace reportToGovs
 								&& !(dataGridView1.Rows[j].Cells["notedate"].Value.ToString().EndsWith("00"))
 								&& (double.Parse(dataGridView1.Rows[j].Cells["total_1"].Value.ToString()) <= 0)
 								&& (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() != "1")
-								&& (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "211")
+								&& (dataGridView1.Rows[j].Cells["scode"].Value.ToString() == "211")
 								&& (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() != "N")
 							)
 							{
@@ -552,24 +552,23 @@ namespace reportToGovs
 						}
 						if (grouping_index.Count > 1)
 						{
-							// Merges same-date fee rows into the first one. The removal loop below
-							// deletes grid rows 1..Count-1 by loop counter rather than by the
-							// stored row indexes.
+							// Merges same-date fee rows into the first one and deletes the others,
+							// last first, by their stored row indexes.
 							dataGridView1.Rows[int.Parse(grouping_index[0].ToString())].Cells["realoutput"].Value = totalIndex_for_refine;
 							dataGridView1.Rows[int.Parse(grouping_index[0].ToString())].Cells["notememo"].Value = "필요경비수수료";
 							for (int j = grouping_index.Count - 1; j > 0; j--)
 							{
-								dataGridView1.Rows.RemoveAt(j);
+								RemoveRow(int.Parse(grouping_index[j].ToString()));
 							}
 							dataGridView1_lastrowindex = dataGridView1.RowCount - 1;
 						}
 						if (grouping_index.Count >= 1)
 						{
-							// Moves the fee row to the start of its date run. InsertCopy places
+							// Moves the fee row to the start of its date run. CopyRow places
 							// the copy at index_time_for_refine, and the +1 removal assumes that
 							// insert point lies at or before the original row.
-							dataGridView1.Rows.InsertCopy(int.Parse(grouping_index[0].ToString()), index_time_for_refine);
-							dataGridView1.Rows.RemoveAt(int.Parse(grouping_index[0].ToString()) + 1);
+							CopyRow(int.Parse(grouping_index[0].ToString()), index_time_for_refine);
+							RemoveRow(int.Parse(grouping_index[0].ToString()) + 1);
 						}
 
 						dataGridView1_lastrowindex = dataGridView1.RowCount - 1;
@@ -803,11 +802,11 @@ namespace reportToGovs
 										double fee_rest = fee_for_total - fee_part;
 										if (fee_rest > 0)
 										{
-											// InsertCopy shifts every later row down by one. Row
+											// CopyRow shifts every later row down by one. Row
 											// indexes in grouping_index that lie after j + 1 would
 											// then be off by one, so only earlier rows are safe to
 											// list.
-											dataGridView1.Rows.InsertCopy(fee_index, j + 1);
+											CopyRow(fee_index, j + 1);
 											dataGridView1.Rows[fee_index].Cells["realoutput"].Value = fee_part;
 											dataGridView1.Rows[j + 1].Cells["realoutput"].Value = fee_rest;
 										}
@@ -897,7 +896,7 @@ namespace reportToGovs
 						}
 						else
 						{
-							dataGridView1.Rows.RemoveAt(i);
+							RemoveRow(i);
 							dataGridView1_lastrowindex = dataGridView1.RowCount - 1;
 							i--;
 						}
@@ -909,7 +908,7 @@ namespace reportToGovs
 				// Moves the combined fee row to just before the last grid row. That last row is
 				// still never processed.
 				CopyRow(fee_index, dataGridView1_lastrowindex);
-				dataGridView1.Rows.RemoveAt(fee_index);
+				RemoveRow(fee_index);
 				dataGridView1_lastrowindex = dataGridView1.RowCount - 1;
 				fee_index = dataGridView1.RowCount - 2;
 				dataGridView1.Rows[fee_index].Cells["notememo"].Value = "필요경비 수수료";

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -52,10 +54,37 @@ namespace reportToGovs.Tests
             "('u1', '2020', '1', '101', '보조금', '100'), ('u1', '2020', '2', '211', '인건비', '110'), ('u1', '2020', '2', '221', '운영비', '120');" +
             "insert into easyNoteInformation values ('u1', 'N');";
 
-        private static string Note(string table, int no, string date, string memo, string code, int money, string minus, string type, string receipt, string noteid = "u1")
+        private static string Note(string table, int no, string date, string memo, string code, int money, string minus, string type, string receipt, string noteid = "u1", int group = 0)
         {
-            return string.Format("insert into noteData{0} values ({1}, '{2}', '{3}', '{4}', '{5}', '{6}', '', {7}, '{8}', '{9}', '', '', {1}, '', '', 0, 'N', '계좌이체', '', '', '{10}', '{11}');",
-                table, no, date.Substring(0, 4), date.Substring(4, 2), date.Substring(6, 2), memo, code, money, minus, type, receipt, noteid);
+            return string.Format("insert into noteData{0} values ({1}, '{2}', '{3}', '{4}', '{5}', '{6}', '', {7}, '{8}', '{9}', '', '', {1}, '', '', {12}, 'N', '계좌이체', '', '', '{10}', '{11}');",
+                table, no, date.Substring(0, 4), date.Substring(4, 2), date.Substring(6, 2), memo, code, money, minus, type, receipt, noteid, group);
+        }
+
+        private object Member(string name)
+        {
+            return typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        private object Call(string name, params object[] args)
+        {
+            return typeof(Form1).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+        }
+
+        /// <summary>Fills the bank lists as the step that reads the site's bank data does: "sqno date gb money io remain" each.</summary>
+        private void Bank(params string[] lines)
+        {
+            typeof(Form1).GetField("bankDataCount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, lines.Length);
+            string[] lists = { "bankIDX", "bankDATE", "bankGB", "bankMONEY", "bankIO", "bankTRANS_REMAIN" };
+            for (int n = 0; n < lines.Length; n++)
+            {
+                string[] values = lines[n].Split(' ');
+                for (int l = 0; l < lists.Length; l++)
+                {
+                    ((ArrayList)Member(lists[l])).Add(values[l]);
+                }
+                ((ArrayList)Member("bankROW")).Add(n + 1);
+                ((ArrayList)Member("bankSYNC_DONE")).Add("N");
+            }
         }
 
         private Form1 Start(params string[] args)
@@ -159,6 +188,33 @@ namespace reportToGovs.Tests
                 Application.DoEvents();
             }
             Assert.Equal("http://127.0.0.1:15099/start", browser.Source.AbsoluteUri);
+        }
+    
+        [Fact]
+        public void MatchesBankLinesToSingleRowsGroupsAndSplitFees()
+        {
+            MakeLedger("", string.Format(Codes, "") +
+                Note("", 1, "20240502", "5월 보조금", "101", 300000, "N", "1", ".", group: 11) +
+                Note("", 2, "20240503", "급여 A", "221", 30000, "N", "2", ".", group: 12) +
+                Note("", 3, "20240503", "급여 B", "221", 20000, "N", "2", ".", group: 12) +
+                Note("", 4, "20240510", "카드매출_BC 1", "101", 50000, "N", "1", ".", group: 13) +
+                Note("", 5, "20240510", "카드매출_BC 2", "101", 51000, "N", "1", ".", group: 14) +
+                Note("", 6, "20240510", "필요경비 수수료", "211", 700, "N", "2", ".", group: 15) +
+                Note("", 7, "20240510", "필요경비수수료", "211", 1300, "N", "2", ".", group: 16) +
+                Note("", 8, "20240520", "현금 지출", "221", 9000, "N", "2", ".", group: 17));
+            Start("year=2024", "month=5", "noteid=u1");
+            Bank("11 20240502 1 300000 I 300000", "12 20240503 2 50000 O 250000", "13 20240510 1 49000 I 299000", "14 20240510 1 51000 I 350000");
+
+            Call("setBankIDX");
+
+            // The two fees merge into one row of 2000 at the head of the day; 1000 of it joins
+            // the first card deposit (50000 - 1000 = 49000), the other 1000 stays unmatched.
+            DataTable rows = Grid();
+            Assert.Equal(new[] { "5월 보조금", "급여 A", "급여 B", "필요경비수수료", "카드매출_BC 1", "카드매출_BC 2", "현금 지출", "필요경비 수수료" }, Enumerable.Range(1, 8).Select(i => (string)rows.Rows[i]["notememo"]));
+            Assert.Equal("NNNNNNDD", string.Concat(Enumerable.Range(1, 8).Select(i => (string)rows.Rows[i]["row_status"])));
+            Assert.Equal(new[] { 11, 12, 12, 13, 13, 14, 0, 0 }, Enumerable.Range(1, 8).Select(i => (int)rows.Rows[i]["total_1"]));
+            Assert.Equal(new[] { 1000, 1000 }, new[] { 4, 8 }.Select(i => (int)rows.Rows[i]["realoutput"]));
+            Assert.True((bool)Member("sendBankWithSomeDirect"));
         }
     }
 }
