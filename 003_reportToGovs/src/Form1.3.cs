@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 namespace reportToGovs {
     public partial class Form1 : Form {
         /// <summary>
-        /// Builds four JSON texts for the grid rows whose row_status is "D" and stores them in
+        /// Builds four JSON texts for the grid rows that MakeAccggDataArr sends (IsAccggChitRow) and stores them in
         /// accggCellStatusArr, accggRowStatusArr, accggFilteredRowIndexArr and
         /// accggFilteredRowIndexMap. Only the index map is returned.
         /// </summary>
@@ -27,14 +27,15 @@ namespace reportToGovs {
 
             // 셀 상태 설정
             row_status_arr = "[";
-            // The cell flags form one flat array, not one array per row: 41 "C" entries for each
-            // "D" row, so three such rows give 123 entries.
+            // The cell flags form one flat array, not one array per row: 39 "C" entries (the fields
+            // of AccgChit, as MakeAccggDataArr writes them) for each row sent, so three such rows
+            // give 117 entries.
             for(int i=1; i<rows; i++) {
-                if(this.dataGridView1.Rows[i].Cells["row_status"].Value.ToString() == "D") {
+                if(IsAccggChitRow(i)) {
                     if(row_status_arr != "[") {
                         row_status_arr += ",";
                     }
-                    for(int j=0; j<41; j++) {
+                    for(int j=0; j<39; j++) {
                         if(j == 0) {
                             row_status_arr += "\"C\"";
                         } else {
@@ -49,7 +50,7 @@ namespace reportToGovs {
             // 행 상태 [행번호] 설정
             row_status_arr = "[";
             for(int i=1; i<rows; i++) {
-                if(this.dataGridView1.Rows[i].Cells["row_status"].Value.ToString() == "D") {
+                if(IsAccggChitRow(i)) {
                     if(row_status_arr != "[") {
                         row_status_arr += ",";
                     }
@@ -65,7 +66,7 @@ namespace reportToGovs {
             // are not kept. "D" rows at grid rows 2, 5 and 7 give [0,1,2].
             int j1 = -1;
             for(int i=1; i<rows; i++) {
-                if (this.dataGridView1.Rows[i].Cells["row_status"].Value.ToString() == "D")
+                if (IsAccggChitRow(i))
                 {
                     j1++;
                     if (row_status_arr != "[")
@@ -84,7 +85,7 @@ namespace reportToGovs {
             j1 = -1;
             for (int i=1; i<rows; i++)
             {
-                if(this.dataGridView1.Rows[i].Cells["row_status"].Value.ToString() == "D")
+                if(IsAccggChitRow(i))
                 {
                     j1++;
                     if(row_status_arr != "{")
@@ -836,8 +837,8 @@ namespace reportToGovs {
         }
 
         /// <summary>
-        /// Writes 41 empty strings for each "D" grid row as original-row placeholders, in one flat
-        /// array. 41 is the same count as the cell flags in MakeAccggChitsRowStatus.
+        /// Writes 39 empty strings for each grid row sent as original-row placeholders, in one flat
+        /// array. 39 is the same count as the cell flags in MakeAccggChitsRowStatus.
         /// </summary>
         private async Task<string> MakeAccggOriginalDataArr() {
             int rows = this.dataGridView1.RowCount-1;
@@ -847,7 +848,7 @@ namespace reportToGovs {
             data = "[";
 
             for(int i=1; i<rows; i++) {
-                if(this.dataGridView1.Rows[i].Cells["row_status"].Value.ToString() == "D") {
+                if(IsAccggChitRow(i)) {
                     // Applies the same month-3 first-row skip as MakeAccggDataArr.
                     if(this.ii_month == 3 && i == 1 && this.dataGridView1.Rows[i].Cells["realincome"].Value.ToString() == "0") {
                     } else {
@@ -855,7 +856,7 @@ namespace reportToGovs {
                             data += ",";
                         }
 
-                        for(int j=0; j<41; j++) {
+                        for(int j=0; j<39; j++) {
                             if(j == 0) {
                                 data += "\"\"";
                             } else {

@@ -214,6 +214,27 @@ namespace reportToGovs
             return -1;
         }
 
+        /// <summary>
+        /// Whether grid row i goes to the site as a voucher of its own: unmatched ("D"), with an
+        /// estimate entry for its code, and not March's first row with no income. The voucher
+        /// array and its status arrays take the same rows.
+        /// </summary>
+        private bool IsAccggChitRow(int i)
+        {
+            DataGridViewRow row = dataGridView1.Rows[i];
+            if (row.Cells["row_status"].Value.ToString() != "D" || ii_month == 3 && i == 1 && row.Cells["realincome"].Value.ToString() == "0")
+            {
+                return false;
+            }
+            string scode = row.Cells["scode"].Value.ToString();
+            string sdcode = row.Cells["sdcode"].Value.ToString();
+            if (sdcode != "999" && sdcode != "0" && sdcode != "")
+            {
+                scode = scode + "-" + sdcode;
+            }
+            return FindAccggEstimateIndex(row.Cells["datatype"].Value.ToString() == "1" ? "I" : "O", scode) >= 0;
+        }
+
         private Frame FindAccggFrame()
         {
             foreach (Frame frame in devToolsContext.Frames)

@@ -1,12 +1,14 @@
 using System;
 using System.Collections;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Mono.Data.Sqlite;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace reportToGovs.Tests
@@ -190,8 +192,15 @@ namespace reportToGovs.Tests
             Assert.Equal("http://127.0.0.1:15099/start", browser.Source.AbsoluteUri);
         }
     
-        [Fact]
-        public void MatchesBankLinesToSingleRowsGroupsAndSplitFees()
+        /// <summary>A May of eight vouchers and four bank lines, matched as step 58 does after reading them.</summary>
+        private void MatchMay()
+        {
+            StartMay();
+            Bank("11 20240502 1 300000 I 300000", "12 20240503 2 50000 O 250000", "13 20240510 1 49000 I 299000", "14 20240510 1 51000 I 350000");
+            Call("setBankIDX");
+        }
+
+        private void StartMay()
         {
             MakeLedger("", string.Format(Codes, "") +
                 Note("", 1, "20240502", "5월 보조금", "101", 300000, "N", "1", ".", group: 11) +
@@ -203,9 +212,17 @@ namespace reportToGovs.Tests
                 Note("", 7, "20240510", "필요경비수수료", "211", 1300, "N", "2", ".", group: 16) +
                 Note("", 8, "20240520", "현금 지출", "221", 9000, "N", "2", ".", group: 17));
             Start("year=2024", "month=5", "noteid=u1");
-            Bank("11 20240502 1 300000 I 300000", "12 20240503 2 50000 O 250000", "13 20240510 1 49000 I 299000", "14 20240510 1 51000 I 350000");
+        }
 
-            Call("setBankIDX");
+        private void Estimates(string json)
+        {
+            typeof(Form1).GetField("accggEstimateJsonData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, JArray.Parse(json));
+        }
+
+        [Fact]
+        public void MatchesBankLinesToSingleRowsGroupsAndSplitFees()
+        {
+            MatchMay();
 
             // The two fees merge into one row of 2000 at the head of the day; 1000 of it joins
             // the first card deposit (50000 - 1000 = 49000), the other 1000 stays unmatched.
@@ -215,6 +232,68 @@ namespace reportToGovs.Tests
             Assert.Equal(new[] { 11, 12, 12, 13, 13, 14, 0, 0 }, Enumerable.Range(1, 8).Select(i => (int)rows.Rows[i]["total_1"]));
             Assert.Equal(new[] { 1000, 1000 }, new[] { 4, 8 }.Select(i => (int)rows.Rows[i]["realoutput"]));
             Assert.True((bool)Member("sendBankWithSomeDirect"));
+        }
+    
+        [Fact]
+        public void TheVoucherArraysHoldTheUnmatchedRowsThatHaveAnEstimate()
+        {
+            MatchMay();
+            // No estimate entry for 211: the unmatched fee row is left out of every array.
+            Estimates("[{accgIppSecd:'I', scrnNdctAccgVal:'101', accgSn:5101, accgNm:'보조금'}, {accgIppSecd:'O', scrnNdctAccgVal:'221', accgSn:5221, accgNm:'운영비'}]");
+
+            Call("MakeAccggChitsRowStatus");
+            JArray data = JArray.Parse(((Task<string>)Call("MakeAccggDataArr")).Result);
+            JArray original = JArray.Parse(((Task<string>)Call("MakeAccggOriginalDataArr")).Result);
+            JArray cells = JArray.Parse((string)Member("accggCellStatusArr"));
+
+            Assert.Equal("[\"C\"]", Member("accggRowStatusArr"));
+            Assert.Equal("[0]", Member("accggFilteredRowIndexArr"));
+            Assert.Equal("{\"0\":0}", Member("accggFilteredRowIndexMap"));
+            Assert.Equal(39, data.Count);
+            Assert.Equal(data.Count, cells.Count);
+            Assert.Equal(data.Count, original.Count);
+            Assert.Equal(new[] { "20240520", "5221", "운영비", "O", "9000", "현금 지출", "300" }, new[] { 4, 5, 6, 7, 8, 10, 17 }.Select(i => (string)data[i]));
+        }
+    
+        [Fact]
+        public void MatchesTheAccggTransactionsToRowsAndGroups()
+        {
+            StartMay();
+            Estimates("[{accgIppSecd:'I', scrnNdctAccgVal:'101', accgSn:5101, accgNm:'보조금'}, {accgIppSecd:'O', scrnNdctAccgVal:'221', accgSn:5221, accgNm:'운영비'}]");
+            Type chit = typeof(Form1).Assembly.GetType("reportToGovs.AccgCcnDlngChit");
+            var transactions = (IList)Member("accggDlngDataArr");
+            foreach (string line in new[] { "1 20240502 I 300000 0 보조금", "2 20240503 O 0 50000 급여", "3 20240525 I 7777 0 이자" })
+            {
+                string[] v = line.Split(' ');
+                object t = Activator.CreateInstance(chit);
+                foreach (FieldInfo f in chit.GetFields())
+                {
+                    f.SetValue(t, "");
+                }
+                string[] names = { "CcnDealSerialNo", "CcnTransactionDate", "ippSecd", "ReceiptAmount", "dfryAmt", "dlngMemo" };
+                for (int n = 0; n < names.Length; n++)
+                {
+                    chit.GetField(names[n]).SetValue(t, v[n]);
+                }
+                chit.GetField("TransactionAmount").SetValue(t, v[2] == "I" ? v[3] : v[4]);
+                transactions.Add(t);
+                Call("AddOriginalItem", t);
+            }
+
+            ((Task)Call("setBankIDX_accgg")).Wait();
+            Call("MakeAccggDlngChitsRowStatus");
+            JArray data = JArray.Parse(((Task<string>)Call("MakeAccggDlngDataArr")).Result);
+            JArray cells = JArray.Parse((string)Member("accggDlngCellStatusArr"));
+
+            // One row, a group of two split over the transaction and a record inserted after it,
+            // and an unmatched transaction flagged.
+            Assert.Equal(new[] { "2", "3", "4", "5" }, (System.Collections.Generic.List<string>)Member("accggDlngDataMatchResult"));
+            Assert.Equal("NNND", string.Concat(new[] { 1, 2, 3, 8 }.Select(i => (string)Grid().Rows[i]["row_status"])));
+            Assert.Equal(new[] { "5101", "5221", "5221", "" }, transactions.Cast<object>().Select(t => (string)chit.GetField("AccountSerialNo").GetValue(t)));
+            Assert.Equal("Y", chit.GetField("ndtdChitAt").GetValue(transactions[3]));
+            Assert.Equal("[\"U\",\"U\",\"C\",\"U\"]", Member("accggDlngRowStatusArr"));
+            Assert.Equal(120, data.Count);
+            Assert.Equal(data.Count, cells.Count);
         }
     }
 }
