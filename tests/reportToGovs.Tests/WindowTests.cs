@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Data;
@@ -21,6 +23,7 @@ namespace reportToGovs.Tests
     {
         private static readonly string LedgerPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "test-ledger.db");
         private Form1 form;
+        private readonly List<Process> servers = new List<Process>();
 
         public WindowTests()
         {
@@ -32,6 +35,11 @@ namespace reportToGovs.Tests
             if (form != null)
             {
                 form.Dispose();
+            }
+            foreach (Process server in servers)
+            {
+                server.Kill();
+                server.WaitForExit();
             }
             File.Delete(LedgerPath);
         }
@@ -87,6 +95,26 @@ namespace reportToGovs.Tests
                 ((ArrayList)Member("bankROW")).Add(n + 1);
                 ((ArrayList)Member("bankSYNC_DONE")).Add("N");
             }
+        }
+
+        /// <summary>Starts /usr/bin/python3 with arguments, a server on 127.0.0.1, and waits until it serves.</summary>
+        private void Serve(string arguments)
+        {
+            var server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-u " + arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+            });
+            servers.Add(server);
+            server.StandardOutput.ReadLine();
+        }
+
+        private void Step(int step, int time)
+        {
+            typeof(Form1).GetField("processStep", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, step);
+            typeof(Form1).GetField("timerTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, time);
+            Call("timer1_Tick", null, EventArgs.Empty);
         }
 
         private Form1 Start(params string[] args)
@@ -294,6 +322,76 @@ namespace reportToGovs.Tests
             Assert.Equal("[\"U\",\"U\",\"C\",\"U\"]", Member("accggDlngRowStatusArr"));
             Assert.Equal(120, data.Count);
             Assert.Equal(data.Count, cells.Count);
+        }
+    
+        [Fact]
+        public void TheReportServicesPostToTheEasyNoteWebAddressOfTheSettings()
+        {
+            string record = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "easynoteweb.jsonl");
+            File.Delete(record);
+            // The test .config points EasyNoteWebBaseAddress at 127.0.0.1:15098.
+            Serve("EasyNoteWeb/server.py " + record + " 15098");
+            MakeLedger("", string.Format(Codes, ""));
+            Start("year=2024", "month=5", "noteid=u1", "manager=m7");
+
+            Call("updateReportAccountDateForManager", "[정상] 보고 수입 : 1,000");
+            Call("SaveReportLog", 1);
+
+            JObject[] posts = File.ReadAllLines(record).Select(JObject.Parse).ToArray();
+            Assert.Equal("/EasyNoteWeb/updateReportAccountDate.php", posts[0]["path"]);
+            Assert.Equal(JObject.Parse("{userSN:'u1', year:'2024', month:'5', managerID:'m7', ipj:'Y', reportResult:'[정상] 보고 수입 : 1,000'}"), posts[0]["form"]);
+            Assert.Equal("/EasyNoteWeb/LogReportAccount.php", posts[1]["path"]);
+            Assert.Equal(JObject.Parse("{userSN:'u1', r_type:'1', managerID:'m7'}"), posts[1]["form"]);
+        }
+
+        [Fact]
+        public void StepDownloadsTheMonthsReceiptsFromTheReceiptServerOfTheSettings()
+        {
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "receipt-server", "receiptei", "4", "1234");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "pay-0503-a.jpg"), "receipt a");
+            File.WriteAllText(Path.Combine(folder, "pay-0503-b.jpg"), "receipt b");
+            // The test .config points ReceiptServerBaseAddress at 127.0.0.1:15097.
+            Serve("-m http.server 15097 --bind 127.0.0.1 --directory receipt-server");
+            MakeLedger("", string.Format(Codes, "") +
+                Note("", 1, "20240503", "급여", "211", 200000, "N", "2", "") +
+                "insert into receiptTable values (1, 'pay-0503-a.jpg'), (1, 'pay-0503-b.jpg');");
+            Start("year=2024", "month=5", "noteid=u1", "userNo=1234");
+            string received = Path.Combine(Application.StartupPath, "sendReceipt");
+            try
+            {
+                Step(113, 0);
+
+                Assert.Equal("receipt a", File.ReadAllText(Path.Combine(received, "pay-0503-a.jpg")));
+                Assert.Equal("receipt b", File.ReadAllText(Path.Combine(received, "pay-0503-b.jpg")));
+                Assert.Equal(114, Member("processStep"));
+            }
+            finally
+            {
+                Directory.Delete(received, true);
+            }
+        }
+
+        [Fact]
+        public void CancelWritesCancelForTheParentAndALoginRunEndsWithOk()
+        {
+            string answer = Path.Combine(Application.StartupPath, "sendSetting.dat");
+            MakeLedger("", string.Format(Codes, ""));
+            try
+            {
+                Start("year=2024", "month=5", "noteid=u1", "justLogin=Y");
+                Step(3, 0);
+                Assert.Equal("OK", File.ReadAllText(answer));
+                Assert.Equal(-1, Member("processStep"));
+
+                ((Button)form.Controls.Find("buttonCancel", true)[0]).PerformClick();
+                Assert.Equal("CANCEL", File.ReadAllText(answer));
+                Assert.True(form.IsDisposed);
+            }
+            finally
+            {
+                File.Delete(answer);
+            }
         }
     }
 }
