@@ -323,9 +323,13 @@ namespace reportToGovs
             timerTime = 0;
         }
 
+        /// <summary>
+        /// Records at EasyNoteWeb that the month's receipts have been sent. No endpoint of its own
+        /// is named: the report log takes it as a report of type 2 (the monthly report is type 1).
+        /// </summary>
         private void updateReceiptDatetime()
         {
-            AddLog("receipts sent " + ii_year + "-" + ii_month + " at " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+            SaveReportLog(2);
         }
 
         /// <summary>

@@ -793,10 +793,13 @@ namespace reportToGovs
                     SelectAccggEstimate(billNumber, estiIndex);
                 }
                 // When at least one bill was added, they are saved in one call. Otherwise the flow
-                // goes on to the bank voucher tab (582).
+                // goes on to the bank voucher tab (582), after the save's wait (5823).
                 if (lb_found)
                 {
                     await SaveAccggData3(false);
+                    processStep = 5823;
+                    timerTime = 0;
+                    timer1.Start();
                 }
                 else
                 {
@@ -1962,10 +1965,9 @@ namespace reportToGovs
             {
                 if (timerTime < 500)
                 {
-                    // Step 8005 only resets the timer. Moving to 8006 is left to code outside this
-                    // handler.
                     return;
                 }
+                processStep = 8006;
                 timerTime = 0;
             }
             else if (processStep == 8006)

@@ -611,10 +611,12 @@ namespace reportToGovs
                 }
             }
             // The half-second pause comes before the double-click on column 8. The timer restarts
-            // only after the call returns.
+            // only after the call returns, at the step that fills the popup (132).
             await Task.Delay(500);
             await iframeWindow.EvaluateExpressionAsync("scwin.grd_budgetList_oncelldblclick(" + rowNumber + ",8)");
 
+            processStep = 132;
+            timerTime = 0;
             timer1.Start();
         }
 

@@ -336,12 +336,14 @@ namespace reportToGovs.Tests
 
             Call("updateReportAccountDateForManager", "[정상] 보고 수입 : 1,000");
             Call("SaveReportLog", 1);
+            Call("updateReceiptDatetime");
 
             JObject[] posts = File.ReadAllLines(record).Select(JObject.Parse).ToArray();
             Assert.Equal("/EasyNoteWeb/updateReportAccountDate.php", posts[0]["path"]);
             Assert.Equal(JObject.Parse("{userSN:'u1', year:'2024', month:'5', managerID:'m7', ipj:'Y', reportResult:'[정상] 보고 수입 : 1,000'}"), posts[0]["form"]);
             Assert.Equal("/EasyNoteWeb/LogReportAccount.php", posts[1]["path"]);
             Assert.Equal(JObject.Parse("{userSN:'u1', r_type:'1', managerID:'m7'}"), posts[1]["form"]);
+            Assert.Equal(JObject.Parse("{userSN:'u1', r_type:'2', managerID:'m7'}"), posts[2]["form"]);
         }
 
         [Fact]
