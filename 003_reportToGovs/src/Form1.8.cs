@@ -249,7 +249,8 @@ namespace reportToGovs
 
         /// <summary>
         /// Reads the site's estimate (account) list into accggEstimateJsonData, then hands on to
-        /// step 61, which checks it.
+        /// step 61, which checks it. The list is a DataList of the page, as dl_bankTransList is,
+        /// so its rows are read with getAllJSON.
         /// </summary>
         private async void GetAccggEstimateJson()
         {
@@ -257,7 +258,7 @@ namespace reportToGovs
             Frame frame = FindAccggFrame();
             if (frame != null)
             {
-                JsonElement list = await frame.EvaluateExpressionAsync("JSON.stringify(dl_estimateList)");
+                JsonElement list = await frame.EvaluateExpressionAsync("JSON.stringify(dl_estimateList.getAllJSON())");
                 if (list.ValueKind == JsonValueKind.String)
                 {
                     accggEstimateJsonData = JArray.Parse(list.GetString());
