@@ -28,6 +28,7 @@ namespace PdfExample
             PDFPage third = document.AddPage();
             third.CropBox = new PDFRectangle(10, 10, 390, 290);
             DrawingExample.AddDrawingPage(document);
+            TrueTypeExample.AddTrueTypePage(document);
 
             document.Bookmarks.Add("First page", new PDFRgbColor(0, 0, 255), true,
                 PDFBookmarkDisplayStyle.Bold, first, 842);

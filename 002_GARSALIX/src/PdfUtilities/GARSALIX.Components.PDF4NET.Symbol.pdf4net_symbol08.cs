@@ -411,6 +411,7 @@ namespace PdfUtilities
 									fontDict = descendants.bpf(0);
 									if (fontDict != null)
 									{
+										fontDict.bpo("/BaseFont", baseFont);
 										descriptor = fontDict.pdf4net_symbol01("/FontDescriptor", (PDFDictionary)null);
 									}
 								}
@@ -419,7 +420,7 @@ namespace PdfUtilities
 							{
                                 descriptor.bpo("/FontName", baseFont);
 								PDFCosObject fontFile = new PDFCosObject();
-                                fontFile.Stream = pdf4net_symbol04.pdf4net_symbol05(data);
+                                fontFile.Stream = GARSALIX.Components.PDF4NET.pdf4net_symbol04.pdf4net_symbol05(data);
                                 fontFile.Dictionary.bpo("/Filter", "/FlateDecode");
                                 // /Length1 is the uncompressed size that TrueType font files
                                 // require.
@@ -429,7 +430,7 @@ namespace PdfUtilities
 								if (descriptor["/CIDSet"] != null)
 								{
 									PDFCosObject cidSetObject = new PDFCosObject();
-                                    cidSetObject.Stream = pdf4net_symbol04.pdf4net_symbol05(cID);
+                                    cidSetObject.Stream = GARSALIX.Components.PDF4NET.pdf4net_symbol04.pdf4net_symbol05(cID);
                                     cidSetObject.Dictionary.bpo("/Filter", "/FlateDecode");
                                     descriptor["/CIDSet"] = cidSetObject;
 								}

@@ -783,6 +783,10 @@ namespace GARSALIX.Components.PDF4NET
             PDFDictionary resources = 
                 contents.pdf4net_symbol01("/Resources",(PDFDictionary)null);
 
+            // embed the TrueType font programs that the fonts carry (PDF4NET:TTP)
+            if (resources != null)
+                PdfUtilities.PDFPageUtils.EmbedFontFiles(resources);
+
             // compress resources
             if (resources != null)
                 this.compressResources(resources);

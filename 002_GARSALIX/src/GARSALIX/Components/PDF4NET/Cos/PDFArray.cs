@@ -97,6 +97,10 @@ namespace GARSALIX.Components.PDF4NET.Cos
         internal PDFObject pdf4net_symbol01(int index) { return GetItem(index); }
         internal PDFCosObject bpa(int index) { return GetItem(index) as PDFCosObject; }
         internal PDFCosObject GetValueAsPDFCosObject(int index) { return GetItem(index) as PDFCosObject; }
+        internal PDFCosObject GetObject(int index) { return GetItem(index) as PDFCosObject; }
+        internal PDFDictionary GetDictionary(int index) { return bpf(index); }
+        internal PDFArray GetArray(int index) { return GetItem(index) as PDFArray; }
+        internal double GetNumber(int index) { return GetItemAsDouble(index); }
         internal void pdf4net_symbol05(bool value) { SetModified(value); }
 
         /// <summary>The item as a dictionary, also when it is an indirect object.</summary>

@@ -77,6 +77,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             TextLayoutHelper.AlignText(text, font, align, ref x, ref y, angle,
                 Geometry.HorizontalDirection.LeftToRight, Layout.VerticalDirection.TopToBottom);
             string fontName = RegisterFont(font);
+            font.OnStringRegistered(text);
             MemoryStream stream = BeginText(pen, brush);
             ContentWriter.DrawText(stream, font.EncodeText(text), fontName, font.Size,
                 TextLayoutHelper.GetTextRenderingMode(pen, brush), x, y, angle, 1, 1);
@@ -114,6 +115,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
                     lineX += free / 2;
                 else if ((options.Align & PDFTextAlign.Right) == PDFTextAlign.Right)
                     lineX += free;
+                font.OnStringRegistered(shown);
                 ContentWriter.DrawText(stream, font.EncodeText(shown), fontName, font.Size, mode, lineX, lineY, 0, 1, 1);
                 lineY += font.Height + options.LineSpacing;
                 firstLine = line.EndsWith("\r");
@@ -195,6 +197,16 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             PDFCosObject fontObject = font.FontDictionaryObject;
             fontObject.Dictionary.SetString("/Src", "pdf4net");
             PDFCosObject registered = container.CheckFont(resources, fontObject);
+            TrueTypeFont trueType = font as TrueTypeFont;
+            if (trueType != null && registered != fontObject)
+            {
+                // Another font of the same file is registered here: this one draws with that
+                // dictionary, and its glyphs go into that font program.
+                trueType.FontDictionaryObject = registered;
+                Cos.pdf4net_symbol02 program = registered.Dictionary["/PDF4NET:TTP"] as Cos.pdf4net_symbol02;
+                if (program != null)
+                    trueType.Parser = ((global::pdf4net_symbol07.j)program.Data).Parser;
+            }
             foreach (string key in fonts.Keys)
             {
                 if (fonts[key] == registered)

@@ -261,12 +261,10 @@ namespace GARSALIX.Components.PDF4NET.Subsetting
         {
             int gidArrayLen = (glyphCount + 7) / 8;
             cidSet = new byte[gidArrayLen];
-            System.Collections.BitArray cidBits = new System.Collections.BitArray(cidSet);
             for (int i = 0; i < gidArray.Length; i++)
             {
-                cidBits.Set(gidArray[i], true);
+                cidSet[gidArray[i] / 8] |= (byte)(0x80 >> (gidArray[i] % 8));
             }
-            cidBits.CopyTo(cidSet, 0);
         }
 
         private void WriteFontHeader(MemoryStream stream)

@@ -49,8 +49,9 @@ namespace GARSALIX.Components.PDF4NET.TemplatesInternal
         }
 
         /// <summary>
-        /// Removes the library's private bookkeeping keys (/Src, /ResName) from the resources the
-        /// canvas registered (fonts, images, forms, graphics states).
+        /// Removes the library's private bookkeeping keys (/Src, /ResName, the TrueType font program
+        /// /PDF4NET:TTP once embedded) from the resources the canvas registered (fonts, images,
+        /// forms, graphics states).
         /// </summary>
         internal static void RemovePdf4NetResources(PDFDictionary resources)
         {
@@ -58,6 +59,7 @@ namespace GARSALIX.Components.PDF4NET.TemplatesInternal
             {
                 resource.Dictionary.Remove("/Src");
                 resource.Dictionary.Remove("/ResName");
+                resource.Dictionary.Remove("/PDF4NET:TTP");
             }
         }
 

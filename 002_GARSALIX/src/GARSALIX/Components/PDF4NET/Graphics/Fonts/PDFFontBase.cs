@@ -76,6 +76,14 @@ namespace GARSALIX.Components.PDF4NET.Graphics.Fonts
         }
 
         /// <summary>
+        /// The name of the font as its metrics give it.
+        /// </summary>
+        internal string FontName
+        {
+            get { return fontMetrics != null ? fontMetrics.Name : null; }
+        }
+
+        /// <summary>
         /// The /Font dictionary the page resources hold for this font.
         /// </summary>
         internal PDFCosObject FontDictionaryObject
@@ -104,7 +112,39 @@ namespace GARSALIX.Components.PDF4NET.Graphics.Fonts
         /// <summary>
         /// The text as the operand of a text showing operator.
         /// </summary>
-        internal abstract byte[] EncodeText(string text);
+        internal virtual byte[] EncodeText(string text)
+        {
+            return EncodeString(text);
+        }
+
+        /// <summary>
+        /// The text as a literal string of Windows-1252 codes, the form simple fonts take.
+        /// </summary>
+        internal virtual byte[] EncodeString(string text)
+        {
+            return Encoding.GetEncoding(1252).GetBytes("(" + ProtectString(text) + ")");
+        }
+
+        /// <summary>
+        /// The text as it is shown to fill maxWidth: a font with word spacing leaves the spacing
+        /// to the Tw operator and writes the text as it is.
+        /// </summary>
+        internal virtual byte[] DoTextOperatorWithMP(string text, double maxWidth)
+        {
+            return EncodeString(text);
+        }
+
+        /// <summary>
+        /// Called for each text drawn with the font, before it is encoded.
+        /// </summary>
+        internal virtual void OnStringRegistered(string text)
+        {
+        }
+
+        internal string ProtectString(string text)
+        {
+            return EscapeString(text);
+        }
 
         /// <summary>
         /// Width of the text in points.

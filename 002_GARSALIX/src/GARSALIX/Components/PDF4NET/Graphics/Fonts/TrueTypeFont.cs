@@ -5,7 +5,7 @@ using TextEncoding;
 using GARSALIX.Components.PDF4NET.Cos;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using GARSALIX.Components.PDF4NET.Cos.Filter;
+using TrueTypeParsing = GARSALIX.Components.PDF4NET.TrueType;
 
 namespace GARSALIX.Components.PDF4NET.Graphics.Fonts
 {
