@@ -158,6 +158,14 @@ namespace reportToGovs
         }
 
         /// <summary>
+        /// Removes the grid's row at index from the DataTable the grid shows.
+        /// </summary>
+        private void RemoveRow(int index)
+        {
+            ((DataTable)dataGridView1.DataSource).Rows.RemoveAt(index);
+        }
+
+        /// <summary>
         /// The site's settlement-method code for the ledger's way of payment (bankby).
         /// </summary>
         private string GetAccggStlmMtcd(string bankBy)
@@ -206,6 +214,27 @@ namespace reportToGovs
             return -1;
         }
 
+        /// <summary>
+        /// Whether grid row i goes to the site as a voucher of its own: unmatched ("D"), with an
+        /// estimate entry for its code, and not March's first row with no income. The voucher
+        /// array and its status arrays take the same rows.
+        /// </summary>
+        private bool IsAccggChitRow(int i)
+        {
+            DataGridViewRow row = dataGridView1.Rows[i];
+            if (row.Cells["row_status"].Value.ToString() != "D" || ii_month == 3 && i == 1 && row.Cells["realincome"].Value.ToString() == "0")
+            {
+                return false;
+            }
+            string scode = row.Cells["scode"].Value.ToString();
+            string sdcode = row.Cells["sdcode"].Value.ToString();
+            if (sdcode != "999" && sdcode != "0" && sdcode != "")
+            {
+                scode = scode + "-" + sdcode;
+            }
+            return FindAccggEstimateIndex(row.Cells["datatype"].Value.ToString() == "1" ? "I" : "O", scode) >= 0;
+        }
+
         private Frame FindAccggFrame()
         {
             foreach (Frame frame in devToolsContext.Frames)
@@ -220,7 +249,8 @@ namespace reportToGovs
 
         /// <summary>
         /// Reads the site's estimate (account) list into accggEstimateJsonData, then hands on to
-        /// step 61, which checks it.
+        /// step 61, which checks it. The list is a DataList of the page, as dl_bankTransList is,
+        /// so its rows are read with getAllJSON.
         /// </summary>
         private async void GetAccggEstimateJson()
         {
@@ -228,7 +258,7 @@ namespace reportToGovs
             Frame frame = FindAccggFrame();
             if (frame != null)
             {
-                JsonElement list = await frame.EvaluateExpressionAsync("JSON.stringify(dl_estimateList)");
+                JsonElement list = await frame.EvaluateExpressionAsync("JSON.stringify(dl_estimateList.getAllJSON())");
                 if (list.ValueKind == JsonValueKind.String)
                 {
                     accggEstimateJsonData = JArray.Parse(list.GetString());
@@ -294,9 +324,13 @@ namespace reportToGovs
             timerTime = 0;
         }
 
+        /// <summary>
+        /// Records at EasyNoteWeb that the month's receipts have been sent. No endpoint of its own
+        /// is named: the report log takes it as a report of type 2 (the monthly report is type 1).
+        /// </summary>
         private void updateReceiptDatetime()
         {
-            AddLog("receipts sent " + ii_year + "-" + ii_month + " at " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+            SaveReportLog(2);
         }
 
         /// <summary>

@@ -53,8 +53,8 @@ namespace GARSALIX.Tests
             square.Flags = PDFAnnotationFlags.Print | PDFAnnotationFlags.NoZoom;
             square.Color = new PDFRgbColor(255, 0, 0);
             square.Appearance.Canvas.DrawRectangle(null, new PDFBrush(new PDFRgbColor(0, 0, 255)), 10, 10, 100, 30, 0);
-            square.Appearance.Canvas.DrawText("Note", new PDFFont(PDFFontFace.Helvetica, 12), null,
-                new PDFBrush(new PDFRgbColor(0, 0, 0)), 120, 20, 0, PDFTextAlign.TopLeft);
+            square.Appearance.Canvas.DrawText("메모", new TrueTypeFont("/usr/share/fonts/truetype/nanum/NanumGothic.ttf", 12, true, true),
+                null, new PDFBrush(new PDFRgbColor(0, 0, 0)), 120, 20, 0, PDFTextAlign.TopLeft);
 
             PdfFile pdf = PDFDocumentTests.Reopen(document);
             Dictionary<string, object> saved = pdf.Dict(Annots(pdf, 0).Single());
@@ -72,8 +72,11 @@ namespace GARSALIX.Tests
             Assert.Equal("/Form", appearance.Dictionary["/Subtype"].ToString());
             Assert.Equal(new double[] { 0, 0, 200, 50 }, Numbers(appearance.Dictionary["/BBox"]));
             Assert.Equal("/FlateDecode", appearance.Dictionary["/Filter"].ToString());
+            // a TrueType font drawn in the appearance is embedded as on a page
             Dictionary<string, object> font = pdf.Dict(pdf.Dict(pdf.Dict(appearance.Dictionary["/Resources"])["/Font"]).Values.Single());
-            Assert.False(font.ContainsKey("/Src") || font.ContainsKey("/ResName"));
+            Assert.False(font.ContainsKey("/Src") || font.ContainsKey("/ResName") || font.ContainsKey("/PDF4NET:TTP"));
+            Dictionary<string, object> descendant = pdf.Dict(((List<object>)font["/DescendantFonts"]).Single());
+            Assert.True(pdf.Dict(descendant["/FontDescriptor"]).ContainsKey("/FontFile2"));
 
             // the appearance is drawn in the annotation's box: the red outline of the standard
             // appearance, the blue box drawn on its canvas

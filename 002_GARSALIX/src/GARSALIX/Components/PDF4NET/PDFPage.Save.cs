@@ -23,15 +23,20 @@ namespace GARSALIX.Components.PDF4NET
         /// <summary>
         /// Draws the appearances of the page's annotations before the page contents are closed
         /// and compressed: an annotation without one gets its standard appearance
-        /// (SelectAppearanceObject), and each appearance's drawing is closed and compressed.
+        /// (SelectAppearanceObject), the TrueType fonts drawn in each are embedded as the page's
+        /// are, and each appearance's drawing is closed and compressed.
         /// </summary>
         internal void bre()
         {
             foreach (PDFAnnotation annotation in this.Annotations)
             {
                 annotation.SelectAppearanceObject();
-                if (annotation.Appearance != null)
-                    annotation.Appearance.Close();
+                if (annotation.Appearance == null)
+                    continue;
+                PDFDictionary resources = annotation.Appearance.GraphicsContainerObject.Dictionary.GetValue("/Resources", (PDFDictionary)null);
+                if (resources != null)
+                    PdfUtilities.PDFPageUtils.EmbedFontFiles(resources);
+                annotation.Appearance.Close();
             }
         }
 
