@@ -179,25 +179,11 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         /// </summary>
         private string RegisterFont(PDFFontBase font)
         {
-            PDFGraphicsContainer container = Container;
-            if (container == null)
-                throw new System.InvalidOperationException("This canvas has no resources to register the font in.");
-            PDFDictionary page = container.GraphicsContainerObject.Dictionary;
-            PDFDictionary resources = page.GetValue("/Resources", (PDFDictionary)null);
-            if (resources == null)
-            {
-                resources = new PDFDictionary();
-                page.SetDictionary("/Resources", resources);
-            }
-            PDFDictionary fonts = resources.GetValue("/Font", (PDFDictionary)null);
-            if (fonts == null)
-            {
-                fonts = new PDFDictionary();
-                resources.SetDictionary("/Font", fonts);
-            }
+            PDFDictionary resources;
+            PDFDictionary fonts = ResourceCategory("/Font", "font", out resources);
             PDFCosObject fontObject = font.FontDictionaryObject;
             fontObject.Dictionary.SetString("/Src", "pdf4net");
-            PDFCosObject registered = container.CheckFont(resources, fontObject);
+            PDFCosObject registered = Container.CheckFont(resources, fontObject);
             TrueTypeFont trueType = font as TrueTypeFont;
             if (trueType != null && registered != fontObject)
             {
@@ -208,17 +194,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
                 if (program != null)
                     trueType.Parser = ((global::pdf4net_symbol07.j)program.Data).Parser;
             }
-            foreach (string key in fonts.Keys)
-            {
-                if (fonts[key] == registered)
-                    return key;
-            }
-            string name = registered.Dictionary.GetValue("/ResName", "");
-            for (int i = fonts.Count + 1; name == "" || fonts[name] != null; i++)
-                name = "/F" + i;
-            registered.Dictionary.SetName("/ResName", name);
-            fonts.SetCosObject(name, registered);
-            return name;
+            return ResourceKey(fonts, registered, "/F");
         }
     }
 }

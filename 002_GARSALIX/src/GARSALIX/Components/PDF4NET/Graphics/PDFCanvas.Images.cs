@@ -26,27 +26,45 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         /// </summary>
         private string RegisterImage(PDFImage image)
         {
+            PDFDictionary resources;
+            PDFDictionary xObjects = ResourceCategory("/XObject", "image", out resources);
+            return ResourceKey(xObjects, Container.CheckXObject(resources, image.ImageObject), "/I");
+        }
+
+        /// <summary>
+        /// The category (/Font, /XObject) of the container's resources, made where missing.
+        /// </summary>
+        private PDFDictionary ResourceCategory(string category, string what, out PDFDictionary resources)
+        {
             PDFGraphicsContainer container = Container;
             if (container == null)
-                throw new System.InvalidOperationException("This canvas has no resources to register the image in.");
+                throw new System.InvalidOperationException("This canvas has no resources to register the " + what + " in.");
             PDFDictionary owner = container.GraphicsContainerObject.Dictionary;
-            PDFDictionary resources = owner.GetValue("/Resources", (PDFDictionary)null);
+            resources = owner.GetValue("/Resources", (PDFDictionary)null);
             if (resources == null)
                 owner.SetDictionary("/Resources", resources = new PDFDictionary());
-            PDFDictionary xObjects = resources.GetValue("/XObject", (PDFDictionary)null);
-            if (xObjects == null)
-                resources.SetDictionary("/XObject", xObjects = new PDFDictionary());
-            PDFCosObject registered = container.CheckXObject(resources, image.ImageObject);
-            foreach (string key in xObjects.Keys)
+            PDFDictionary entries = resources.GetValue(category, (PDFDictionary)null);
+            if (entries == null)
+                resources.SetDictionary(category, entries = new PDFDictionary());
+            return entries;
+        }
+
+        /// <summary>
+        /// The key a registered resource stands under in its category: the one it has there
+        /// already, else its /ResName, else the prefix and the first free number.
+        /// </summary>
+        private static string ResourceKey(PDFDictionary entries, PDFCosObject registered, string prefix)
+        {
+            foreach (string key in entries.Keys)
             {
-                if (xObjects[key] == registered)
+                if (entries[key] == registered)
                     return key;
             }
             string name = registered.Dictionary.GetValue("/ResName", "");
-            for (int i = xObjects.Count + 1; name == "" || xObjects[name] != null; i++)
-                name = "/I" + i;
+            for (int i = entries.Count + 1; name == "" || entries[name] != null; i++)
+                name = prefix + i;
             registered.Dictionary.SetName("/ResName", name);
-            xObjects.SetCosObject(name, registered);
+            entries.SetCosObject(name, registered);
             return name;
         }
     }
