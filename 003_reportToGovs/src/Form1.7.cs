@@ -222,7 +222,6 @@ namespace reportToGovs
             ConnectionStringSettings ledger = ConfigurationManager.ConnectionStrings["ledger"];
             string connectionString = ledger == null ? "" : ledger.ConnectionString;
             oleDbConnection1.ConnectionString = connectionString;
-            oleDbConnection2.ConnectionString = connectionString;
             oleDbConnection3.ConnectionString = connectionString;
             siteStartAddress = ConfigurationManager.AppSettings["SiteStartAddress"] ?? "http://127.0.0.1:15018/";
             easyNoteWebBaseAddress = ConfigurationManager.AppSettings["EasyNoteWebBaseAddress"] ?? "http://service.example/EasyNoteWeb/";

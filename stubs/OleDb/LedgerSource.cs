@@ -33,7 +33,7 @@ namespace System.Data.OleDb
 				return;
 			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Convert.ToString(source));
 			if (!File.Exists(path))
-				throw new OleDbException("The ledger database does not exist: " + path);
+				throw new InvalidOperationException("The ledger database does not exist: " + path);
 			inner = new SqliteConnection("Data Source=" + path);
 			inner.Open();
 			textColumns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -87,8 +87,6 @@ namespace System.Data.OleDb
 
 	public class OleDbParameter
 	{
-		public string ParameterName { get; set; }
-
 		public object Value { get; set; }
 	}
 
@@ -96,14 +94,9 @@ namespace System.Data.OleDb
 	{
 		private readonly List<OleDbParameter> parameters = new List<OleDbParameter>();
 
-		public int Count
-		{
-			get { return parameters.Count; }
-		}
-
 		public OleDbParameter AddWithValue(string parameterName, object value)
 		{
-			var parameter = new OleDbParameter { ParameterName = parameterName, Value = value };
+			var parameter = new OleDbParameter { Value = value };
 			parameters.Add(parameter);
 			return parameter;
 		}
@@ -134,13 +127,6 @@ namespace System.Data.OleDb
 		public bool IsDBNull(int ordinal)
 		{
 			return inner.IsDBNull(ordinal);
-		}
-	}
-
-	public class OleDbException : DbException
-	{
-		public OleDbException(string message) : base(message)
-		{
 		}
 	}
 }

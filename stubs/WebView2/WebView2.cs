@@ -7,7 +7,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Web.WebView2.Core;
@@ -32,54 +31,27 @@ namespace Microsoft.Web.WebView2.Core
 
     public class CoreWebView2
     {
-        private readonly Microsoft.Web.WebView2.WinForms.WebView2 view;
-
-        internal CoreWebView2(Microsoft.Web.WebView2.WinForms.WebView2 view)
-        {
-            this.view = view;
-        }
-
         public CoreWebView2Settings Settings { get; } = new CoreWebView2Settings();
-
-        public string Source => view.Source == null ? "about:blank" : view.Source.AbsoluteUri;
 
         public event EventHandler<CoreWebView2NewWindowRequestedEventArgs> NewWindowRequested;
 
         public event EventHandler<CoreWebView2ScriptDialogOpeningEventArgs> ScriptDialogOpening;
-
-        public void Navigate(string uri)
-        {
-            view.Source = new Uri(uri);
-        }
-
-        public Task<string> ExecuteScriptAsync(string javaScript)
-        {
-            return Task.FromResult("null");
-        }
     }
 
     public class CoreWebView2InitializationCompletedEventArgs : EventArgs
     {
-        public bool IsSuccess { get; internal set; }
-
-        public Exception InitializationException { get; internal set; }
     }
 
     public class CoreWebView2NavigationStartingEventArgs : EventArgs
     {
-        public string Uri { get; internal set; }
-
-        public bool Cancel { get; set; }
     }
 
     public class CoreWebView2NavigationCompletedEventArgs : EventArgs
     {
-        public bool IsSuccess { get; internal set; }
     }
 
     public class CoreWebView2SourceChangedEventArgs : EventArgs
     {
-        public bool IsNewDocument { get; internal set; }
     }
 
     public class CoreWebView2WebMessageReceivedEventArgs : EventArgs
@@ -152,9 +124,9 @@ namespace Microsoft.Web.WebView2.WinForms
         {
             if (CoreWebView2 == null)
             {
-                CoreWebView2 = new CoreWebView2(this);
+                CoreWebView2 = new CoreWebView2();
                 source = new Uri("about:blank");
-                CoreWebView2InitializationCompleted?.Invoke(this, new CoreWebView2InitializationCompletedEventArgs { IsSuccess = true });
+                CoreWebView2InitializationCompleted?.Invoke(this, new CoreWebView2InitializationCompletedEventArgs());
             }
             return Task.CompletedTask;
         }
@@ -175,16 +147,11 @@ namespace Microsoft.Web.WebView2.WinForms
         private async void Navigate(Uri uri)
         {
             await EnsureCoreWebView2Async();
-            var starting = new CoreWebView2NavigationStartingEventArgs { Uri = uri.AbsoluteUri };
             await Task.Yield();
-            NavigationStarting?.Invoke(this, starting);
-            if (starting.Cancel)
-            {
-                return;
-            }
+            NavigationStarting?.Invoke(this, new CoreWebView2NavigationStartingEventArgs());
             source = uri;
-            SourceChanged?.Invoke(this, new CoreWebView2SourceChangedEventArgs { IsNewDocument = true });
-            NavigationCompleted?.Invoke(this, new CoreWebView2NavigationCompletedEventArgs { IsSuccess = true });
+            SourceChanged?.Invoke(this, new CoreWebView2SourceChangedEventArgs());
+            NavigationCompleted?.Invoke(this, new CoreWebView2NavigationCompletedEventArgs());
         }
     }
 }
