@@ -45,23 +45,7 @@ namespace TextEncoding
         /// </summary>
         internal static string NormalizeName(string name)
         {
-            if (name.IndexOf('#') < 0)
-                return name;
-            StringBuilder plain = new StringBuilder(name.Length);
-            for (int i = 0; i < name.Length; i++)
-            {
-                int code;
-                if (name[i] == '#' && i + 2 < name.Length && int.TryParse(name.Substring(i + 1, 2), System.Globalization.NumberStyles.HexNumber, null, out code))
-                {
-                    plain.Append((char)code);
-                    i += 2;
-                }
-                else
-                {
-                    plain.Append(name[i]);
-                }
-            }
-            return plain.ToString();
+            return GARSALIX.Components.PDF4NET.PDFUtilities.UnescapeName(name);
         }
     }
 }

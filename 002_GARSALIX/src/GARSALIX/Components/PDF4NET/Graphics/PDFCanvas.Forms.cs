@@ -5,8 +5,8 @@ namespace GARSALIX.Components.PDF4NET.Graphics
     public partial class PDFBasicCanvas
     {
         /// <summary>
-        /// A canvas that writes into the given stream object (an annotation appearance's form);
-        /// an object without a stream yet is tagged and opened as a new canvas stream is.
+        /// A canvas that writes into the given stream object (a new one, or an annotation
+        /// appearance's form); an object without a stream yet is tagged and opened with "q".
         /// </summary>
         internal PDFBasicCanvas(PDFCosObject rawStream)
         {

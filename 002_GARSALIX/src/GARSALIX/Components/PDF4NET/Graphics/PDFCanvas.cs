@@ -16,11 +16,8 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         private PDFLayerCollection layers;
 
         internal PDFBasicCanvas()
+            : this(new PDFCosObject())
         {
-            this.rawStream = new PDFCosObject();
-            this.rawStream.Dictionary.SetName("/PDF4NET:Type", "/Canvas");
-            this.rawStream.Stream = Encoding.ASCII.GetBytes("q\n");
-            this.layers = new PDFLayerCollection(this);
         }
 
         internal PDFCosObject RawStream

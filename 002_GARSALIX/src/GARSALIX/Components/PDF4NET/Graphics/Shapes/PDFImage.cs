@@ -21,16 +21,11 @@ namespace GARSALIX.Components.PDF4NET.Graphics.Shapes
     /// (the same image drawn again is stored once) or shown as a portfolio folder's thumbnail.
     /// Its object is built from the bitmap when it is first needed, with the compression set then.
     /// </summary>
-    public partial class PDFImage
+    public class PDFImage
     {
         private PDFCosObject imageObject;
         private Bitmap bitmap;
         private PDFImageCompression compression = PDFImageCompression.Default;
-
-        internal PDFImage(PDFCosObject imageObject)
-        {
-            this.imageObject = imageObject;
-        }
 
         /// <summary>
         /// An image from a bitmap. Transparency is not kept.
@@ -54,8 +49,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics.Shapes
             set
             {
                 compression = value;
-                if (bitmap != null)
-                    imageObject = null;
+                imageObject = null;
             }
         }
 
