@@ -70,13 +70,6 @@ namespace GARSALIX.Tests
             return (x, y) => Enumerable.Range(0, 3).Select(c => (int)ppm[offset + 3 * (y * width + x) + c]).ToArray();
         }
 
-        private static PdfFile Saved(PDFDocument document)
-        {
-            MemoryStream stream = new MemoryStream();
-            document.Save(stream);
-            return new PdfFile(stream.ToArray());
-        }
-
         private static Dictionary<string, object> Page(PdfFile pdf, int page)
         {
             Dictionary<string, object> catalog = pdf.Dict(pdf.Trailer["/Root"]);
@@ -93,7 +86,7 @@ namespace GARSALIX.Tests
 
         private static string CanvasContent(PDFDocument document)
         {
-            return CanvasContent(Saved(document), 0);
+            return CanvasContent(PDFDocumentTests.Reopen(document), 0);
         }
 
         /// <summary>x and y of the text matrix (Tm) of each text drawn.</summary>
@@ -279,7 +272,7 @@ namespace GARSALIX.Tests
             first.DrawText("three", new PDFFont(PDFFontFace.TimesRoman, 10) { Bold = true }, null, Black, 100, 200, 0, PDFTextAlign.TopLeft);
             second.DrawText("four", font, null, Black, 100, 100, 0, PDFTextAlign.TopLeft);
 
-            PdfFile pdf = Saved(document);
+            PdfFile pdf = PDFDocumentTests.Reopen(document);
             string content = CanvasContent(pdf, 0);
             Dictionary<string, object> fonts = pdf.Dict(pdf.Dict(Page(pdf, 0)["/Resources"])["/Font"]);
             string[] drawn = { "/Times-Roman", "/Times-Bold" };

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -81,13 +80,6 @@ namespace GARSALIX.Tests
             }
         }
 
-        private static PdfFile Saved(PDFDocument document)
-        {
-            MemoryStream stream = new MemoryStream();
-            document.Save(stream);
-            return new PdfFile(stream.ToArray());
-        }
-
         /// <summary>The font dictionaries of the first page by their /BaseFont.</summary>
         private static Dictionary<string, Dictionary<string, object>> Fonts(PdfFile pdf)
         {
@@ -128,25 +120,7 @@ namespace GARSALIX.Tests
 
         private static string PdfToText(PDFDocument document)
         {
-            string file = Path.GetTempFileName();
-            try
-            {
-                document.Save(file);
-                ProcessStartInfo start = new ProcessStartInfo("pdftotext", "-f 1 -l 1 " + file + " -");
-                start.UseShellExecute = false;
-                start.RedirectStandardOutput = true;
-                start.StandardOutputEncoding = Encoding.UTF8;
-                using (Process process = Process.Start(start))
-                {
-                    string text = process.StandardOutput.ReadToEnd();
-                    process.WaitForExit();
-                    return text;
-                }
-            }
-            finally
-            {
-                File.Delete(file);
-            }
+            return Encoding.UTF8.GetString(DrawingTests.Run(document, "pdftotext", "-f 1 -l 1 {0} -"));
         }
 
         [Fact]
@@ -155,7 +129,7 @@ namespace GARSALIX.Tests
             PDFDocument document = DocumentWithText(new TrueTypeFont(Gothic, 14, true, true), Korean);
 
             Assert.Contains(Korean, PdfToText(document));
-            PdfFile pdf = Saved(document);
+            PdfFile pdf = PDFDocumentTests.Reopen(document);
             KeyValuePair<string, Dictionary<string, object>> font = Fonts(pdf).Single(f => f.Key.Contains("Nanum"));
             Assert.Matches("^/[A-Z]{6}\\+NanumGothic$", font.Key);
             Assert.Equal("/Type0", font.Value["/Subtype"].ToString());
@@ -175,7 +149,7 @@ namespace GARSALIX.Tests
         {
             FontFile file = new FontFile(File.ReadAllBytes(Gothic));
             TrueTypeFont font = new TrueTypeFont(Gothic, 10, true, true);
-            PdfFile pdf = Saved(DocumentWithText(font, Korean));
+            PdfFile pdf = PDFDocumentTests.Reopen(DocumentWithText(font, Korean));
 
             // /W lists each glyph drawn once, as "gid [width]", in thousandths of the size
             List<object> w = (List<object>)Descendant(pdf, Font(pdf, "NanumGothic"))["/W"];
@@ -197,7 +171,7 @@ namespace GARSALIX.Tests
             PDFDocument document = DocumentWithText(new TrueTypeFont(Gothic, 12, true, false), "Café (naïve) W");
 
             Assert.Contains("Café (naïve) W", PdfToText(document));
-            PdfFile pdf = Saved(document);
+            PdfFile pdf = PDFDocumentTests.Reopen(document);
             Dictionary<string, object> font = Font(pdf, "NanumGothic");
             Assert.Equal("/TrueType", font["/Subtype"].ToString());
             Assert.Equal("/WinAnsiEncoding", font["/Encoding"].ToString());
@@ -215,7 +189,7 @@ namespace GARSALIX.Tests
         public void SubsetHoldsJustTheGlyphsUsed()
         {
             FontFile original = new FontFile(File.ReadAllBytes(Gothic));
-            PdfFile pdf = Saved(DocumentWithText(new TrueTypeFont(Gothic, 14, true, true), Korean));
+            PdfFile pdf = PDFDocumentTests.Reopen(DocumentWithText(new TrueTypeFont(Gothic, 14, true, true), Korean));
             Dictionary<string, object> font = Font(pdf, "NanumGothic");
             FontFile subset = Embedded(pdf, font);
 
@@ -242,7 +216,7 @@ namespace GARSALIX.Tests
             FontFile original = new FontFile(File.ReadAllBytes(Gothic));
             TrueTypeFont font = new TrueTypeFont(Gothic, 14, true, true);
             font.IsFontSubset = false;
-            PdfFile pdf = Saved(DocumentWithText(font, Korean));
+            PdfFile pdf = PDFDocumentTests.Reopen(DocumentWithText(font, Korean));
 
             Dictionary<string, object> dictionary = Fonts(pdf)["/NanumGothic"];
             FontFile whole = Embedded(pdf, dictionary);
@@ -253,7 +227,7 @@ namespace GARSALIX.Tests
         public void ToUnicodeMapsEachGlyphToTheCharacterDrawn()
         {
             FontFile file = new FontFile(File.ReadAllBytes(Gothic));
-            PdfFile pdf = Saved(DocumentWithText(new TrueTypeFont(Gothic, 14, true, true), Korean));
+            PdfFile pdf = PDFDocumentTests.Reopen(DocumentWithText(new TrueTypeFont(Gothic, 14, true, true), Korean));
 
             string cmap = Encoding.ASCII.GetString(StreamData(pdf, Font(pdf, "NanumGothic")["/ToUnicode"]));
             string bfchar = cmap.Substring(cmap.IndexOf("beginbfchar", StringComparison.Ordinal));
@@ -266,7 +240,7 @@ namespace GARSALIX.Tests
         [Fact]
         public void FontNotEmbeddedHasNoFontFileNorSubsetTag()
         {
-            PdfFile pdf = Saved(DocumentWithText(new TrueTypeFont(Gothic, 14, false, true), Korean));
+            PdfFile pdf = PDFDocumentTests.Reopen(DocumentWithText(new TrueTypeFont(Gothic, 14, false, true), Korean));
 
             Dictionary<string, object> font = Fonts(pdf)["/NanumGothic"];
             Assert.False(pdf.Dict(Descendant(pdf, font)["/FontDescriptor"]).ContainsKey("/FontFile2"));
@@ -281,7 +255,7 @@ namespace GARSALIX.Tests
             canvas.DrawText("보고서", new TrueTypeFont(Gothic, 20, true, true), null, Black, 50, 100, 0, PDFTextAlign.TopLeft);
 
             FontFile original = new FontFile(File.ReadAllBytes(Gothic));
-            PdfFile pdf = Saved(document);
+            PdfFile pdf = PDFDocumentTests.Reopen(document);
             FontFile subset = Embedded(pdf, Font(pdf, "NanumGothic"));
             Assert.All("회계보고서", c => Assert.True(subset.OutlineLength(original.Glyph(c)) > 0, c.ToString()));
         }
