@@ -23,16 +23,9 @@ namespace GARSALIX.Tests
             }
         }
 
-        private static PDFPage A4Page(PDFDocument document)
-        {
-            document.PageSize = PDFPageSize.A4;
-            return document.AddPage();
-        }
-
         private static List<object> Annots(PdfFile pdf, int page)
         {
-            Dictionary<string, object> catalog = pdf.Dict(pdf.Trailer["/Root"]);
-            Dictionary<string, object> pageDictionary = pdf.Dict(((List<object>)pdf.Dict(catalog["/Pages"])["/Kids"])[page]);
+            Dictionary<string, object> pageDictionary = DrawingTests.Page(pdf, page);
             return pageDictionary.ContainsKey("/Annots") ? (List<object>)pageDictionary["/Annots"] : new List<object>();
         }
 
@@ -45,7 +38,7 @@ namespace GARSALIX.Tests
         public void AnnotationIsSavedOnItsPageWithItsDictionaryAndDrawnAppearance()
         {
             PDFDocument document = new PDFDocument();
-            PDFPage page = A4Page(document);
+            PDFPage page = DrawingTests.A4Page(document);
             SquareAnnotation square = new SquareAnnotation();
             page.Annotations.Add(square);
             square.Rectangle = new RectangleF(100, 100, 200, 50);
@@ -91,7 +84,7 @@ namespace GARSALIX.Tests
         public void RectanglesFollowThePageRotationBothWays()
         {
             PDFDocument document = new PDFDocument();
-            PDFPage page = A4Page(document);
+            PDFPage page = DrawingTests.A4Page(document);
             page.Rotation = PDFRotationMode.Rotate90Degrees;
             SquareAnnotation square = new SquareAnnotation();
             page.Annotations.Add(square);
@@ -158,7 +151,7 @@ namespace GARSALIX.Tests
         public void StandardAppearanceIsRebuiltButACustomOneIsKept()
         {
             PDFDocument document = new PDFDocument();
-            PDFPage page = A4Page(document);
+            PDFPage page = DrawingTests.A4Page(document);
             SquareAnnotation plain = new SquareAnnotation(), custom = new SquareAnnotation(), removed = new SquareAnnotation();
             page.Annotations.Add(plain);
             page.Annotations.Add(custom);

@@ -18,7 +18,7 @@ namespace GARSALIX.Tests
     {
         private static readonly PDFBrush Black = new PDFBrush(new PDFRgbColor(0, 0, 0));
 
-        private static PDFPage A4Page(PDFDocument document)
+        internal static PDFPage A4Page(PDFDocument document)
         {
             document.PageSize = PDFPageSize.A4;
             return document.AddPage();
@@ -70,7 +70,8 @@ namespace GARSALIX.Tests
             return (x, y) => Enumerable.Range(0, 3).Select(c => (int)ppm[offset + 3 * (y * width + x) + c]).ToArray();
         }
 
-        private static Dictionary<string, object> Page(PdfFile pdf, int page)
+        /// <summary>The dictionary of the saved document's page (0 first).</summary>
+        internal static Dictionary<string, object> Page(PdfFile pdf, int page)
         {
             Dictionary<string, object> catalog = pdf.Dict(pdf.Trailer["/Root"]);
             return pdf.Dict(((List<object>)pdf.Dict(catalog["/Pages"])["/Kids"])[page]);

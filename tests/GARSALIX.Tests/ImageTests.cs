@@ -13,12 +13,6 @@ namespace GARSALIX.Tests
 {
     public class ImageTests
     {
-        private static PDFPage A4Page(PDFDocument document)
-        {
-            document.PageSize = PDFPageSize.A4;
-            return document.AddPage();
-        }
-
         private static Bitmap Pixels(int width, int height, PixelFormat format, params Color[] colors)
         {
             Bitmap bitmap = new Bitmap(width, height, format);
@@ -30,16 +24,14 @@ namespace GARSALIX.Tests
         /// <summary>The image XObjects of a saved page by resource name.</summary>
         private static Dictionary<string, object> XObjects(PdfFile pdf, int page)
         {
-            Dictionary<string, object> catalog = pdf.Dict(pdf.Trailer["/Root"]);
-            Dictionary<string, object> pageDictionary = pdf.Dict(((List<object>)pdf.Dict(catalog["/Pages"])["/Kids"])[page]);
-            return pdf.Dict(pdf.Dict(pageDictionary["/Resources"])["/XObject"]);
+            return pdf.Dict(pdf.Dict(DrawingTests.Page(pdf, page)["/Resources"])["/XObject"]);
         }
 
         /// <summary>The decoded pixels of the only image on the first page of a document holding it.</summary>
         private static byte[] SavedPixels(PDFImage image)
         {
             PDFDocument document = new PDFDocument();
-            A4Page(document).Canvas.DrawImage(image, 0, 0, 10, 10, 0);
+            DrawingTests.A4Page(document).Canvas.DrawImage(image, 0, 0, 10, 10, 0);
             PdfFile pdf = PDFDocumentTests.Reopen(document);
             PdfFile.Stream stream = (PdfFile.Stream)pdf.Resolve(XObjects(pdf, 0).Values.Single());
             return PdfFile.Inflate(stream.Data);
@@ -54,7 +46,7 @@ namespace GARSALIX.Tests
                 using (Bitmap bitmap = Pixels(2, 2, PixelFormat.Format24bppRgb, Color.Red, Color.Lime, Color.Blue, Color.Yellow))
                     bitmap.Save(file, ImageFormat.Bmp);
                 PDFDocument document = new PDFDocument();
-                A4Page(document).Canvas.DrawImage(new PDFImage(file), 100, 100, 200, 200, 0);
+                DrawingTests.A4Page(document).Canvas.DrawImage(new PDFImage(file), 100, 100, 200, 200, 0);
 
                 Func<int, int, int[]> pixel = DrawingTests.Render(document);
                 Assert.Equal(new[] { 255, 0, 0 }, pixel(150, 150));
@@ -78,7 +70,7 @@ namespace GARSALIX.Tests
                 Color.FromArgb(1, 2, 3), Color.FromArgb(4, 5, 6), Color.FromArgb(7, 8, 9),
                 Color.FromArgb(10, 11, 12), Color.FromArgb(13, 14, 15), Color.FromArgb(16, 17, 18));
             PDFDocument document = new PDFDocument();
-            PDFPage page = A4Page(document);
+            PDFPage page = DrawingTests.A4Page(document);
             page.Canvas.DrawImage(new PDFImage(bitmap), 0, 0, 30, 20, 0);
             page.Canvas.DrawImage(new PDFImage(bitmap) { Compression = PDFImageCompression.JPEG }, 0, 50, 30, 20, 0);
             PdfFile pdf = PDFDocumentTests.Reopen(document);
@@ -130,7 +122,7 @@ namespace GARSALIX.Tests
         {
             PDFImage image = new PDFImage(Pixels(1, 1, PixelFormat.Format24bppRgb, Color.Red));
             PDFDocument document = new PDFDocument();
-            PDFPage first = A4Page(document), second = A4Page(document);
+            PDFPage first = DrawingTests.A4Page(document), second = DrawingTests.A4Page(document);
             first.Canvas.DrawImage(image, 0, 0, 10, 10, 0);
             first.Canvas.DrawImage(image, 50, 50, 20, 20, 45);
             second.Canvas.DrawImage(image, 0, 0, 10, 10, 0);

@@ -46,7 +46,7 @@ namespace GARSALIX.Tests
 
             // the page's content names each group in /Properties and marks its drawing with it,
             // every q closed and every BDC ended
-            Dictionary<string, object> pageDictionary = pdf.Dict(((List<object>)pdf.Dict(catalog["/Pages"])["/Kids"])[0]);
+            Dictionary<string, object> pageDictionary = DrawingTests.Page(pdf, 0);
             Dictionary<string, object> names = pdf.Dict(pdf.Dict(pageDictionary["/Resources"])["/Properties"]);
             StringBuilder content = new StringBuilder();
             foreach (object part in (List<object>)pageDictionary["/Contents"])

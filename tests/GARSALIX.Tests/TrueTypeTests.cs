@@ -83,9 +83,7 @@ namespace GARSALIX.Tests
         /// <summary>The font dictionaries of the first page by their /BaseFont.</summary>
         private static Dictionary<string, Dictionary<string, object>> Fonts(PdfFile pdf)
         {
-            Dictionary<string, object> catalog = pdf.Dict(pdf.Trailer["/Root"]);
-            Dictionary<string, object> page = pdf.Dict(((List<object>)pdf.Dict(catalog["/Pages"])["/Kids"])[0]);
-            Dictionary<string, object> fonts = pdf.Dict(pdf.Dict(page["/Resources"])["/Font"]);
+            Dictionary<string, object> fonts = pdf.Dict(pdf.Dict(DrawingTests.Page(pdf, 0)["/Resources"])["/Font"]);
             return fonts.Values.Select(pdf.Dict).ToDictionary(f => f["/BaseFont"].ToString());
         }
 
