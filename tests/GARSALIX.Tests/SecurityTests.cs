@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -147,9 +146,7 @@ namespace GARSALIX.Tests
                 EncryptionAlgorithm = algorithm,
                 KeySize = bits == 40 ? EncryptionKeySize.Use40BitKey : EncryptionKeySize.Use128BitKey
             };
-            MemoryStream stream = new MemoryStream();
-            document.Save(stream);
-            PdfFile pdf = new PdfFile(stream.ToArray());
+            PdfFile pdf = PDFDocumentTests.Reopen(document);
 
             Dictionary<string, object> encrypt = pdf.Dict(pdf.Trailer["/Encrypt"]);
             Assert.Equal("/Standard", encrypt["/Filter"].ToString());

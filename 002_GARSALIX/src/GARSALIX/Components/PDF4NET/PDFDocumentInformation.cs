@@ -122,36 +122,6 @@ namespace GARSALIX.Components.PDF4NET
             get { return dictionary; }
         }
 
-        public bool HideToolbar
-        {
-            get { return dictionary.GetValue("/HideToolbar", false); }
-            set { dictionary.SetBoolean("/HideToolbar", value); }
-        }
-
-        public bool HideMenubar
-        {
-            get { return dictionary.GetValue("/HideMenubar", false); }
-            set { dictionary.SetBoolean("/HideMenubar", value); }
-        }
-
-        public bool HideWindowUI
-        {
-            get { return dictionary.GetValue("/HideWindowUI", false); }
-            set { dictionary.SetBoolean("/HideWindowUI", value); }
-        }
-
-        public bool FitWindow
-        {
-            get { return dictionary.GetValue("/FitWindow", false); }
-            set { dictionary.SetBoolean("/FitWindow", value); }
-        }
-
-        public bool CenterWindow
-        {
-            get { return dictionary.GetValue("/CenterWindow", false); }
-            set { dictionary.SetBoolean("/CenterWindow", value); }
-        }
-
         public bool DisplayDocTitle
         {
             get { return dictionary.GetValue("/DisplayDocTitle", false); }

@@ -10,16 +10,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
     {
         public bool Equals(byte[] x, byte[] y)
         {
-            if (x == null || y == null)
-                return x == y;
-            if (x.Length != y.Length)
-                return false;
-            for (int i = 0; i < x.Length; i++)
-            {
-                if (x[i] != y[i])
-                    return false;
-            }
-            return true;
+            return PDFUtilities.ArraysEqual(x, y);
         }
 
         public int GetHashCode(byte[] key)

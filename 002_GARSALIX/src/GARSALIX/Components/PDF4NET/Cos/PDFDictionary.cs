@@ -181,7 +181,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 
 
         /// <summary>
-        /// Builds a copy through pdf4net_symbol04 on each value. Unlike CloneObject, it takes no
+        /// Builds a copy through Copy on each value. Unlike CloneObject, it takes no
         /// cloning cache.
         /// </summary>
         internal override PDFObject Copy()
@@ -347,7 +347,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         }
 
         /// <summary>
-        /// Calls pdf4net_symbol02 on every child and then empties this dictionary. Afterwards the
+        /// Calls Close on every child and then empties this dictionary. Afterwards the
         /// instance holds no entries.
         /// </summary>
         internal override void Close()
