@@ -20,7 +20,7 @@ namespace PdfExample
 
             document.PageSize = PDFPageSize.Letter;
             document.PageOrientation = PDFPageOrientation.Landscape;
-            PDFPage second = document.AddPage();
+            document.AddPage();
 
             document.PageOrientation = PDFPageOrientation.Portrait;
             document.PageWidth = 400;
