@@ -34,7 +34,7 @@ namespace PdfExample
             security.EncryptionAlgorithm = algorithm;
             security.KeySize = keySize;
             document.SecurityManager = security;
-            if (algorithm == EncryptionAlgorithm.AES)
+            if (algorithm == EncryptionAlgorithm.AES && document.PDFVersion < PDFVersion.Version16)
                 document.PDFVersion = PDFVersion.Version16; // AESV2 came with PDF 1.6
 
             string encrypted = Path.ChangeExtension(fileName, suffix + ".pdf");
