@@ -32,8 +32,15 @@ static class Program
 			ftp.uploadFiles(args[4], localDir, files);
 			ftp.downloadFiles(args[4], downloadDir, files);
 			foreach (string file in files)
+			{
+				if (!File.Exists(downloadDir + file))
+				{
+					Console.WriteLine("{0}: not transferred", file);
+					continue;
+				}
 				Console.WriteLine("{0}: {1} bytes back, server time {2:yyyy-MM-dd HH:mm:ss}",
 					file, new FileInfo(downloadDir + file).Length, ftp.getFileTime(args[4], file));
+			}
 			ftp.Disconnect();
 			form.Close();
 		};
