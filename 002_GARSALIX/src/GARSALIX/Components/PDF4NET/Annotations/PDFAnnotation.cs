@@ -319,10 +319,15 @@ namespace GARSALIX.Components.PDF4NET.Annotations
 			set
 			{
 				// Rotation is compared through the getter. For a widget with /MK, that value comes
-				// from /R, while the setter writes only /Rotate.
+				// from /R, so the setter writes /R as well as /Rotate.
 				if (value != Rotation)
 				{
 					RawAnnotation["/Rotate"] = new PDFNumber((int)value);
+					PDFDictionary mk = RawAnnotation.Dictionary("/MK", null);
+					if (mk != null && RawAnnotation.Name("/Subtype", "") == "/Widget")
+					{
+						mk["/R"] = new PDFNumber((int)value);
+					}
 					if (appearance != null) appearance.Rotation = value;
 					// The appearance is rebuilt after the rotation changes, because the generated
 					// appearance depends on /Rotate.
