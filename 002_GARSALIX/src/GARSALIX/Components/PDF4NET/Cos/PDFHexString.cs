@@ -105,9 +105,9 @@ namespace GARSALIX.Components.PDF4NET.Cos
 				Array.Copy(this.BinaryValue, newBinaryValue, newBinaryValue.Length);
 				rvPDFString.BinaryValue = newBinaryValue;
 			}
-			// The Value setter clears BinaryValue, so assigning Value here drops the binary copy
-			// made just above.
-			rvPDFString.Value = this.Value;
+			// The Value setter clears BinaryValue, so the field is assigned directly to keep the
+			// binary copy made just above.
+			rvPDFString._value = this._value;
 			return rvPDFString;
 		}
 
