@@ -162,6 +162,10 @@ namespace GARSALIX.Components.PDF4NET.Cos
         {
             PDFString clone = new PDFString();
 
+            // This must come before setting BinaryValue in the clone, because the Value setter clears
+            // BinaryValue, so the order of these two steps matters.
+            clone.Value = Value;
+
             // The binary array is deep-copied so the clone does not share a buffer with this
             // object.
             if (BinaryValue != null)
@@ -171,9 +175,6 @@ namespace GARSALIX.Components.PDF4NET.Cos
 
                 clone.BinaryValue = copy;
             }
-            // This must come after setting BinaryValue in the clone, yet the Value setter clears
-            // BinaryValue, so the order of these two steps matters.
-            clone.Value = Value;
 
             return clone;
         }
@@ -189,13 +190,24 @@ namespace GARSALIX.Components.PDF4NET.Cos
             if (other == null)
                 return false;
 
-            // Only the text values are compared, so two binary-only strings always match.
+            // Binary content takes priority over the text value when comparing.
+            if (BinaryValue != null || other.BinaryValue != null)
+            {
+                if (BinaryValue == null || other.BinaryValue == null || BinaryValue.Length != other.BinaryValue.Length)
+                    return false;
+                for (int i = 0; i < BinaryValue.Length; ++i)
+                    if (BinaryValue[i] != other.BinaryValue[i])
+                        return false;
+                return true;
+            }
             return (other.Value == Value);
         }
 
         internal override PDFObject Copy()
         {
-            return new PDFString(this.value);
+            PDFString copy = new PDFString(this.value);
+            copy.binaryValue = binaryValue == null ? null : (byte[])binaryValue.Clone();
+            return copy;
         }
     }
 }
