@@ -141,8 +141,13 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			// exponent 2 and x 0.5, the result is 0.25.
 			int noc = this.Range != null ? this.Range.Length / 2 : this.C0.Length; //this number of elements in "Range" or in "c0", "c1" arrays
 
-			double[] c0 = this.C0;
+			double[] c0 = this.C0 ?? new double[ noc ];
 			double[] c1 = this.C1;
+			if( c1 == null )
+			{
+				c1 = new double[ noc ];
+				for (int i = 0; i < noc; i++) c1[i] = 1;
+			}
 			double e = this.Exponent;
 
 			double[] color = new double[ noc ];
