@@ -164,6 +164,19 @@ namespace GARSALIX.Tests
         }
 
         [Fact]
+        public void AnExpandedBookmarkStaysOpenWhenItGetsChildren()
+        {
+            PDFDocument document = new PDFDocument();
+            PDFPage page = document.AddPage();
+            PDFBookmark parent = document.Bookmarks.Add("parent", new PDFRgbColor(0, 0, 0), true, PDFBookmarkDisplayStyle.Regular, page, 700);
+            parent.Bookmarks.Add("child", new PDFRgbColor(0, 0, 0), true, PDFBookmarkDisplayStyle.Regular, page, 600);
+
+            Assert.True(parent.Expanded);
+            PdfFile pdf = Reopen(document);
+            Assert.Equal(1.0, Outline(pdf, pdf.Dict(pdf.Trailer["/Root"]))[0]["/Count"]);
+        }
+
+        [Fact]
         public void StringsEscapeDelimitersAndControlsAndTextBeyondLatin1IsUtf16()
         {
             PDFDocument document = new PDFDocument();

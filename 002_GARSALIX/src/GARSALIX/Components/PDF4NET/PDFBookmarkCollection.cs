@@ -75,9 +75,9 @@ namespace GARSALIX.Components.PDF4NET
             else countDictionary = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFDictionary)null);
 
             // The magnitude grows by one while the sign, and so the open or closed state, is kept.
-            // A 0 count becomes -1, so a first child leaves the parent closed.
+            // A 0 count becomes 1, so a first child leaves the parent open.
             int count = countDictionary.pdf4net_symbol01("/Count", 0);
-            if (count > 0)
+            if (count >= 0)
                 ++count;
             else --count;
 
@@ -102,10 +102,18 @@ namespace GARSALIX.Components.PDF4NET
             oldItem.RawBookmark.Dictionary.pdf4net_symbol05("/Next");
 
             oldItem.Parent = null;
+            if (parent == null)
+                oldItem.RawBookmark.Dictionary.pdf4net_symbol05("/Parent");
 
             base.SetItem(index, newItem);
             
             newItem.Parent = parent;
+            if (parent == null)
+            {
+                PDFCosObject parentObject = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFCosObject)null);
+                if (parentObject != null)
+                    newItem.Dictionary["/Parent"] = parentObject;
+            }
 
             SetLinks(index, newItem);
         }
