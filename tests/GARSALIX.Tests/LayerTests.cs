@@ -48,13 +48,7 @@ namespace GARSALIX.Tests
             // every q closed and every BDC ended
             Dictionary<string, object> pageDictionary = DrawingTests.Page(pdf, 0);
             Dictionary<string, object> names = pdf.Dict(pdf.Dict(pageDictionary["/Resources"])["/Properties"]);
-            StringBuilder content = new StringBuilder();
-            foreach (object part in (List<object>)pageDictionary["/Contents"])
-            {
-                PdfFile.Stream stream = (PdfFile.Stream)pdf.Resolve(part);
-                byte[] data = stream.Dictionary.ContainsKey("/Filter") ? PdfFile.Inflate(stream.Data) : stream.Data;
-                content.Append(Encoding.ASCII.GetString(data)).Append('\n');
-            }
+            StringBuilder content = Content(pdf);
             List<string> marked = Regex.Matches(content.ToString(), @"/OC (/\S+) BDC").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
             Assert.Equal(groups, marked.Select(name => ((PdfFile.Ref)names[name]).Number).ToList());
             int depth = 0, open = 0;
@@ -71,6 +65,22 @@ namespace GARSALIX.Tests
             Assert.Equal(new[] { 0, 0, 255 }, pixel(125, 125));
             Assert.Equal(new[] { 255, 255, 255 }, pixel(225, 125));
             Assert.Equal(new[] { 255, 0, 0 }, pixel(325, 325));
+
+            // saved once more, the page still draws each layer once
+            Assert.Equal(2, Regex.Matches(Content(PDFDocumentTests.Reopen(document)).ToString(), @"/OC (/\S+) BDC").Count);
+        }
+
+        /// <summary>The first page's content streams of a saved file, decoded and joined.</summary>
+        private static StringBuilder Content(PdfFile pdf)
+        {
+            StringBuilder content = new StringBuilder();
+            foreach (object part in (List<object>)DrawingTests.Page(pdf, 0)["/Contents"])
+            {
+                PdfFile.Stream stream = (PdfFile.Stream)pdf.Resolve(part);
+                byte[] data = stream.Dictionary.ContainsKey("/Filter") ? PdfFile.Inflate(stream.Data) : stream.Data;
+                content.Append(Encoding.ASCII.GetString(data)).Append('\n');
+            }
+            return content;
         }
 
         [Fact]

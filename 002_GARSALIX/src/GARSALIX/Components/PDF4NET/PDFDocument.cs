@@ -1120,9 +1120,11 @@ namespace GARSALIX.Components.PDF4NET
 
                     if (currentLayers.Count > 0)
                     {
+                        // The layer block opens two entries before the first layer's stream, with
+                        // the /EndCanvasLayer stream and that layer's BDC line.
                         endIndex = 
-                            contents.IndexOf(((PDFBasicCanvas)currentLayers[0].Canvas).RawStream);
-                        if (endIndex == -1)
+                            contents.IndexOf(((PDFBasicCanvas)currentLayers[0].Canvas).RawStream) - 3;
+                        if (endIndex == -4)
                             endIndex = contents.Length-1;
                     }
 
