@@ -310,7 +310,7 @@ namespace GARSALIX.Components.PDF4NET {
 
                     for (int j = 1; j < columns; j++) {
                         if (colors == 1) {
-                            Y[i * columns + j] = data[i * columns + j];
+                            Y[i * columns + j] = (byte)((data[i * columns + j] + Y[i * columns + j - 1]) & 255);
                         }
 
                         if (colors > 1) {
@@ -560,7 +560,7 @@ namespace GARSALIX.Components.PDF4NET {
 
                                         int count = data[i * rowLength + j + 1];
                                         int res = 0;
-                                        if (j > 0 && i > 0) {
+                                        if (j >= colors || i > 0) {
                                             res = count + (int)((left + above) / 2.0);
                                         }
                                         else {
