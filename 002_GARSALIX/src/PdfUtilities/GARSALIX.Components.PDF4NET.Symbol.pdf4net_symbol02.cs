@@ -65,6 +65,7 @@ namespace PdfUtilities
 			}
             // Recompressing here keeps /Length in step with the new stream.
             mask.Stream = pdf4net_symbol04.pdf4net_symbol05(data);
+            mask.Dictionary.bpo("/Filter", "/FlateDecode");
             mask.Dictionary.bpn("/Length", mask.Stream.Length);
 		}
 		
