@@ -260,7 +260,7 @@ namespace PdfUtilities
             int pageRotation = page.Dictionary.pdf4net_symbol01("/Rotate", 0);
             if (pageRotation == 0)
             {
-                llx = mLLX + rect.Left;
+                llx = mLLX - llx_0 + rect.Left;
                 // Flips display y back to PDF y and shifts by the space above the crop box; e.g.
                 // media height 800, crop top 780, Top 100, Height 50 gives 800-100-50-20 = 630.
                 lly = pageHeight - rect.Top - rect.Height - (ury_0 - mURY);
@@ -269,8 +269,8 @@ namespace PdfUtilities
             }
             if (pageRotation == 90)
             {
-                llx = mLLX + rect.Top;
-                lly = mLLY + rect.Left;
+                llx = mLLX - llx_0 + rect.Top;
+                lly = mLLY - lly_0 + rect.Left;
 
                 llx1 = llx + rect.Height;
                 lly1 = lly + rect.Width;
@@ -278,7 +278,7 @@ namespace PdfUtilities
             if (pageRotation == 180)
             {
                 llx = pageWidth - (rect.Left + rect.Width) - (urx_0 - mURX);
-                lly = mLLY + rect.Top;
+                lly = mLLY - lly_0 + rect.Top;
 
                 llx1 = llx + rect.Width;
                 lly1 = lly + rect.Height;
