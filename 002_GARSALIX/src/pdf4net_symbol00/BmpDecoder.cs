@@ -20,7 +20,7 @@ namespace pdf4net_symbol00
 			byte[] palette = null;
 			binaryReader.ReadBytes(8);
 			int dataOffset = binaryReader.ReadInt32();
-			binaryReader.ReadInt32();
+			int headerSize = binaryReader.ReadInt32();
 			int width = binaryReader.ReadInt32();
 			int height = binaryReader.ReadInt32();
 			bool topDown = false;
@@ -52,7 +52,7 @@ namespace pdf4net_symbol00
 			}
 			// Skips the rest of the header. The palette is read straight after it, with a full
 			// 2^bits entries.
-			binaryReader.ReadBytes(24);
+			binaryReader.ReadBytes(Math.Max(headerSize - 16, 0));
 			switch (bitsPerPixel)
 			{
 				case 1:
