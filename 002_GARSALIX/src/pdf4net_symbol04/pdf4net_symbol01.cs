@@ -10,7 +10,7 @@ namespace pdf4net_symbol04
         }
 
         /// <summary>
-        /// Bytes below 127 are written as value+1. Others become two bytes: 235, then value-128+1.
+        /// Bytes below 128 are written as value+1. Others become two bytes: 235, then value-128+1.
         /// For example, 65 gives 66, and 200 gives 235, 73. Null input returns null.
         /// </summary>
         public byte[] pdf4net_symbol00(byte[] data)
@@ -23,7 +23,7 @@ namespace pdf4net_symbol04
             MemoryStream ms = new MemoryStream();
             for (int i = 0; i < data.Length; ++i)
             {
-                if (data[i] < 127)
+                if (data[i] < 128)
                 {
                     ms.WriteByte((byte)(data[i] + 1));
                 }
