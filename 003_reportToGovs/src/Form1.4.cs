@@ -444,7 +444,7 @@ namespace reportToGovs
                             // output taken as an absolute value, and it may equal either rcpmAmt
                             // or dfryAmt whatever the transaction's direction. Example: income
                             // 30,000 and output 10,000 give 20000, which matches rcpmAmt "20,000".
-                            if (groupcount > 1)
+                            if (groupcount > 1 && dlngAmt != 0)
                             {
                                 if (dlngAmt < 0) dlngAmt = dlngAmt * (-1);
                                 
@@ -1165,7 +1165,7 @@ namespace reportToGovs
 
                                     // Same rule as the memo-filtered group pass: at least two
                                     // rows, and the absolute net sum must equal either amount.
-                                    if (groupcount > 1)
+                                    if (groupcount > 1 && dlngAmt != 0)
                                     {
                                         if (dlngAmt < 0) dlngAmt = dlngAmt * (-1);
                                         
