@@ -473,7 +473,7 @@ namespace reportToGovs
 						if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() == "1")
 							continue;
 
-						if (dataGridView1.Rows[j].Cells["datatype"].Value.ToString() != "211")
+						if (dataGridView1.Rows[j].Cells["scode"].Value.ToString() != "211")
 							continue;
 
 						if (dataGridView1.Rows[j].Cells["row_status"].Value.ToString() == "N")
@@ -496,7 +496,7 @@ namespace reportToGovs
 
 						for (int j = xxxx.Count - 1; j > 0; j--)
 						{
-							dataGridView1.Rows.RemoveAt(j);
+							dataGridView1.Rows.RemoveAt(int.Parse(xxxx[j].ToString()));
 						}
 					}
 					if (xxxx.Count >= 1)
@@ -600,9 +600,9 @@ namespace reportToGovs
 					{
 						// This holds back the split while the next row is on the same date and its
 						// memo holds the same suffix, so those rows are added to the net first. j
-						// < RowCount - 1 keeps j + 1 in range. When no suffix was found,
+						// < RowCount - 2 keeps j + 1 off the empty last grid row. When no suffix was found,
 						// memoString is empty and IndexOf("") returns 0, so this test never holds.
-						if (j < dataGridView1.RowCount - 1 &&
+						if (j < dataGridView1.RowCount - 2 &&
 						dataGridView1.Rows[j + 1].Cells["notememo"].Value.ToString().IndexOf(memoString) > 1 &&
 						dataGridView1.Rows[j + 1].Cells["notedate"].Value.ToString() == checkDate)
 						{
@@ -839,17 +839,18 @@ namespace reportToGovs
 						// row kept yet".
 						dataGridView1.Rows.RemoveAt(i);
 						i--;
+						rowCount--;
 					}
 				}
 			}
 			if (tempInt > 0)
 			{
 				// The kept fee row is moved toward the end of the grid and its memo rewritten.
-				// tempInt then points at the last grid row, which the split in the final matching
-				// pass relies on.
+				// tempInt then points at the moved row, the last one the passes cover, which the
+				// split in the final matching pass relies on.
 				dataGridView1.Rows.InsertCopy(tempInt, rowCount);
 				dataGridView1.Rows.RemoveAt(tempInt);
-				tempInt = dataGridView1.RowCount - 1;
+				tempInt = rowCount - 1;
 				dataGridView1.Rows[tempInt].Cells["notememo"].Value = "필요경비 수수료";
 			}
 
