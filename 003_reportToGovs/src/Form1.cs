@@ -96,7 +96,11 @@ namespace reportToGovs
             // Chooses the code set to read. In a switch year the new set applies from March on and
             // for month 0, and the old set applies in January and February. For 2017, month 2
             // reads '2012' and month 3 reads '2017'.
-            if (li_year > 2020) { ls_sql += "		c_year = '2020' and "; }
+            if (li_year > 2024) { ls_sql += "		c_year = '2024' and "; }
+            else if ((li_year == 2024) && ((li_month >= 3) || (li_month == 0))) { ls_sql += "		c_year = '2024' and "; }
+            else if (li_year > 2022) { ls_sql += "		c_year = '2022' and "; }
+            else if ((li_year == 2022) && ((li_month >= 3) || (li_month == 0))) { ls_sql += "		c_year = '2022' and "; }
+            else if (li_year > 2020) { ls_sql += "		c_year = '2020' and "; }
             else if ((li_year == 2020) && ((li_month >= 3) || (li_month == 0))) { ls_sql += "		c_year = '2020' and "; }
             else if (li_year > 2017) { ls_sql += "		c_year = '2017' and "; }
             else if ((li_year == 2017) && ((li_month >= 3) || (li_month == 0))) { ls_sql += "		c_year = '2017' and "; }
@@ -425,9 +429,11 @@ namespace reportToGovs
             long ll_outTotal = 0;
 
             // Receipt queries run on this connection because the month reader stays open on
-            // oleDbConnection1 during the loop. It is opened without a state check, so it must be
-            // closed when loadData starts.
-            oleDbConnection3.Open();
+            // oleDbConnection1 during the loop. It is opened only when it is closed.
+            if (oleDbConnection3.State == ConnectionState.Closed)
+            {
+                oleDbConnection3.Open();
+            }
 
             int li_allCount = 0;
             string strCode = "";
@@ -469,7 +475,6 @@ namespace reportToGovs
                 string eachNoteDate = oleDbDataReader1.GetString(1) + oleDbDataReader1.GetString(2) + oleDbDataReader1.GetString(3);
                 string dataType = oleDbDataReader1.GetString(9);
                 strCode = oleDbDataReader1.GetString(5);
-                string sCodeName = replaceLongSCodeTextToShort(ls_scode + getSDCodeText(oleDbDataReader1.GetString(14)));
                 string noteMemoName = oleDbDataReader1.GetString(4).Replace("\\", " ");
                 string minusCheck = oleDbDataReader1.GetString(8);
                 int noteMoney = oleDbDataReader1.GetInt32(15);
@@ -520,6 +525,8 @@ namespace reportToGovs
 
                     if (oleDbDataReader1.GetString(5) == "0") ls_scode = "[계정 미설정]";
                 }
+
+                string sCodeName = replaceLongSCodeTextToShort(ls_scode + getSDCodeText(oleDbDataReader1.GetString(14)));
 
                 // 지출 감액 부분 반영
                 if (oleDbDataReader1.GetString(9) == "1")
