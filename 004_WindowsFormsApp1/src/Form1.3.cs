@@ -31,7 +31,7 @@ namespace WindowsFormsApp1
             ls_sql = " select ";
             ls_sql = ls_sql + "		sum (Convert(BIGINT, noteMoney)) ";
             ls_sql = ls_sql + "	from ";
-            ls_sql = ls_sql + "		[noteData" + this.userTableID + " ";
+            ls_sql = ls_sql + "		[noteData" + this.userTableID + "] ";
             ls_sql = ls_sql + "	where ";
             // Year and month are joined as strings and compared as text, so the cutoff must have
             // the same digit layout as the stored columns.
@@ -59,7 +59,7 @@ namespace WindowsFormsApp1
             ls_sql = " select ";
             ls_sql = ls_sql + "		sum (Convert(BIGINT, noteMoney)) ";
             ls_sql = ls_sql + "	from ";
-            ls_sql = ls_sql + "		[noteData" + this.userTableID + " ";
+            ls_sql = ls_sql + "		[noteData" + this.userTableID + "] ";
             ls_sql = ls_sql + "	where ";
             ls_sql = ls_sql + "		noteDateYear + noteDateMonth <= '" + ls_yyyyMM + "' ";
             ls_sql = ls_sql + "		and dataType = '1' ";
@@ -80,7 +80,7 @@ namespace WindowsFormsApp1
             ls_sql = " select ";
             ls_sql = ls_sql + "		sum (Convert(BIGINT, noteMoney)) ";
             ls_sql = ls_sql + "	from ";
-            ls_sql = ls_sql + "		[noteData" + this.userTableID + " ";
+            ls_sql = ls_sql + "		[noteData" + this.userTableID + "] ";
             ls_sql = ls_sql + "	where ";
             ls_sql = ls_sql + "		noteDateYear + noteDateMonth <= '" + ls_yyyyMM + "' ";
             ls_sql = ls_sql + "		and dataType = '2' ";
@@ -101,7 +101,7 @@ namespace WindowsFormsApp1
             ls_sql = " select ";
             ls_sql = ls_sql + "		sum (Convert(BIGINT, noteMoney)) ";
             ls_sql = ls_sql + "	from ";
-            ls_sql = ls_sql + "		[noteData" + this.userTableID + " ";
+            ls_sql = ls_sql + "		[noteData" + this.userTableID + "] ";
             ls_sql = ls_sql + "	where ";
             ls_sql = ls_sql + "		noteDateYear + noteDateMonth <= '" + ls_yyyyMM + "' ";
             ls_sql = ls_sql + "		and dataType = '2' ";
