@@ -229,7 +229,7 @@ namespace reportToGovs
                 HtmlElement closeButton = await devToolsContext.QuerySelectorAsync("popup_Config_close");
                 if (closeButton == null)
                 {
-                    await devToolsContext.Keyboard.PressAsync("ENTER");
+                    await devToolsContext.Keyboard.PressAsync("Enter");
                     processStep = 5;
                     timerTime = 0;
                     timer1.Start();
@@ -1057,10 +1057,10 @@ namespace reportToGovs
                                 Console.WriteLine("그룹내의 수용비");
                                 bill_esti_innout = "O";
                                 bankTrandBillMoney = -bankTrandBillMoney;
-                                // This reads datainfo with the counter before the increment below,
-                                // so it refers to the previous row's datainfo variable. For the
-                                // first row it is datainfo0.
-                                JsonElement dataInoutValue = await bankFrame.EvaluateExpressionAsync("datainfo" + dataCount + ".nsr_ac_rnda_dsc");
+                                // This reads the direction from this row's dl_dataList entry,
+                                // because its datainfo variable is created only after the
+                                // increment below.
+                                JsonElement dataInoutValue = await bankFrame.EvaluateExpressionAsync("dl_dataList[" + int.Parse(gridRow.Cells["total_2"].Value.ToString()) + "].nsr_ac_rnda_dsc");
                                 if (dataInoutValue.ToString() != "I")
                                 {
                                     ldb_money = -ldb_money;
@@ -1567,9 +1567,9 @@ namespace reportToGovs
                             {
                                 continue;
                             }
-                            // This path reads grid row dataNo-1, while the sign check below reads
-                            // row dataNo. The two indexes differ by one.
-                            int dataGridNo = dataNo - 1;
+                            // This path reads grid row dataNo, the same row the sign check below
+                            // reads.
+                            int dataGridNo = dataNo;
                             if (dataGridNo < 0)
                             {
                                 continue;
@@ -3573,6 +3573,7 @@ namespace reportToGovs
                     foreach (Element tr in await receiptTable.QuerySelectorAllAsync("tr"))
                     {
                         int column = 0;
+                        bool dateMatched = false;
                         trIndex++;
                         foreach (Element td in await tr.QuerySelectorAllAsync("td"))
                         {
@@ -3583,9 +3584,13 @@ namespace reportToGovs
                             // "20240305".
                             cellText = cellText.Replace(" ", "").Replace("span", "").Replace("<", "").Replace(">", "").Replace("class", "").Replace("/", "");
                             cellText = cellText.Replace("=\"\"", "");
-                            // Every cell passes this test except column 3 when its date differs.
-                            // The amount check in column 5 is what decides the match.
-                            if (column != 3 || cellText != null && cellText.Replace("-", "") == ir_date)
+                            // Column 3 records whether the row's date matches. The amount in
+                            // column 5 is checked only on rows whose date matched.
+                            if (column == 3)
+                            {
+                                dateMatched = cellText != null && cellText.Replace("-", "") == ir_date;
+                            }
+                            else if (dateMatched)
                             {
                                 if (column == 5 && cellText != null && cellText.Replace(",", "") == ir_money)
                                 {
