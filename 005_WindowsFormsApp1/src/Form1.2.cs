@@ -994,7 +994,7 @@ namespace WindowsFormsApp1
                     }
                     ls_char = textValue.Substring(i, 1);
                 }
-                return textValue.Substring(0, ii_find);
+                return ii_find < 0 ? "" : textValue.Substring(0, ii_find);
             }
             return textValue;
         }
