@@ -416,7 +416,7 @@ namespace WindowsFormsApp1
                         {
                             if (dataGridView1.Rows[m2].Cells["notedate"].Value != null && dataGridView1.Rows[m2].Cells["notedate"].Value.ToString().Length == 8 && !dataGridView1.Rows[m2].Cells["notedate"].Value.ToString().EndsWith("00")
                                 && double.Parse(dataGridView1.Rows[m2].Cells["total_1"].Value.ToString()) <= 0 && dataGridView1.Rows[m2].Cells["datatype"].Value.ToString() != "1"
-                                && dataGridView1.Rows[m2].Cells["datatype"].Value.ToString() == "211" && dataGridView1.Rows[m2].Cells["row_status"].Value.ToString() != "N")
+                                && dataGridView1.Rows[m2].Cells["scode"].Value.ToString() == "211" && dataGridView1.Rows[m2].Cells["row_status"].Value.ToString() != "N")
                             {
                                 // The scan stops at the first qualifying row with a different
                                 // date, so only rows before it in grid order are collected.
@@ -440,7 +440,8 @@ namespace WindowsFormsApp1
                             dataGridView1.Rows[int.Parse(found_index2[0].ToString())].Cells["notememo"].Value = "필요경비수수료";
                             for (int m2=found_index2.Count-1; m2>0; m2--)
                             {
-                                dataGridView1.Rows.RemoveAt(m2);
+                                dataGridView1.Rows.RemoveAt(int.Parse(found_index2[m2].ToString()));
+                                cnt--;
                             }
                         }
                         if (found_index2.Count >= 1)
@@ -449,6 +450,7 @@ namespace WindowsFormsApp1
                             // down by one. That is why the row removed is at index + 1 and not at
                             // index itself.
                             dataGridView1.Rows.InsertCopy(int.Parse(found_index2[0].ToString()), rowposition);
+                            copyRowCells(int.Parse(found_index2[0].ToString())+1, rowposition);
                             dataGridView1.Rows.RemoveAt(int.Parse(found_index2[0].ToString())+1);
                         }
                     }
@@ -518,7 +520,7 @@ namespace WindowsFormsApp1
                             // over 1000.
                             if (total_shapf>0 && qty > 1000)
                             {
-                                if (m2 < dataGridView1.RowCount - 1)
+                                if (m2 < dataGridView1.RowCount - 1 && !dataGridView1.Rows[m2 + 1].IsNewRow)
                                 {
                                     // If the next row has the same card suffix and date, the split
                                     // is put off with continue so that row's amount is added
@@ -548,6 +550,7 @@ namespace WindowsFormsApp1
                                             // used part, so the two parts still add up to the
                                             // first fee.
                                             dataGridView1.Rows.InsertCopy(total_shapf_index, m2 + 1);
+                                            copyRowCells(total_shapf_index, m2 + 1);
                                             dataGridView1.Rows[total_shapf_index].Cells["realoutput"].Value = hakgongdan_filter;
                                             dataGridView1.Rows[m2 + 1].Cells["realoutput"].Value = hakgongdan_filter2;
                                         }
@@ -647,6 +650,7 @@ namespace WindowsFormsApp1
                                         if (hakgongdan_filter2 > 0)
                                         {
                                             dataGridView1.Rows.InsertCopy(total_shapf_index, m2 + 1);
+                                            copyRowCells(total_shapf_index, m2 + 1);
                                             dataGridView1.Rows[total_shapf_index].Cells["realoutput"].Value = hakgongdan_filter;
                                             dataGridView1.Rows[m2 + 1].Cells["realoutput"].Value = hakgongdan_filter2;
                                         }
@@ -713,19 +717,21 @@ namespace WindowsFormsApp1
                     {
                         dataGridView1.Rows.RemoveAt(m);
                         // Stepping m back after RemoveAt rechecks the row that has moved into this
-                        // index. cnt itself is not lowered.
+                        // index. cnt is lowered to match.
                         m--;
+                        cnt--;
                     }
                 }
             }
             if (total_shapf_index>0)
             {
                 // The merged fee row is moved to position cnt by copy-then-remove.
-                // total_shapf_index is then set to RowCount - 1, and the memo is set to its spaced
-                // form.
+                // total_shapf_index is then set to cnt - 1, where the row lands, and the memo is set
+                // to its spaced form.
                 dataGridView1.Rows.InsertCopy(total_shapf_index, cnt);
+                copyRowCells(total_shapf_index, cnt);
                 dataGridView1.Rows.RemoveAt(total_shapf_index);
-                total_shapf_index = dataGridView1.RowCount - 1;
+                total_shapf_index = cnt - 1;
                 dataGridView1.Rows[total_shapf_index].Cells["notememo"].Value = "필요경비 수수료";
             }
             //하나의 전표가 여러개 처리된 경우.SHAPF...
@@ -769,6 +775,7 @@ namespace WindowsFormsApp1
                                             // one. This holds because the fee row was placed near
                                             // the end of the grid.
                                             total_shapf_index++;
+                                            copyRowCells(total_shapf_index, insert_row);
                                             dataGridView1.Rows[insert_row].Cells["realoutput"].Value = hakgongdan_filter;
                                             dataGridView1.Rows[total_shapf_index].Cells["realoutput"].Value = hakgongdan_filter2;
                                             dataGridView1.Rows[insert_row].Cells["notedate"].Value = dataGridView1.Rows[insert_row - 1].Cells["notedate"].Value.ToString();
@@ -833,7 +840,7 @@ namespace WindowsFormsApp1
             {
                 if (dataGridView1.Rows[m].Cells["row_status"].Value.ToString() == "D" && m >= 1)
                 {
-                    found_memo = dataGridView1.Rows[m].Cells["notedate"].Value.ToString();
+                    found_memo = Convert.ToString(dataGridView1.Rows[m].Cells["notedate"].Value);
                     if (found_memo.Length == 8)
                     {
                         unfoundChannel.Add(found_memo.Substring(6, 2));
@@ -891,6 +898,14 @@ namespace WindowsFormsApp1
                     sendBankWithSomeDirect = true;
                     break;
                 }
+            }
+        }
+
+        private void copyRowCells(int from, int to)
+        {
+            for (int c = 0; c < dataGridView1.ColumnCount; c++)
+            {
+                dataGridView1.Rows[to].Cells[c].Value = dataGridView1.Rows[from].Cells[c].Value;
             }
         }
     }
