@@ -59,7 +59,10 @@ namespace reportToGovs
                     labelStatus.Refresh();
                 }
 
-                await iframeWindow.QuerySelectorAsync("#wq_uuid_94");
+                if (iframeWindow != null)
+                {
+                    await iframeWindow.QuerySelectorAsync("#wq_uuid_94");
+                }
 
                 if (comboBoxOuterSelectedIndex == 2)
                 {
@@ -743,7 +746,7 @@ namespace reportToGovs
                     timer1.Start();
                 }
             }
-            else if (s.ToString().ToString().EndsWith("w2xPath=/ui/acc/acc/guide/acc_guide.xml") == true ||
+            else if ((s.ToString().ToString().EndsWith("w2xPath=/ui/acc/acc/guide/acc_guide.xml") == true && this.ib_startSaveBank == false && this.processStep <= 15000) ||
                     (this.processStep == 3 && s.ToString().ToString().EndsWith("main.do?w2xPath=/ui/acc/common/main_mdi.xml") == true))
             {
                 this.processStep = 4;
