@@ -94,11 +94,11 @@ namespace WindowsFormsApp1
                      "";
 
             // Selects which c_year code set applies. A new code set takes effect from March of its
-            // year, and month 0 counts as that year too. This mirrors GetCYear but stops at 2020,
-            // so years after 2020 still read the 2020 codes here.
-            if (ii_year > 2020)
+            // year, and month 0 counts as that year too. This mirrors GetCYear, which supplies
+            // the code set from 2020 on.
+            if (GetCYear(ii_year, ii_month) >= 2020)
             {
-                ls_sql += "		c_year = '2020' and ";
+                ls_sql += "		c_year = '" + GetCYear(ii_year, ii_month) + "' and ";
             }
             else if ((ii_year == 2020) && ((ii_month >= 3) || ii_month == 0))
             {
@@ -1033,10 +1033,16 @@ namespace WindowsFormsApp1
                 lcode = oleDbDataReader1.GetString(1);
                 row_content2 = oleDbDataReader1.GetString(1);
 
-                // The large heading text has no fallback. A missing LCode gives index -1 and
-                // throws. The middle heading falls back to a fixed text instead.
+                // A missing large or middle heading gives index -1 and falls back to a fixed text.
                 li_indexof = scodeCheckArray.IndexOf(row_content2);
-                row_content3 = scodeContentArray[li_indexof].ToString();
+                try
+                {
+                    row_content3 = scodeContentArray[li_indexof].ToString();
+                }
+                catch (Exception)
+                {
+                    row_content3 = "내용없음";
+                }
                 lcodetext = oleDbDataReader1.GetString(1) + " " + row_content3;
 
                 row_content2 = oleDbDataReader1.GetString(3);
