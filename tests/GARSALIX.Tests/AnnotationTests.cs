@@ -105,6 +105,15 @@ namespace GARSALIX.Tests
             Assert.Equal(new double[] { 100, 250, 300, 400 }, square.Dictionary.Array("/Rect").ToArray());
             Assert.Equal(200, square.Appearance.Width);
             Assert.Equal(150, square.Appearance.Height);
+
+            // a media box away from the origin: the rectangle is placed from its corner, and read back
+            PDFPage moved = DrawingTests.A4Page(document);
+            moved.MediaBox = new PDFRectangle(100, 100, 695, 942);
+            SquareAnnotation placed = new SquareAnnotation();
+            moved.Annotations.Add(placed);
+            placed.Rectangle = new RectangleF(100, 50, 200, 40);
+            Assert.Equal(new double[] { 200, 852, 400, 892 }, placed.Dictionary.Array("/Rect").ToArray());
+            Assert.Equal(new RectangleF(100, 50, 200, 40), placed.Rectangle);
         }
 
         [Fact]

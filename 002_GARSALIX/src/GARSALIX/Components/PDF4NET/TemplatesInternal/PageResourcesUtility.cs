@@ -13,39 +13,7 @@ namespace GARSALIX.Components.PDF4NET.TemplatesInternal
         /// </summary>
         internal static PDFRectangle Align(DisplayRectangle rectangle, PDFPage page)
         {
-            PDFRectangle media = page.MediaBox;
-            PDFRectangle visible = page.CropBox ?? page.MediaBox;
-            double pageWidth = System.Math.Abs(media.URX - media.LLX);
-            double pageHeight = System.Math.Abs(media.URY - media.LLY);
-            double width = rectangle.Width;
-            double height = rectangle.Height;
-            double llx, lly;
-            switch (page.Dictionary.GetValue("/Rotate", 0))
-            {
-                case 90:
-                    llx = visible.LLX + rectangle.Top;
-                    lly = visible.LLY + rectangle.Left;
-                    width = rectangle.Height;
-                    height = rectangle.Width;
-                    break;
-                case 180:
-                    llx = pageWidth - (rectangle.Left + rectangle.Width) - (media.URX - visible.URX);
-                    lly = visible.LLY + rectangle.Top;
-                    break;
-                case 270:
-                case -90:
-                    llx = pageWidth - (rectangle.Top + rectangle.Height) - (media.URX - visible.URX);
-                    lly = pageHeight - (rectangle.Left + rectangle.Width) - (media.URY - visible.URY);
-                    width = rectangle.Height;
-                    height = rectangle.Width;
-                    break;
-                default:
-                    // Display y runs down from the top of the visible box.
-                    llx = visible.LLX + rectangle.Left;
-                    lly = pageHeight - rectangle.Top - rectangle.Height - (media.URY - visible.URY);
-                    break;
-            }
-            return new PDFRectangle(llx + media.LLX, lly + media.LLY, llx + width + media.LLX, lly + height + media.LLY);
+            return PdfUtilities.PDFPageUtils.ToPDFRectangle(rectangle, page);
         }
 
         /// <summary>
@@ -53,27 +21,7 @@ namespace GARSALIX.Components.PDF4NET.TemplatesInternal
         /// </summary>
         internal static DisplayRectangle Unalign(PDFRectangle rectangle, PDFPage page)
         {
-            PDFRectangle media = page.MediaBox;
-            PDFRectangle visible = page.CropBox ?? page.MediaBox;
-            double pageWidth = System.Math.Abs(media.URX - media.LLX);
-            double pageHeight = System.Math.Abs(media.URY - media.LLY);
-            double llx = rectangle.LLX - media.LLX;
-            double lly = rectangle.LLY - media.LLY;
-            double width = rectangle.Width;
-            double height = rectangle.Height;
-            switch (page.Dictionary.GetValue("/Rotate", 0))
-            {
-                case 90:
-                    return new DisplayRectangle(lly - visible.LLY, llx - visible.LLX, height, width);
-                case 180:
-                    return new DisplayRectangle(pageWidth - llx - width - (media.URX - visible.URX), lly - visible.LLY, width, height);
-                case 270:
-                case -90:
-                    return new DisplayRectangle(pageHeight - lly - height - (media.URY - visible.URY),
-                        pageWidth - llx - width - (media.URX - visible.URX), height, width);
-                default:
-                    return new DisplayRectangle(llx - visible.LLX, pageHeight - lly - height - (media.URY - visible.URY), width, height);
-            }
+            return PdfUtilities.PDFPageUtils.ToDisplayRectangle(rectangle, page);
         }
 
         /// <summary>
