@@ -219,11 +219,27 @@ namespace reportToGovs
             sql += "\tfrom ";
             sql = sql + "\t\t[codeTable" + this.userTableID + "] ";
             sql += "\twhere ";
-            // Account codes come from a code-table year chosen by the report period. 2020 codes
-            // apply from March 2020, 2017 codes from March 2017, and 2012 codes from March 2012.
-            // Month 0 counts as the whole year and takes the newer set. Years before 2010 use 2009
-            // codes and 2010–2011 use 2010 codes.
-            if (year > 2020)
+            // Account codes come from a code-table year chosen by the report period. 2024, 2022,
+            // 2020, 2017 and 2012 codes each apply from March of their year. Month 0 counts as the
+            // whole year and takes the newer set. Years before 2010 use 2009 codes and 2010–2011 use
+            // 2010 codes.
+            if (year > 2024)
+            {
+                sql += "\t\tc_year = '2024' and ";
+            }
+            else if (year == 2024 && (ii_month >= 3 || ii_month == 0))
+            {
+                sql += "\t\tc_year = '2024' and ";
+            }
+            else if (year > 2022)
+            {
+                sql += "\t\tc_year = '2022' and ";
+            }
+            else if (year == 2022 && (ii_month >= 3 || ii_month == 0))
+            {
+                sql += "\t\tc_year = '2022' and ";
+            }
+            else if (year > 2020)
             {
                 sql += "\t\tc_year = '2020' and ";
             }

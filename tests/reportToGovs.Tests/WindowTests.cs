@@ -61,7 +61,7 @@ namespace reportToGovs.Tests
 
         private const string Codes =
             "insert into codeTable{0} (noteid, c_year, type, SCode, SCodeText, MCode) values " +
-            "('u1', '2020', '1', '101', '보조금', '100'), ('u1', '2020', '2', '211', '인건비', '110'), ('u1', '2020', '2', '221', '운영비', '120');" +
+            "('u1', '2024', '1', '101', '보조금', '100'), ('u1', '2024', '2', '211', '인건비', '110'), ('u1', '2024', '2', '221', '운영비', '120');" +
             "insert into easyNoteInformation values ('u1', 'N');";
 
         private static string Note(string table, int no, string date, string memo, string code, int money, string minus, string type, string receipt, string noteid = "u1", int group = 0)
