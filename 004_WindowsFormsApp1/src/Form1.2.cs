@@ -1287,8 +1287,8 @@ namespace reportToGovs
 
         /// <summary>
         /// Returns the text up to the start of its final run of spaces, or the text unchanged if it
-        /// doesn't end in a space. Example: "1000 x 3  " gives "1000 x 3". For an all-space string
-        /// findex stays -1 and Substring throws, which AnalysisIncome catches.
+        /// doesn't end in a space. Example: "1000 x 3  " gives "1000 x 3". An all-space string gives
+        /// "".
         /// </summary>
         private string trimEndString(string textValue)
         {
@@ -1304,7 +1304,7 @@ namespace reportToGovs
                     if (textValue.Substring(i, 1) == " " && d != " ") { findex = i; }
                     d = textValue.Substring(i, 1);
                 }
-                return textValue.Substring(0, findex);
+                return findex < 0 ? "" : textValue.Substring(0, findex);
             }
             else
                 return textValue;
