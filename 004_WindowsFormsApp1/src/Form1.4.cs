@@ -661,9 +661,10 @@ namespace reportToGovs
 							// consecutive payments are summed before a fee portion is taken.
 							if (fee_for_total > 0 && totalIndex > 1000)
 							{
-								// When card_for_total is empty, IndexOf("") returns 0, which fails
-								// the > 1 test, so no deferral happens.
-								if (j < dataGridView1.RowCount - 1
+								// RowCount - 2 keeps j + 1 off the empty last grid row. When
+								// card_for_total is empty, IndexOf("") returns 0, which fails the
+								// > 1 test, so no deferral happens.
+								if (j < dataGridView1.RowCount - 2
 									&& dataGridView1.Rows[j + 1].Cells["notememo"].Value.ToString().IndexOf(card_for_total) > 1
 									&& dataGridView1.Rows[j + 1].Cells["notedate"].Value.ToString() == date_for_total)
 									continue; //같은 카드 결제분이 이어지면 다음으로

@@ -325,6 +325,24 @@ namespace reportToGovs.Tests
         }
     
         [Fact]
+        public void TheMonthsLastCardDepositTakesItsFee()
+        {
+            MakeLedger("", string.Format(Codes, "") +
+                Note("", 1, "20240510", "카드매출_BC 1", "101", 50000, "N", "1", ".", group: 13) +
+                Note("", 2, "20240510", "필요경비수수료", "211", 1500, "N", "2", ".", group: 15));
+            Start("year=2024", "month=5", "noteid=u1");
+            Bank("13 20240510 1 49000 I 49000");
+
+            Call("setBankIDX");
+
+            // 1000 of the fee joins the deposit of 50000, the month's last row, to make the bank
+            // line of 49000
+            DataTable rows = Grid();
+            Assert.Equal("NN", string.Concat(new[] { 1, 2 }.Select(i => (string)rows.Rows[i]["row_status"])));
+            Assert.Equal(new[] { 13, 13 }, new[] { 1, 2 }.Select(i => (int)rows.Rows[i]["total_1"]));
+        }
+    
+        [Fact]
         public void TheReportServicesPostToTheEasyNoteWebAddressOfTheSettings()
         {
             string record = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "easynoteweb.jsonl");
