@@ -283,30 +283,38 @@ namespace reportToGovs.Tests
             Assert.Equal(new[] { "20240520", "5221", "운영비", "O", "9000", "현금 지출", "300" }, new[] { 4, 5, 6, 7, 8, 10, 17 }.Select(i => (string)data[i]));
         }
     
-        [Fact]
-        public void MatchesTheAccggTransactionsToRowsAndGroups()
+        private static readonly Type Chit = typeof(Form1).Assembly.GetType("reportToGovs.AccgCcnDlngChit");
+
+        /// <summary>Adds the site's transactions as the step that reads them does: "serial date I|O receipt payment memo" each.</summary>
+        private IList Transactions(params string[] lines)
         {
-            StartMay();
-            Estimates("[{accgIppSecd:'I', scrnNdctAccgVal:'101', accgSn:5101, accgNm:'보조금'}, {accgIppSecd:'O', scrnNdctAccgVal:'221', accgSn:5221, accgNm:'운영비'}]");
-            Type chit = typeof(Form1).Assembly.GetType("reportToGovs.AccgCcnDlngChit");
             var transactions = (IList)Member("accggDlngDataArr");
-            foreach (string line in new[] { "1 20240502 I 300000 0 보조금", "2 20240503 O 0 50000 급여", "3 20240525 I 7777 0 이자" })
+            foreach (string line in lines)
             {
                 string[] v = line.Split(' ');
-                object t = Activator.CreateInstance(chit);
-                foreach (FieldInfo f in chit.GetFields())
+                object t = Activator.CreateInstance(Chit);
+                foreach (FieldInfo f in Chit.GetFields())
                 {
                     f.SetValue(t, "");
                 }
                 string[] names = { "CcnDealSerialNo", "CcnTransactionDate", "ippSecd", "ReceiptAmount", "dfryAmt", "dlngMemo" };
                 for (int n = 0; n < names.Length; n++)
                 {
-                    chit.GetField(names[n]).SetValue(t, v[n]);
+                    Chit.GetField(names[n]).SetValue(t, v[n]);
                 }
-                chit.GetField("TransactionAmount").SetValue(t, v[2] == "I" ? v[3] : v[4]);
+                Chit.GetField("TransactionAmount").SetValue(t, v[2] == "I" ? v[3] : v[4]);
                 transactions.Add(t);
                 Call("AddOriginalItem", t);
             }
+            return transactions;
+        }
+
+        [Fact]
+        public void MatchesTheAccggTransactionsToRowsAndGroups()
+        {
+            StartMay();
+            Estimates("[{accgIppSecd:'I', scrnNdctAccgVal:'101', accgSn:5101, accgNm:'보조금'}, {accgIppSecd:'O', scrnNdctAccgVal:'221', accgSn:5221, accgNm:'운영비'}]");
+            IList transactions = Transactions("1 20240502 I 300000 0 보조금", "2 20240503 O 0 50000 급여", "3 20240525 I 7777 0 이자");
 
             ((Task)Call("setBankIDX_accgg")).Wait();
             Call("MakeAccggDlngChitsRowStatus");
@@ -317,13 +325,29 @@ namespace reportToGovs.Tests
             // and an unmatched transaction flagged.
             Assert.Equal(new[] { "2", "3", "4", "5" }, (System.Collections.Generic.List<string>)Member("accggDlngDataMatchResult"));
             Assert.Equal("NNND", string.Concat(new[] { 1, 2, 3, 8 }.Select(i => (string)Grid().Rows[i]["row_status"])));
-            Assert.Equal(new[] { "5101", "5221", "5221", "" }, transactions.Cast<object>().Select(t => (string)chit.GetField("AccountSerialNo").GetValue(t)));
-            Assert.Equal("Y", chit.GetField("ndtdChitAt").GetValue(transactions[3]));
+            Assert.Equal(new[] { "5101", "5221", "5221", "" }, transactions.Cast<object>().Select(t => (string)Chit.GetField("AccountSerialNo").GetValue(t)));
+            Assert.Equal("Y", Chit.GetField("ndtdChitAt").GetValue(transactions[3]));
             Assert.Equal("[\"U\",\"U\",\"C\",\"U\"]", Member("accggDlngRowStatusArr"));
             Assert.Equal(120, data.Count);
             Assert.Equal(data.Count, cells.Count);
         }
     
+        [Fact]
+        public void AGroupThatNetsToZeroIsNotTakenForTheUnusedAmountOfATransaction()
+        {
+            MakeLedger("", string.Format(Codes, "") +
+                Note("", 1, "20240520", "급여 환입", "101", 10000, "N", "1", ".", group: 21) +
+                Note("", 2, "20240520", "급여 지급", "221", 10000, "N", "2", ".", group: 21));
+            Start("year=2024", "month=5", "noteid=u1");
+            Estimates("[{accgIppSecd:'I', scrnNdctAccgVal:'101', accgSn:5101, accgNm:'보조금'}, {accgIppSecd:'O', scrnNdctAccgVal:'221', accgSn:5221, accgNm:'운영비'}]");
+            IList transactions = Transactions("1 20240520 I 7777 0 급여");
+
+            ((Task)Call("setBankIDX_accgg")).Wait();
+
+            Assert.Equal("DD", string.Concat(new[] { 1, 2 }.Select(i => (string)Grid().Rows[i]["row_status"])));
+            Assert.Equal("", Chit.GetField("AccountSerialNo").GetValue(transactions[0]));
+        }
+
         [Fact]
         public void TheMonthsLastCardDepositTakesItsFee()
         {
