@@ -455,7 +455,7 @@ namespace reportToGovs
 				{
 					checkDate = dataGridView1.Rows[i].Cells["notedate"].Value.ToString();
 					checkMoney = 0;
-					ArrayList xxxx = new ArrayList();
+					ArrayList feeRowIndexes = new ArrayList();
 					for (int j = 0; j < rowCount; j++)
 					{
 						if (dataGridView1.Rows[j].Cells["notedate"].Value == null)
@@ -484,28 +484,28 @@ namespace reportToGovs
 							break;
 						}
 
-						xxxx.Add(j.ToString());
+						feeRowIndexes.Add(j.ToString());
 
 						checkMoney += Double.Parse(dataGridView1.Rows[j].Cells["realoutput"].Value.ToString());
 					}
 
-					if (xxxx.Count > 1)
+					if (feeRowIndexes.Count > 1)
 					{
-						dataGridView1.Rows[int.Parse(xxxx[0].ToString())].Cells["realoutput"].Value = checkMoney;
-						dataGridView1.Rows[int.Parse(xxxx[0].ToString())].Cells["notememo"].Value = "필요경비수수료";
+						dataGridView1.Rows[int.Parse(feeRowIndexes[0].ToString())].Cells["realoutput"].Value = checkMoney;
+						dataGridView1.Rows[int.Parse(feeRowIndexes[0].ToString())].Cells["notememo"].Value = "필요경비수수료";
 
-						for (int j = xxxx.Count - 1; j > 0; j--)
+						for (int j = feeRowIndexes.Count - 1; j > 0; j--)
 						{
-							dataGridView1.Rows.RemoveAt(int.Parse(xxxx[j].ToString()));
+							dataGridView1.Rows.RemoveAt(int.Parse(feeRowIndexes[j].ToString()));
 						}
 					}
-					if (xxxx.Count >= 1)
+					if (feeRowIndexes.Count >= 1)
 					{
 						// prevIDX is the first unmatched row of this date. When prevIDX is at or
 						// before the copied row, the insert shifts that row down one, which is why
 						// the removal uses + 1.
-						dataGridView1.Rows.InsertCopy(int.Parse(xxxx[0].ToString()), prevIDX);
-						dataGridView1.Rows.RemoveAt(int.Parse(xxxx[0].ToString()) + 1);
+						dataGridView1.Rows.InsertCopy(int.Parse(feeRowIndexes[0].ToString()), prevIDX);
+						dataGridView1.Rows.RemoveAt(int.Parse(feeRowIndexes[0].ToString()) + 1);
 					}
 				}
 			}

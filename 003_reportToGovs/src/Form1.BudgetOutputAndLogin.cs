@@ -571,8 +571,7 @@ namespace reportToGovs
             HtmlElement loginButton = await devToolsContext.WaitForSelectorAsync("#us-confirm-btn");
             AddLog("InputPasswordAndClickLogin-6");
 
-            string temp1 = await loginButton.GetOuterHtmlAsync();
-            AddLog(temp1);
+            AddLog(await loginButton.GetOuterHtmlAsync());
             AddLog("로그인");
             await loginButton.ClickAsync();
             AddLog("InputPasswordAndClickLogin-7");

@@ -13,14 +13,14 @@ namespace reportToGovs
 
             step = step + 1;
 
-            var elements2 = devToolsContext.Frames;
+            var frames = devToolsContext.Frames;
 
             WebView2.DevTools.Dom.Frame iframeWindow = null;
 
             // Outer indices 5 and 7 skip the frame lookup, so iframeWindow stays null for them.
             if (comboBoxOuterSelectedIndex != 5 && comboBoxOuterSelectedIndex != 7)
             {
-                foreach (WebView2.DevTools.Dom.Frame he in elements2)
+                foreach (WebView2.DevTools.Dom.Frame he in frames)
                 {
                     if (he.Name == "windowGumAccContainer_subWindow2_iframe")
                     {
@@ -67,8 +67,7 @@ namespace reportToGovs
                 if (comboBoxOuterSelectedIndex == 2)
                 {
                     var textBtn = await iframeWindow.QuerySelectorAsync("#grp_saveBill");
-                    WebView2.DevTools.Dom.Input.ClickOptions ageClickOpts = new WebView2.DevTools.Dom.Input.ClickOptions();
-                    await textBtn.ClickAsync(ageClickOpts);
+                    await textBtn.ClickAsync(new WebView2.DevTools.Dom.Input.ClickOptions());
                 }
 
                 // When saveRemain is set, the method hands control to step 51 and returns here.
@@ -132,9 +131,7 @@ namespace reportToGovs
                     if (comboBoxOuterSelectedIndex != 5 && comboBoxOuterSelectedIndex != 7)
                     {
                         var textBtn2 = await devToolsContext.QuerySelectorAsync("#wq_uuid_49"); //회계보고 클릭
-
-                        WebView2.DevTools.Dom.Input.ClickOptions ageClickOpts2 = new WebView2.DevTools.Dom.Input.ClickOptions();
-                        await textBtn2.ClickAsync(ageClickOpts2);
+                        await textBtn2.ClickAsync(new WebView2.DevTools.Dom.Input.ClickOptions());
                     }
 
                 }
@@ -180,10 +177,10 @@ namespace reportToGovs
 
             step = step + 1;
 
-            var elements2 = devToolsContext.Frames;
+            var frames = devToolsContext.Frames;
 
             WebView2.DevTools.Dom.Frame iframeWindow = null;
-            foreach (WebView2.DevTools.Dom.Frame he in elements2)
+            foreach (WebView2.DevTools.Dom.Frame he in frames)
             {
                 if (he.Name == "windowGumAccContainer_subWindow2_iframe")
                 {
@@ -281,10 +278,10 @@ namespace reportToGovs
 
             step = step + 1;
 
-            var elements2 = devToolsContext.Frames;
+            var frames = devToolsContext.Frames;
 
             WebView2.DevTools.Dom.Frame iframeWindow = null;
-            foreach (WebView2.DevTools.Dom.Frame he in elements2)
+            foreach (WebView2.DevTools.Dom.Frame he in frames)
             {
                 if (he.Name == "windowGumAccContainer_subWindow2_iframe")
                 {
@@ -576,12 +573,12 @@ namespace reportToGovs
 
         private async void OpenAccggSelectEstiPopup(int rowNumber)
         {
-            var elements2 = devToolsContext.Frames;
+            var frames = devToolsContext.Frames;
 
             WebView2.DevTools.Dom.Frame iframeWindow = null;
             if (comboBoxOuterSelectedIndex != 5 && comboBoxOuterSelectedIndex != 7)
             {
-                foreach (WebView2.DevTools.Dom.Frame he in elements2)
+                foreach (WebView2.DevTools.Dom.Frame he in frames)
                 {
                     if (he.Name == "windowGumAccContainer_subWindow2_iframe")
                     {
@@ -602,10 +599,10 @@ namespace reportToGovs
 
         private async Task OpenAccggInputBudgetPopup(int rowNumber)
         {
-            var elements2 = devToolsContext.Frames;
+            var frames = devToolsContext.Frames;
 
             WebView2.DevTools.Dom.Frame iframeWindow = null;
-            foreach (WebView2.DevTools.Dom.Frame he in elements2)
+            foreach (WebView2.DevTools.Dom.Frame he in frames)
             {
                 if (he.Name == "windowGumAccContainer_subWindow2_iframe")
                 {
