@@ -169,15 +169,15 @@ namespace GARSALIX.Tests
         {
             PDFFont font = new PDFFont(PDFFontFace.Courier, 10); // 6 points a character
             PDFTextFormatOptions options = new PDFTextFormatOptions();
-            Assert.Equal(new[] { "one two ", "three" }, pdf4net_symbol05.TextLayoutHelper.SplitLines("one two three", font, 48, options));
-            Assert.Equal(new[] { "one\r", "two" }, pdf4net_symbol05.TextLayoutHelper.SplitLines("one\r\ntwo", font, 100, options));
+            Assert.Equal(new[] { "one two ", "three" }, TextLayoutHelper.SplitLines("one two three", font, 48, options));
+            Assert.Equal(new[] { "one\r", "two" }, TextLayoutHelper.SplitLines("one\r\ntwo", font, 100, options));
             // a word longer than the width is cut; a tab counts as four spaces
-            Assert.Equal(new[] { "abcd", "ef" }, pdf4net_symbol05.TextLayoutHelper.SplitLines("abcdef", font, 24, options));
-            Assert.Equal(new[] { "    a" }, pdf4net_symbol05.TextLayoutHelper.SplitLines("\ta", font, 100, options));
+            Assert.Equal(new[] { "abcd", "ef" }, TextLayoutHelper.SplitLines("abcdef", font, 24, options));
+            Assert.Equal(new[] { "    a" }, TextLayoutHelper.SplitLines("\ta", font, 100, options));
             // the first line of a paragraph is narrowed by the indent
             options.FirstLineIndent = 20;
-            Assert.Equal(new[] { "one ", "two three" }, pdf4net_symbol05.TextLayoutHelper.SplitLines("one two three", font, 56, options));
-            Assert.Empty(pdf4net_symbol05.TextLayoutHelper.SplitLines("one", font, 5, options));
+            Assert.Equal(new[] { "one ", "two three" }, TextLayoutHelper.SplitLines("one two three", font, 56, options));
+            Assert.Empty(TextLayoutHelper.SplitLines("one", font, 5, options));
         }
 
         [Fact]
@@ -187,15 +187,15 @@ namespace GARSALIX.Tests
             List<string> lines = new List<string> { "a", "b", "c", "d" };
             double baseline;
             PDFTextFormatOptions options = new PDFTextFormatOptions { Align = PDFTextAlign.TopLeft, ClipText = PDFClipText.ClipWords };
-            Assert.Equal(new[] { "a", "b" }, pdf4net_symbol05.TextLayoutHelper.FitLines(lines, 25, font, options, out baseline));
+            Assert.Equal(new[] { "a", "b" }, TextLayoutHelper.FitLines(lines, 25, font, options, out baseline));
             Assert.Equal(7.18, baseline, 6);
             options.ClipText = PDFClipText.ClipGlyphs;
-            Assert.Equal(new[] { "a", "b", "c" }, pdf4net_symbol05.TextLayoutHelper.FitLines(lines, 25, font, options, out baseline));
+            Assert.Equal(new[] { "a", "b", "c" }, TextLayoutHelper.FitLines(lines, 25, font, options, out baseline));
             options.ClipText = PDFClipText.ClipNone;
-            Assert.Equal(4, pdf4net_symbol05.TextLayoutHelper.FitLines(lines, 25, font, options, out baseline).Count);
+            Assert.Equal(4, TextLayoutHelper.FitLines(lines, 25, font, options, out baseline).Count);
             // bottom alignment keeps the last lines, the last baseline on the bottom edge
             options = new PDFTextFormatOptions { Align = PDFTextAlign.BottomLeft, ClipText = PDFClipText.ClipWords };
-            Assert.Equal(new[] { "c", "d" }, pdf4net_symbol05.TextLayoutHelper.FitLines(lines, 25, font, options, out baseline));
+            Assert.Equal(new[] { "c", "d" }, TextLayoutHelper.FitLines(lines, 25, font, options, out baseline));
             Assert.Equal(15, baseline, 6);
         }
 

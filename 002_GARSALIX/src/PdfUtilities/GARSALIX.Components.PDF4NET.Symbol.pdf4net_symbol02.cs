@@ -141,7 +141,7 @@ namespace PdfUtilities
 				bitmap.Save(stream, ImageFormat.Bmp);
 				byte[] bmpData = stream.ToArray();
 				stream.Close();
-                image.Stream = global::pdf4net_symbol00.BmpDecoder.DecodeToRgb(bmpData);
+                image.Stream = BmpDecoder.DecodeToRgb(bmpData);
 			}
             // Set for both branches after the stream exists so it reflects the final stored bytes.
             image.Dictionary.bpn("/Length", image.Stream.Length);

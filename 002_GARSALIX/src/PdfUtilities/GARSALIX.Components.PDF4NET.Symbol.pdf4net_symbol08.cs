@@ -379,17 +379,17 @@ namespace PdfUtilities
                         GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol02 fontHolder = ((object)fontDict["/PDF4NET:TTP"] as GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol02);
 						if (fontHolder != null)
 						{
-                            global::pdf4net_symbol07.j trueTypeFont = fontHolder.Data as global::pdf4net_symbol07.j;
+                            GARSALIX.Components.PDF4NET.TrueType.TrueTypeFontProgram trueTypeFont = fontHolder.Data as GARSALIX.Components.PDF4NET.TrueType.TrueTypeFontProgram;
                             string name = fontDict.pdf4net_symbol01("/Encoding", "");
                             // Only Identity-H fonts get a ToUnicode map, since their codes are
                             // glyph ids.
                             if (name == "/Identity-H") {
-                                fontDict["/ToUnicode"] = trueTypeFont.bqj();
+                                fontDict["/ToUnicode"] = trueTypeFont.BuildToUnicodeCMap();
                             }
                             
 							// The font data is read before the base name is adjusted so both come
 							// from the same font state.
-							byte[] data = trueTypeFont.bqo();
+							byte[] data = trueTypeFont.BuildFontFile();
                             bool bIsFontSubset = trueTypeFont.IsFontSubset;
 							byte[] cID = trueTypeFont.CIDSet;
                             string baseFont = fontDict.pdf4net_symbol01("/BaseFont", "");

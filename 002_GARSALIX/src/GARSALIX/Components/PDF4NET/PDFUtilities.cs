@@ -6,8 +6,7 @@ using System.Reflection;
 using System.Globalization;
 using System.IO;
 using GARSALIX.Components.PDF4NET;
-
-using CharacterSet = global::pdf4net_symbol05.pdf4net_symbol04;
+using GARSALIX.Components.PDF4NET.Filters;
 
 namespace GARSALIX.Components.PDF4NET {
     internal partial class PDFUtilities {
@@ -231,7 +230,7 @@ namespace GARSALIX.Components.PDF4NET {
 
             try {
                 MemoryStream MemStream = new MemoryStream();
-                global::pdf4net_symbol03.f ZipInput1 = new global::pdf4net_symbol03.f(new MemoryStream(data));
+                ZlibInputStream ZipInput1 = new ZlibInputStream(new MemoryStream(data));
                 int count = 2048;
                 byte[] buffer = new byte[count];
                 while (true) {
@@ -254,8 +253,8 @@ namespace GARSALIX.Components.PDF4NET {
                 return null;
             }
 
-            global::pdf4net_symbol05.pdf4net_symbol02 LzwDecode = new global::pdf4net_symbol05.pdf4net_symbol02();
-            return LzwDecode.pdf4net_symbol00(data);
+            LzwDecoder LzwDecode = new LzwDecoder();
+            return LzwDecode.Decode(data);
         }
 
         internal static byte[] ApplyFilters(byte[] data, string filter) {
@@ -664,10 +663,10 @@ namespace GARSALIX.Components.PDF4NET {
             }
 
             MemoryStream MemStream = new MemoryStream();
-            global::pdf4net_symbol01.pdf4net_symbol01 zip = new global::pdf4net_symbol01.pdf4net_symbol01(MemStream, new global::pdf4net_symbol05.pdf4net_symbol03());
+            ZlibOutputStream zip = new ZlibOutputStream(MemStream, new DeflaterSettings());
             zip.Write(data, 0, data.Length);
             zip.Flush();
-            zip.pdf4net_symbol00();
+            zip.Finish();
             MemStream.Seek(0, SeekOrigin.Begin);
 
             byte[] X = MemStream.ToArray();

@@ -1,5 +1,4 @@
 using System;
-using pdf4net_symbol00;
 
 namespace GARSALIX.Components.PDF4NET.Encryption
 {

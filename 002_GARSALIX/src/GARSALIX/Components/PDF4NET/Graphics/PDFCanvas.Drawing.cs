@@ -4,7 +4,6 @@ using ContentStream;
 using GARSALIX.Components.PDF4NET.Cos;
 using GARSALIX.Components.PDF4NET.Graphics.Fonts;
 using GARSALIX.Components.PDF4NET.Graphics.Shapes;
-using pdf4net_symbol05;
 
 namespace GARSALIX.Components.PDF4NET.Graphics
 {
@@ -192,7 +191,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
                 trueType.FontDictionaryObject = registered;
                 Cos.pdf4net_symbol02 program = registered.Dictionary["/PDF4NET:TTP"] as Cos.pdf4net_symbol02;
                 if (program != null)
-                    trueType.Parser = ((global::pdf4net_symbol07.j)program.Data).Parser;
+                    trueType.Parser = ((TrueType.TrueTypeFontProgram)program.Data).Parser;
             }
             return ResourceKey(fonts, registered, "/F");
         }

@@ -1,6 +1,6 @@
 namespace GARSALIX.Components.PDF4NET.Security
 {
-    using pdf4net_symbol00;
+    using GARSALIX.Components.PDF4NET.Encryption;
     using GARSALIX.Components.PDF4NET.Cos;
     using System;
     using System.IO;
@@ -150,8 +150,8 @@ namespace GARSALIX.Components.PDF4NET.Security
                     rng.GetBytes(iv);
                 }
                 byte[] objectKey = this.ComputeObjectKey(objectNumber, generationNumber);
-                pdf4net_symbol00.pdf4net_symbol05 aes = new pdf4net_symbol00.pdf4net_symbol05(true, objectKey, iv);
-                return aes.pdf4net_symbol00(data);
+                PDFAesStreamCipher aes = new PDFAesStreamCipher(true, objectKey, iv);
+                return aes.EncryptStream(data);
             }
             return buffer;
         }
@@ -173,10 +173,10 @@ namespace GARSALIX.Components.PDF4NET.Security
                 byte[] cipherText = new byte[data.Length - iv.Length];
                 Array.Copy(data, iv.Length, cipherText, 0, cipherText.Length);
                 byte[] sessionKey = this.ComputeObjectKey(objectNumber, generationNumber);
-                pdf4net_symbol00.pdf4net_symbol05 aes = new pdf4net_symbol00.pdf4net_symbol05(false, sessionKey, iv);
+                PDFAesStreamCipher aes = new PDFAesStreamCipher(false, sessionKey, iv);
                 try
                 {
-                    return aes.pdf4net_symbol00(cipherText);
+                    return aes.EncryptStream(cipherText);
                 }
                 catch (Exception)
                 {

@@ -139,7 +139,7 @@ namespace GARSALIX.Components.PDF4NET.TrueType
         internal override PDFCosObject SerializeToPDFObject(bool embed, bool unicode)
         {
             TuneForResourceRegistration();
-            return new global::pdf4net_symbol07.j(this).SerializeToPDFObject(embed, unicode);
+            return new TrueTypeFontProgram(this).SerializeToPDFObject(embed, unicode);
         }
 
         private TrueTypeTable GetTable(string tag)

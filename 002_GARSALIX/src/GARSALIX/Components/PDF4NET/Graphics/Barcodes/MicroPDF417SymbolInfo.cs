@@ -1,9 +1,9 @@
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Graphics.Barcodes;
 
-namespace pdf4net_symbol00
+namespace GARSALIX.Components.PDF4NET.Graphics.Barcodes
 {
-    internal class pdf4net_symbol01
+    internal class MicroPDF417SymbolInfo
     {
         private byte rowCount;
         private byte columnCount;
@@ -17,7 +17,7 @@ namespace pdf4net_symbol00
         /// <summary>
         /// The columns argument comes before the rows argument, unlike the property order.
         /// </summary>
-        public pdf4net_symbol01(byte symbolColumns, byte symbolRows, byte errorCorrectionCodewords, byte leftRAPStartIndex, byte centerRAPStartIndex, byte rightRAPStartIndex, byte startClusterIndex, byte eccIndex)
+        public MicroPDF417SymbolInfo(byte symbolColumns, byte symbolRows, byte errorCorrectionCodewords, byte leftRAPStartIndex, byte centerRAPStartIndex, byte rightRAPStartIndex, byte startClusterIndex, byte eccIndex)
         {
             rowCount = symbolRows;
             columnCount = symbolColumns;

@@ -1,23 +1,23 @@
 using System;
 using System.Security.Cryptography;
 
-namespace pdf4net_symbol04
+namespace GARSALIX.Components.PDF4NET.Encryption
 {
     /// <summary>
-    /// AES block engine: one 16-byte block at a time with the key given to pdf4net_symbol00,
+    /// AES block engine: one 16-byte block at a time with the key given to Init,
     /// on System.Security.Cryptography (ECB, no padding; CbcBlockCipher does the chaining).
     /// </summary>
-    internal class pdf4net_symbol02
+    internal class AesBlockEngine
     {
         private ICryptoTransform transform;
 
         /// <summary>Block size in bytes.</summary>
-        internal int brh()
+        internal int GetBlockSize()
         {
             return 16;
         }
 
-        internal void pdf4net_symbol00(bool forEncryption, byte[] key)
+        internal void Init(bool forEncryption, byte[] key)
         {
             using (Aes aes = Aes.Create())
             {
@@ -29,11 +29,11 @@ namespace pdf4net_symbol04
         }
 
         /// <summary>Resets the engine between messages; a block engine keeps no state.</summary>
-        internal void bri()
+        internal void Reset()
         {
         }
 
-        internal int pdf4net_symbol00(byte[] input, int inOffset, byte[] output, int outOffset)
+        internal int ProcessBlock(byte[] input, int inOffset, byte[] output, int outOffset)
         {
             return transform.TransformBlock(input, inOffset, 16, output, outOffset);
         }

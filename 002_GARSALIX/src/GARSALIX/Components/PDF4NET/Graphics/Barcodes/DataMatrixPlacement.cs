@@ -1,19 +1,19 @@
 using System.Drawing.Imaging;
 using GARSALIX.Components.PDF4NET.Graphics;
 
-namespace pdf4net_symbol04
+namespace GARSALIX.Components.PDF4NET.Graphics.Barcodes
 {
     /// <summary>
     /// Fills a rows x columns matrix where each cell holds 10*codeword+module (module 1..8). A
     /// value of 0 marks an unfilled cell.
     /// </summary>
-    internal class pdf4net_symbol03
+    internal class DataMatrixPlacement
     {
         private int rows;
 		private int columns;
 		private int[] matrix;
 
-        public pdf4net_symbol03()
+        public DataMatrixPlacement()
 		{
 		}
 
@@ -96,7 +96,7 @@ namespace pdf4net_symbol04
 			PlaceModule(1, columns-1, codeword, 8);
 		}
 
-		public int[] pdf4net_symbol00(int u, int v)
+		public int[] PlaceCodewords(int u, int v)
         {
             rows = u;
             columns = v;

@@ -6,23 +6,23 @@ using GARSALIX.Components.PDF4NET.Cos;
 using GARSALIX.Components.PDF4NET.Subsetting;
 using GARSALIX.Components.PDF4NET.TrueType;
 
-namespace pdf4net_symbol07
+namespace GARSALIX.Components.PDF4NET.TrueType
 {
     /// <summary>
     /// The font program of a TrueType font in a PDF: the font dictionary it serialises to (a
     /// Type0 font over a CIDFontType2 with Identity-H codes and /W widths, or a simple TrueType
     /// font with WinAnsiEncoding widths), and, at save, the ToUnicode map of the glyphs used and
-    /// the font file (bqo) with only those glyphs when the font is a subset. An embedded font's
+    /// the font file (BuildFontFile) with only those glyphs when the font is a subset. An embedded font's
     /// dictionary holds it under /PDF4NET:TTP until the document is saved
     /// (PDFPageUtils.EmbedFontFiles).
     /// </summary>
-    internal class j
+    internal class TrueTypeFontProgram
     {
         private static readonly Random tagRandom = new Random();
         private readonly TrueTypeParser parser;
         private byte[] cidSet;
 
-        internal j(TrueTypeParser parser)
+        internal TrueTypeFontProgram(TrueTypeParser parser)
         {
             this.parser = parser;
         }
@@ -39,7 +39,7 @@ namespace pdf4net_symbol07
 
         /// <summary>
         /// One bit a glyph id, set for the glyphs the font file holds (first bit: glyph 0), as
-        /// the last bqo() built it.
+        /// the last BuildFontFile() built it.
         /// </summary>
         internal byte[] CIDSet
         {
@@ -105,7 +105,7 @@ namespace pdf4net_symbol07
         /// The ToUnicode CMap: each glyph used, by its two-byte code, to the character it was
         /// drawn for.
         /// </summary>
-        internal PDFCosObject bqj()
+        internal PDFCosObject BuildToUnicodeCMap()
         {
             List<int> glyphs = new List<int>();
             foreach (KeyValuePair<int, char> used in parser.UsedGlyphs)
@@ -139,7 +139,7 @@ namespace pdf4net_symbol07
         /// The font file: only the glyphs used (with glyph 0 and the parts of composite glyphs)
         /// when the font is a subset, else every table of the font.
         /// </summary>
-        internal byte[] bqo()
+        internal byte[] BuildFontFile()
         {
             Dictionary<int, char> glyphs = new Dictionary<int, char>(parser.UsedGlyphs);
             glyphs[0] = '\0';

@@ -1,10 +1,10 @@
 using System;
 
-namespace pdf4net_symbol00
+namespace GARSALIX.Components.PDF4NET.Graphics.Barcodes
 {
-    internal class pdf4net_symbol04 : global::pdf4net_symbol02.pdf4net_symbol00
+    internal class DataMatrixBase256Encoder : DataMatrixEncoder
     {
-        internal pdf4net_symbol04() : base()
+        internal DataMatrixBase256Encoder() : base()
         {
         }
 
@@ -24,7 +24,7 @@ namespace pdf4net_symbol00
             }
         }
 
-        public byte[] pdf4net_symbol00(byte[] data)
+        public byte[] Encode(byte[] data)
         {
             if (data == null)
             {

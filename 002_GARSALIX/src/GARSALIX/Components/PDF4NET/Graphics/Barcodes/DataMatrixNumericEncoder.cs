@@ -1,15 +1,15 @@
 using System;
 using GARSALIX.Components.PDF4NET.Graphics.Barcodes;
 
-namespace pdf4net_symbol06
+namespace GARSALIX.Components.PDF4NET.Graphics.Barcodes
 {
-    internal class pdf4net_symbol01 : global::pdf4net_symbol02.pdf4net_symbol00
+    internal class DataMatrixNumericEncoder : DataMatrixEncoder
     {
-        internal pdf4net_symbol01() : base()
+        internal DataMatrixNumericEncoder() : base()
         {
         }
 
-        public byte[] pdf4net_symbol00(byte[] data)
+        public byte[] Encode(byte[] data)
         {
             if (data == null)
             {

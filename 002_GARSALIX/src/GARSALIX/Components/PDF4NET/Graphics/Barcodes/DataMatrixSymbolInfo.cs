@@ -2,9 +2,9 @@ using System.Drawing.Imaging;
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Graphics.Barcodes;
 
-namespace pdf4net_symbol04
+namespace GARSALIX.Components.PDF4NET.Graphics.Barcodes
 {
-    internal class pdf4net_symbol05
+    internal class DataMatrixSymbolInfo
     {
         private int rowCount;
 		private int columnCount;
@@ -18,7 +18,7 @@ namespace pdf4net_symbol04
 		/// <summary>
 		/// Horizontal regions divide the columns and vertical regions divide the rows.
 		/// </summary>
-		public pdf4net_symbol05(int symbolRows, int symbolColumns, int horizontalDataRegions, int verticalDataRegions, int dataCodewords, int errorCorrectionCodewords, int interleavedBlocks, int interleavedDataBlock)
+		public DataMatrixSymbolInfo(int symbolRows, int symbolColumns, int horizontalDataRegions, int verticalDataRegions, int dataCodewords, int errorCorrectionCodewords, int interleavedBlocks, int interleavedDataBlock)
         {
             rowCount = symbolRows;
             columnCount = symbolColumns;

@@ -1,4 +1,4 @@
-namespace pdf4net_symbol00 {
+namespace GARSALIX.Components.PDF4NET.Encryption {
     using System;
 
     internal class Pkcs7Padding

@@ -7,7 +7,7 @@ using GARSALIX.Components.PDF4NET.Graphics.Shapes;
 using TextDirection = Layout.VerticalDirection;
 using LayoutContext = Geometry.HorizontalDirection;
 
-namespace pdf4net_symbol05
+namespace GARSALIX.Components.PDF4NET.Graphics
 {
     internal class TextLayoutHelper
     {

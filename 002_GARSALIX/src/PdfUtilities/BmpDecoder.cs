@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-namespace pdf4net_symbol00
+namespace PdfUtilities
 {
 	internal class BmpDecoder
 	{

@@ -2,16 +2,16 @@ using System.Drawing;
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Graphics.Fonts;
 
-namespace pdf4net_symbol05
+namespace GARSALIX.Components.PDF4NET.Graphics
 {
     /// <summary>
     /// Drawing helper over a canvas. Canvas must be assigned before any draw call.
     /// </summary>
-    internal class pdf4net_symbol05
+    internal class CanvasDrawingHelper
     {
         private PDFBasicCanvas canvas;
 
-		public pdf4net_symbol05()
+		public CanvasDrawingHelper()
 		{
 		}
 
@@ -29,7 +29,7 @@ namespace pdf4net_symbol05
 		/// <param name="x2">x-coordinate of end point.</param>
 		/// <param name="y2">y-coordinate of end point.</param>
 		/// <param name="color">Color of line.</param>
-		public void pdf4net_symbol00(double x1, double y1, double x2, double y2, PDFColor color)
+		public void DrawLine(double x1, double y1, double x2, double y2, PDFColor color)
 		{
             // Lines are always drawn with a 0.3 wide pen.
             PDFPen pen = new PDFPen(color, 0.3f);
@@ -44,7 +44,7 @@ namespace pdf4net_symbol05
 		/// <param name="width">Width of the rectangle.</param>
 		/// <param name="height">Height of the rectangle.</param>
 		/// <param name="color">Color of rectangle.</param>
-		public void pdf4net_symbol01(double x, double y, double width, double height, PDFColor color)
+		public void DrawRectangle(double x, double y, double width, double height, PDFColor color)
 		{
             // Zero-width rectangles are skipped. Negative widths are still drawn.
             if (width == 0)
@@ -61,7 +61,7 @@ namespace pdf4net_symbol05
         /// nine anchor points in the box. An alignment outside these nine draws nothing. A null
         /// backColor passes a null brush to the rectangle call.
         /// </summary>
-        public void pdf4net_symbol00(string text, PDFFontBase font, double x, double y, double width, double height, double size, PDFTextAlign textAlign, PDFColor textColor, PDFColor backColor)
+        public void DrawText(string text, PDFFontBase font, double x, double y, double width, double height, double size, PDFTextAlign textAlign, PDFColor textColor, PDFColor backColor)
         {
             PDFBrush textBrush = new PDFBrush(textColor);
             PDFBrush backgBrush = null;

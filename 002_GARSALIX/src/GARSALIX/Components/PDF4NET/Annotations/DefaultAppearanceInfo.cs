@@ -1,4 +1,4 @@
-namespace pdf4net_symbol01 {
+namespace GARSALIX.Components.PDF4NET.Annotations {
     using GARSALIX.Components.PDF4NET.Graphics.Fonts;
 
     internal class DefaultAppearanceInfo {

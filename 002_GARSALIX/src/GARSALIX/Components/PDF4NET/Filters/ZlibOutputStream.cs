@@ -2,14 +2,14 @@ using System;
 using System.IO;
 using System.IO.Compression;
 
-namespace pdf4net_symbol01
+namespace GARSALIX.Components.PDF4NET.Filters
 {
     /// <summary>
     /// zlib (RFC 1950) compressing stream for /FlateDecode: a two-byte header, the deflate data
-    /// from System.IO.Compression and the Adler-32 checksum of the input. pdf4net_symbol00
+    /// from System.IO.Compression and the Adler-32 checksum of the input. Finish
     /// finishes the data; the underlying stream stays open.
     /// </summary>
-    internal class pdf4net_symbol01 : Stream
+    internal class ZlibOutputStream : Stream
     {
         private Stream output;
         private DeflateStream deflate;
@@ -17,7 +17,7 @@ namespace pdf4net_symbol01
         private uint adlerB = 0;
         private bool finished;
 
-        internal pdf4net_symbol01(Stream output, global::pdf4net_symbol05.pdf4net_symbol03 deflater)
+        internal ZlibOutputStream(Stream output, DeflaterSettings deflater)
         {
             this.output = output;
             // CMF 0x78: deflate with a 32K window; FLG chosen so that CMF*256+FLG is a multiple of 31.
@@ -39,7 +39,7 @@ namespace pdf4net_symbol01
         /// <summary>
         /// Ends the deflate data and writes the checksum.
         /// </summary>
-        internal void pdf4net_symbol00()
+        internal void Finish()
         {
             if (finished)
                 return;

@@ -1,11 +1,11 @@
 using System.IO;
 using GARSALIX.Components.PDF4NET.Cos;
 
-namespace pdf4net_symbol04
+namespace GARSALIX.Components.PDF4NET.Graphics.Barcodes
 {
-    internal class pdf4net_symbol01 : global::pdf4net_symbol02.pdf4net_symbol00
+    internal class DataMatrixAsciiEncoder : DataMatrixEncoder
     {
-        internal pdf4net_symbol01() : base()
+        internal DataMatrixAsciiEncoder() : base()
         {
         }
 
@@ -13,7 +13,7 @@ namespace pdf4net_symbol04
         /// Bytes below 128 are written as value+1. Others become two bytes: 235, then value-128+1.
         /// For example, 65 gives 66, and 200 gives 235, 73. Null input returns null.
         /// </summary>
-        public byte[] pdf4net_symbol00(byte[] data)
+        public byte[] Encode(byte[] data)
         {
             if (data == null)
             {

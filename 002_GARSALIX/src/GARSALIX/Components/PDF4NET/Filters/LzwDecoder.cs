@@ -1,15 +1,15 @@
 using System.Collections.Generic;
 using System.IO;
 
-namespace pdf4net_symbol05
+namespace GARSALIX.Components.PDF4NET.Filters
 {
     /// <summary>
     /// LZWDecode filter: 9 to 12 bit codes, most significant bit first, 256 clears the table,
     /// 257 ends the data, and the code width grows one code early (EarlyChange 1).
     /// </summary>
-    internal class pdf4net_symbol02
+    internal class LzwDecoder
     {
-        internal byte[] pdf4net_symbol00(byte[] data)
+        internal byte[] Decode(byte[] data)
         {
             MemoryStream output = new MemoryStream();
             List<byte[]> table = new List<byte[]>();

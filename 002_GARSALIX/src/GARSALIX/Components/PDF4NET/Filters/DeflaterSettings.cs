@@ -1,12 +1,12 @@
 using System.IO.Compression;
 
-namespace pdf4net_symbol05
+namespace GARSALIX.Components.PDF4NET.Filters
 {
     /// <summary>
     /// Deflater settings for the zlib stream: the compression level and the matching zlib
     /// header flag byte.
     /// </summary>
-    internal class pdf4net_symbol03
+    internal class DeflaterSettings
     {
         internal CompressionLevel Level
         {
@@ -20,17 +20,5 @@ namespace pdf4net_symbol05
         {
             get { return 0x9C; }
         }
-    }
-
-    /// <summary>
-    /// The character set a text needs, as PDFUtilities.DetectCharacterSet finds it.
-    /// </summary>
-    internal enum pdf4net_symbol04
-    {
-        WesternAnsi,
-        WesternUnicode,
-        Korean,
-        Chinese,
-        Japanese
     }
 }

@@ -1,4 +1,4 @@
-namespace pdf4net_symbol00 {
+namespace GARSALIX.Components.PDF4NET.Encryption {
     using System;
 
     internal class CbcBlockCipher
@@ -7,19 +7,19 @@ namespace pdf4net_symbol00 {
         private byte[] chainBlock;
         private byte[] nextChainBlock;
         private int blockSize;
-        private global::pdf4net_symbol04.pdf4net_symbol02 cipher;
+        private AesBlockEngine cipher;
         private bool encrypting;
 
         public CbcBlockCipher()
         {
-            this.cipher = new global::pdf4net_symbol04.pdf4net_symbol02();
-            this.blockSize = this.cipher.brh();
+            this.cipher = new AesBlockEngine();
+            this.blockSize = this.cipher.GetBlockSize();
             this.initialVector = new byte[this.blockSize];
             this.chainBlock = new byte[this.blockSize];
             this.nextChainBlock = new byte[this.blockSize];
         }
 
-        public global::pdf4net_symbol04.pdf4net_symbol02 GetUnderlyingCipher()
+        public AesBlockEngine GetUnderlyingCipher()
         {
             return this.cipher;
         }
@@ -29,7 +29,7 @@ namespace pdf4net_symbol00 {
             this.encrypting = forEncryption;
             Array.Copy(iv, 0, this.initialVector, 0, iv.Length);
             this.Reset();
-            this.cipher.pdf4net_symbol00(this.encrypting, key);
+            this.cipher.Init(this.encrypting, key);
         }
 
         public bool IsPartialBlockOkay
@@ -42,7 +42,7 @@ namespace pdf4net_symbol00 {
 
         public int GetBlockSize()
         {
-            return this.cipher.brh();
+            return this.cipher.GetBlockSize();
         }
 
         public int ProcessBlock(byte[] input, int inOffset, byte[] output, int outOffset)
@@ -57,7 +57,7 @@ namespace pdf4net_symbol00 {
         public void Reset()
         {
             Array.Copy(this.initialVector, 0, this.chainBlock, 0, this.initialVector.Length);
-            this.cipher.bri();
+            this.cipher.Reset();
         }
 
         private int EncryptBlock(byte[] input, int inOffset, byte[] output, int outOffset)
@@ -70,7 +70,7 @@ namespace pdf4net_symbol00 {
             {
                 this.chainBlock[i] = (byte)(this.chainBlock[i] ^ input[inOffset + i]);
             }
-            int length = this.cipher.pdf4net_symbol00(this.chainBlock, 0, output, outOffset);
+            int length = this.cipher.ProcessBlock(this.chainBlock, 0, output, outOffset);
             Array.Copy(output, outOffset, this.chainBlock, 0, this.chainBlock.Length);
             return length;
         }
@@ -82,7 +82,7 @@ namespace pdf4net_symbol00 {
                 throw new ArgumentException("input buffer too short");
             }
             Array.Copy(input, inOffset, this.nextChainBlock, 0, this.blockSize);
-            int length = this.cipher.pdf4net_symbol00(input, inOffset, output, outOffset);
+            int length = this.cipher.ProcessBlock(input, inOffset, output, outOffset);
             for (int i = 0; i < this.blockSize; i++)
             {
                 output[outOffset + i] = (byte)(output[outOffset + i] ^ this.chainBlock[i]);
