@@ -376,7 +376,7 @@ namespace PdfUtilities
 					PDFDictionary fontDict = fonts.pdf4net_symbol01(fontNames[i], (PDFDictionary)null);
 					if (fontDict != null)
 					{
-                        GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol02 fontHolder = ((object)fontDict["/PDF4NET:TTP"] as GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol02);
+                        GARSALIX.Components.PDF4NET.Cos.PDFDataHolder fontHolder = ((object)fontDict["/PDF4NET:TTP"] as GARSALIX.Components.PDF4NET.Cos.PDFDataHolder);
 						if (fontHolder != null)
 						{
                             GARSALIX.Components.PDF4NET.TrueType.TrueTypeFontProgram trueTypeFont = fontHolder.Data as GARSALIX.Components.PDF4NET.TrueType.TrueTypeFontProgram;

@@ -598,7 +598,7 @@ namespace GARSALIX.Components.PDF4NET
             // the loaded file.
             int pdfVersion = pdf4net_symbol04.pdf4net_symbol00();
             // create the file based on modified element
-            Cos.pdf4net_symbol021 writeManager = new Cos.pdf4net_symbol021(pdfVersion, stream, false);
+            Cos.PDFSaveSession writeManager = new Cos.PDFSaveSession(pdfVersion, stream, false);
 
             // create a new objects to write hash table
             writeManager.VisitedObjects = new Dictionary<PDFCosObject, bool>();

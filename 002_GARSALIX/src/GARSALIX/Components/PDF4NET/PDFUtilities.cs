@@ -863,7 +863,7 @@ namespace GARSALIX.Components.PDF4NET {
         internal static string EscapeName(string name) {
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < name.Length; i++) {
-                if (Cos.pdf4net_symbol09.pdf4net_symbol01((byte)name[i]) || Cos.pdf4net_symbol09.pdf4net_symbol00((byte)name[i]) || (byte)name[i] > 127 || name[i] == '#') {
+                if (Cos.PDFLexer.IsDelimiter((byte)name[i]) || Cos.PDFLexer.IsWhiteSpace((byte)name[i]) || (byte)name[i] > 127 || name[i] == '#') {
                     sb.AppendFormat(CultureInfo.InvariantCulture, "#{0:X2}", (byte)name[i]);
                 }
                 else {

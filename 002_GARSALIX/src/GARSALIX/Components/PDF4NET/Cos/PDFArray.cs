@@ -187,7 +187,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             return size;
         }
 
-        internal override void Save(pdf4net_symbol021 session, PDFSecurityManager securityManager, long parentObjectId)
+        internal override void Save(PDFSaveSession session, PDFSecurityManager securityManager, long parentObjectId)
         {
             WriteValueToStream(session.DestinationStream, "[");
             for (int i = 0; i < items.Count; i++)

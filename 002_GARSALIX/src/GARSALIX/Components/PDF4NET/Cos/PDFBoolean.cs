@@ -30,7 +30,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             return value ? "true" : "false";
         }
 
-        internal override void Save(pdf4net_symbol021 session, PDFSecurityManager securityManager, long parentObjectId)
+        internal override void Save(PDFSaveSession session, PDFSecurityManager securityManager, long parentObjectId)
         {
             WriteValueToStream(session.DestinationStream, this.ToString());
         }

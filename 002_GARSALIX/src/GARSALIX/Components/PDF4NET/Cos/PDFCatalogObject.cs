@@ -39,7 +39,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// Walks the catalog entries with the page tree first, passes the running offset through
         /// each child, and returns the final offset.
         /// </summary>
-        internal override long AssignObjects(PDFDictionary dictionary, pdf4net_symbol021 writer, long offset)
+        internal override long AssignObjects(PDFDictionary dictionary, PDFSaveSession writer, long offset)
         {
             string[] keys = GetKeysWithPagesFirst(dictionary);
 
@@ -69,7 +69,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             return offset;
         }
 
-        internal override void SaveObjects(PDFDictionary dictionary, pdf4net_symbol021 writer, PDFSecurityManager securityManager)
+        internal override void SaveObjects(PDFDictionary dictionary, PDFSaveSession writer, PDFSecurityManager securityManager)
         {
             // The result is thrown away, and the GetValue call has no other effect on the
             // dictionary.
@@ -99,7 +99,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             }
         }
 
-        internal override void SaveXref(PDFDictionary dictionary, pdf4net_symbol021 writer)
+        internal override void SaveXref(PDFDictionary dictionary, PDFSaveSession writer)
         {
             dictionary.GetValue("/Type", "");
             string[] keys = GetKeysWithPagesFirst(dictionary);

@@ -1,4 +1,3 @@
-using PDFSaveSession = GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol021;
 
 namespace GARSALIX.Components.PDF4NET.Cos
 {

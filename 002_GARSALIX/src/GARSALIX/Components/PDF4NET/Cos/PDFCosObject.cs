@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using GARSALIX.Components.PDF4NET.Security;
-using PDFSaveSession = GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol021;
 
 namespace GARSALIX.Components.PDF4NET.Cos
 {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Text;
 using GARSALIX.Components.PDF4NET;
 using GARSALIX.Components.PDF4NET.Security;
-using PDFSaveSession = GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol021;
 
 namespace GARSALIX.Components.PDF4NET.Cos
 {

@@ -307,7 +307,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// Each key is written directly from its stored bytes, so the output matches the key bytes
         /// exactly. Only non-reference values are passed the securityManager and parentObjectId.
         /// </summary>
-        internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+        internal override void Save(PDFSaveSession encryptor, PDFSecurityManager securityManager, long parentObjectId)
         {
             WriteValueToStream(encryptor.DestinationStream, "<<\n");
 
@@ -542,10 +542,10 @@ namespace GARSALIX.Components.PDF4NET.Cos
         {
             ValidateKey(key);
 
-            pdf4net_symbol011 item = GetValue(key) as pdf4net_symbol011;
+            PDFRawValue item = GetValue(key) as PDFRawValue;
             if(item == null)
             {
-                item = new pdf4net_symbol011();
+                item = new PDFRawValue();
                 _items[key] = item;
             }
             item.Value = value;
@@ -715,7 +715,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         }
         private long _byteRangeOffset = 0;
 
-        internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+        internal override void Save(PDFSaveSession encryptor, PDFSecurityManager securityManager, long parentObjectId)
         {
             string[] keys = Keys;
 

@@ -71,7 +71,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 			return _value;
 		}
 
-		internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+		internal override void Save(PDFSaveSession encryptor, PDFSecurityManager securityManager, long parentObjectId)
 		{
 			// When binary content is set it takes priority over the text value. The text is still
 			// encoded first.

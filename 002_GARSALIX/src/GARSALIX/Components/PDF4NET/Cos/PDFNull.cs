@@ -34,7 +34,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 			return 4;
 		}
 
-		internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+		internal override void Save(PDFSaveSession encryptor, PDFSecurityManager securityManager, long parentObjectId)
 		{
 			WriteValueToStream(encryptor.DestinationStream, this.ToString());
 		}

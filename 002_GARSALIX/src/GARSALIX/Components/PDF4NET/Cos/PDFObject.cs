@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using GARSALIX.Components.PDF4NET.Security;
-using PDFSaveSession = GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol021;
 
 namespace GARSALIX.Components.PDF4NET.Cos
 {

@@ -78,7 +78,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 		/// <summary>
 		/// The reference is written as plain text and never passes through the security step.
 		/// </summary>
-		internal override void Save(pdf4net_symbol021 encryptor, PDFSecurityManager securityManager, long parentObjectId)
+		internal override void Save(PDFSaveSession encryptor, PDFSecurityManager securityManager, long parentObjectId)
 		{
 			WriteValueToStream(encryptor.DestinationStream, this.ToString());
 		}

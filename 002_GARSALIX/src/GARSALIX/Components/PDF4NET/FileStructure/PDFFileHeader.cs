@@ -17,7 +17,7 @@ namespace GARSALIX.Components.PDF4NET.FileStructure
     internal partial class PDFFileStructure
     {
         /// <summary>Writes the whole file (SaveTo).</summary>
-        internal void pdf4net_symbol00(GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol021 destination, GARSALIX.Components.PDF4NET.Security.PDFSecurityManager securityManager, byte[] fileID)
+        internal void pdf4net_symbol00(GARSALIX.Components.PDF4NET.Cos.PDFSaveSession destination, GARSALIX.Components.PDF4NET.Security.PDFSecurityManager securityManager, byte[] fileID)
         {
             SaveTo(destination, securityManager, fileID);
         }

@@ -6,7 +6,6 @@ using System.Text;
 
 using GARSALIX.Components.PDF4NET.Cos;
 using GARSALIX.Components.PDF4NET.Security;
-using PDFFileDestination = GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol021;
 
 namespace GARSALIX.Components.PDF4NET.FileStructure
 {
@@ -50,12 +49,12 @@ namespace GARSALIX.Components.PDF4NET.FileStructure
         /// The same fileID must be passed on re-saves if the trailer ID is meant to stay the same
         /// across saves.
         /// </summary>
-        internal void SaveTo(PDFFileDestination destination, PDFSecurityManager securityManager, byte[] fileID)
+        internal void SaveTo(PDFSaveSession destination, PDFSecurityManager securityManager, byte[] fileID)
         {
             Save(destination, securityManager, fileID);
         }
 
-        private void Save(PDFFileDestination destination, PDFSecurityManager securityManager, byte[] fileID)
+        private void Save(PDFSaveSession destination, PDFSecurityManager securityManager, byte[] fileID)
         {
             // use the given file id or generate a new one
             m_FileID = (fileID == null) ? GenerateFileID() : fileID;
@@ -86,7 +85,7 @@ namespace GARSALIX.Components.PDF4NET.FileStructure
             Save(destination.DestinationStream, nextObjectID, bClosingTags);
         }
 
-        private long Save(PDFFileDestination destination, PDFSecurityManager securityManager)
+        private long Save(PDFSaveSession destination, PDFSecurityManager securityManager)
         {
             // Object numbering starts at 1 because entry 0 of the xref table is the free-list
             // head.
@@ -142,7 +141,7 @@ namespace GARSALIX.Components.PDF4NET.FileStructure
             return nextRefID;
         }
 
-        private void Save(PDFFileDestination destination, long nextObjectID)
+        private void Save(PDFSaveSession destination, long nextObjectID)
         {
             long startOfFirstObject = 0;
 

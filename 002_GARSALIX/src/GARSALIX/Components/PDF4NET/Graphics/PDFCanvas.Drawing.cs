@@ -189,7 +189,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
                 // Another font of the same file is registered here: this one draws with that
                 // dictionary, and its glyphs go into that font program.
                 trueType.FontDictionaryObject = registered;
-                Cos.pdf4net_symbol02 program = registered.Dictionary["/PDF4NET:TTP"] as Cos.pdf4net_symbol02;
+                Cos.PDFDataHolder program = registered.Dictionary["/PDF4NET:TTP"] as Cos.PDFDataHolder;
                 if (program != null)
                     trueType.Parser = ((TrueType.TrueTypeFontProgram)program.Data).Parser;
             }

@@ -97,7 +97,7 @@ namespace GARSALIX.Components.PDF4NET.TrueType
                 font.Dictionary.SetCosObject("/FontDescriptor", descriptor);
             }
             if (embed)
-                font.Dictionary.SetValue("/PDF4NET:TTP", new GARSALIX.Components.PDF4NET.Cos.pdf4net_symbol02(this));
+                font.Dictionary.SetValue("/PDF4NET:TTP", new GARSALIX.Components.PDF4NET.Cos.PDFDataHolder(this));
             return font;
         }
 

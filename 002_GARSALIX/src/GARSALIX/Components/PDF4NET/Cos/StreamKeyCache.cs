@@ -8,7 +8,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
     /// Serves as cache for already decoded byte array that are used
     /// by stream to decode its content.
     /// </summary>
-    internal class pdf4net_symbol001
+    internal class StreamKeyCache
     {
         /// <summary>
         /// Keys used by stream
@@ -18,7 +18,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// <summary>
         /// Default constructor
         /// </summary>
-        public pdf4net_symbol001()
+        public StreamKeyCache()
         {
             // Keys are looked up by security handler name. An unknown name returns null from the
             // indexer rather than throwing.

@@ -91,7 +91,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             return resArray.Length;
         }
 
-        internal override void Save(pdf4net_symbol021 session, Security.PDFSecurityManager securityManager, long objectNumber)
+        internal override void Save(PDFSaveSession session, Security.PDFSecurityManager securityManager, long objectNumber)
         {
             byte[] resArray = GARSALIX.Components.PDF4NET.pdf4net_symbol03.brv(value);
             if (binaryValue != null)

@@ -6,9 +6,9 @@ namespace GARSALIX.Components.PDF4NET.Cos
     /// A dictionary value that carries an object of the library (the TrueType font program under
     /// /PDF4NET:TTP) until the document is saved; written as null.
     /// </summary>
-    internal class pdf4net_symbol02 : PDFNull
+    internal class PDFDataHolder : PDFNull
     {
-        internal pdf4net_symbol02(object data)
+        internal PDFDataHolder(object data)
         {
             Data = data;
         }
@@ -17,7 +17,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 
         protected internal override PDFObject CloneObject(Hashtable cloningCache)
         {
-            return new pdf4net_symbol02(Data);
+            return new PDFDataHolder(Data);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 	/// <summary>
 	/// Save session information.
 	/// </summary>
-    internal class pdf4net_symbol021
+    internal class PDFSaveSession
 	{
         /// <summary>
         /// Holds the mutable state of a single save pass. Xref and VisitedObjects start null and
@@ -34,7 +34,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 		/// <param name="sessionID">Session unique identifier.</param>
         /// <param name="destinationStream">Destination document storage.</param>
         /// <param name="isIncrementalUpdate">Indicate whether incremental update should be performed while saving the document.</param>
-		internal pdf4net_symbol021( int sessionID, Stream destinationStream, bool isIncrementalUpdate )
+		internal PDFSaveSession( int sessionID, Stream destinationStream, bool isIncrementalUpdate )
 		{
 			_sessionID = sessionID;
             _destinationStream = destinationStream;

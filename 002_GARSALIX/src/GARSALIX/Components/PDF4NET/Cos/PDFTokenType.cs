@@ -1,9 +1,9 @@
 namespace GARSALIX.Components.PDF4NET.Cos
 {
     /// <summary>
-    /// Kind of the token that starts at a position in PDF bytes, as pdf4net_symbol09 classifies it.
+    /// Kind of the token that starts at a position in PDF bytes, as PDFLexer classifies it.
     /// </summary>
-    internal enum pdf4net_symbol08
+    internal enum PDFTokenType
     {
         None,
         Invalid,

@@ -7,16 +7,16 @@ using GARSALIX.Components.PDF4NET;
 using GARSALIX.Components.PDF4NET.Cos;
 namespace GARSALIX.Components.PDF4NET.Cos
 {
-internal class pdf4net_symbol09
+internal class PDFLexer
 {
-                protected pdf4net_symbol09()
+                protected PDFLexer()
                 {
                 }
         /// <summary>
         /// True for the six bytes PDF treats as whitespace: NUL, tab, LF, form feed, CR and space.
         /// Callers use it to skip padding and to find where a token ends.
         /// </summary>
-        internal static bool pdf4net_symbol00(byte value)
+        internal static bool IsWhiteSpace(byte value)
         {
             switch (value)
             {
@@ -36,7 +36,7 @@ internal class pdf4net_symbol09
         /// True for bytes that open or close a structure and so end a preceding token without any
         /// whitespace. For example, in "12/Name" the '/' ends the number "12".
         /// </summary>
-        internal static bool pdf4net_symbol01(byte value)
+        internal static bool IsDelimiter(byte value)
         {
             return (value == '(' ||			// Opening parenthesis for text string
                 value == ')' ||			// Closing parenthesis for text string
@@ -55,7 +55,7 @@ internal class pdf4net_symbol09
         /// uses the invariant culture, so '.' is always the decimal point. Any other separator,
         /// such as a tab or newline, stays inside a piece and makes float.Parse throw.
         /// </summary>
-        internal static float[] pdf4net_symbol00(byte[] data)
+        internal static float[] ParseFloatArray(byte[] data)
         {
             string color = Encoding.ASCII.GetString(data, 0, data.Length);
             string[] floats = color.Split(new char[] { '[', ' ', ']' });
@@ -72,7 +72,7 @@ internal class pdf4net_symbol09
         /// Integer counterpart of the float list parser, with the same splitting rules. A
         /// fractional entry such as "1.5" makes int.Parse throw.
         /// </summary>
-        internal static int[] bpr(byte[] data)
+        internal static int[] ParseIntArray(byte[] data)
         {
             string color = Encoding.ASCII.GetString(data, 0, data.Length);
             string[] floats = color.Split(new char[] { '[', ' ', ']' });
@@ -89,10 +89,10 @@ internal class pdf4net_symbol09
         /// Reads up to four numbers as a rectangle. Missing values stay 0, and extra values are
         /// ignored.
         /// </summary>
-        internal static void pdf4net_symbol00(byte[] data, out float s1, out float s2, out float s3, out float s4)
+        internal static void ParseRectangle(byte[] data, out float s1, out float s2, out float s3, out float s4)
         {
             s1 = s2 = s3 = s4 = 0;
-            float[] floats = pdf4net_symbol00(data);
+            float[] floats = ParseFloatArray(data);
             if (floats != null)
             {
                 if (floats.Length > 0)
@@ -121,9 +121,9 @@ internal class pdf4net_symbol09
             }
         }
 
-        internal static pdf4net_symbol08 bps(byte[] buffer)
+        internal static PDFTokenType GetTokenType(byte[] buffer)
         {
-            return pdf4net_symbol00(buffer, 0, 0);
+            return GetTokenType(buffer, 0, 0);
         }
 
         /// <summary>
@@ -131,41 +131,41 @@ internal class pdf4net_symbol09
         /// leading numbers have already been seen. At depth 2 an 'R' completes "a b R", and
         /// recursion stops after two numbers.
         /// </summary>
-        internal static pdf4net_symbol08 pdf4net_symbol00(byte[] buffer, int startIndex, int depth)
+        internal static PDFTokenType GetTokenType(byte[] buffer, int startIndex, int depth)
         {
             if (buffer == null)
             {
-                return pdf4net_symbol08.None;
+                return PDFTokenType.None;
             }
 
             int pos = startIndex;
-            while (pos < buffer.Length && pdf4net_symbol00(buffer[pos]))
+            while (pos < buffer.Length && IsWhiteSpace(buffer[pos]))
                 pos++;	// skip to the end of white spaces
 
             if (pos >= buffer.Length)
             {
-                return pdf4net_symbol08.None;
+                return PDFTokenType.None;
             }
 
-            pdf4net_symbol08 type = pdf4net_symbol08.None;
+            PDFTokenType type = PDFTokenType.None;
 
             switch (buffer[pos])
             {
                 // A leading '#' is classed as a string here, not as an escape inside a name.
                 case (byte)'#':
-                    type = pdf4net_symbol08.String;
+                    type = PDFTokenType.String;
                     break;
                 case (byte)'(':
-                    type = pdf4net_symbol08.String;		// Start of literal string
+                    type = PDFTokenType.String;		// Start of literal string
                     break;
                 case (byte)'[':
-                    type = pdf4net_symbol08.Array;
+                    type = PDFTokenType.Array;
                     break;
                 case (byte)'{':
-                    type = pdf4net_symbol08.PostscriptFunction;
+                    type = PDFTokenType.PostscriptFunction;
                     break;
                 case (byte)'/': /* Name */
-                    type = pdf4net_symbol08.Name;
+                    type = PDFTokenType.Name;
                     break;
                 case (byte) 'n': /* null */
                     // The first byte is re-checked against lower case only. An uppercase 'N' never
@@ -173,34 +173,34 @@ internal class pdf4net_symbol09
                     if (pos + 3 < buffer.Length && buffer[pos] == 'n' &&
                         buffer[pos + 1] == 'u' && buffer[pos + 2] == 'l' &&
                         buffer[pos + 3] == 'l')
-                        type = pdf4net_symbol08.Null;
-                    else type = pdf4net_symbol08.Invalid;
+                        type = PDFTokenType.Null;
+                    else type = PDFTokenType.Invalid;
                     break;
                 case (byte)'o': /* object */
                     if (pos + 2 < buffer.Length && buffer[pos] == 'o' &&
                         buffer[pos + 1] == 'b' && buffer[pos + 2] == 'j')
-                        type = pdf4net_symbol08.ObjectStart;
-                    else type = pdf4net_symbol08.Invalid;
+                        type = PDFTokenType.ObjectStart;
+                    else type = PDFTokenType.Invalid;
                     break;
                 case (byte)'<': /* start of dictionary or hex string */
                     if (pos + 1 < buffer.Length)
                     {
                         if (buffer[pos + 1] == '<')
-                            type = pdf4net_symbol08.Dictionary;
-                        else type = pdf4net_symbol08.String;
+                            type = PDFTokenType.Dictionary;
+                        else type = PDFTokenType.String;
                     }
-                    else type = pdf4net_symbol08.Invalid;
+                    else type = PDFTokenType.Invalid;
                     break;
                 case (byte)'%': /* comment */
-                    type = pdf4net_symbol08.Comment;
+                    type = PDFTokenType.Comment;
                     break;
                 case (byte) 'R':
                 case (byte) 'r': /* indirect reference */
                     // A bare 'R' or 'r' is only an indirect reference when it follows two numbers.
                     // Anywhere else it is invalid.
                     if (depth == 2)
-                        type = pdf4net_symbol08.IndirectReference;
-                    else type = pdf4net_symbol08.Invalid;
+                        type = PDFTokenType.IndirectReference;
+                    else type = PDFTokenType.Invalid;
                     break;
                 case (byte)'F':
                 case (byte)'T':
@@ -217,18 +217,18 @@ internal class pdf4net_symbol09
                             buffer[pos + 1] == 'r' && buffer[pos + 2] == 'a' && buffer[pos + 3] == 'i' &&
                             buffer[pos + 4] == 'l' && buffer[pos + 5] == 'e' && buffer[pos + 6] == 'r';
                         if (isTrue || isFalse)
-                            type = pdf4net_symbol08.Boolean;
+                            type = PDFTokenType.Boolean;
                         else if (isTrailer)
-                            type = pdf4net_symbol08.Trailer;
-                        else type = pdf4net_symbol08.Invalid;
+                            type = PDFTokenType.Trailer;
+                        else type = PDFTokenType.Invalid;
                     }
                     break;
                 case (byte)'e':
                     if (pos + 5 < buffer.Length && buffer[pos] == 'e' &&
                         buffer[pos + 1] == 'n' && buffer[pos + 2] == 'd' &&
                         buffer[pos + 3] == 'o' && buffer[pos + 4] == 'b' && buffer[pos + 5] == 'j')
-                        type = pdf4net_symbol08.ObjectEnd;
-                    else type = pdf4net_symbol08.Invalid;
+                        type = PDFTokenType.ObjectEnd;
+                    else type = PDFTokenType.Invalid;
                     break;
 
                 default:
@@ -240,28 +240,28 @@ internal class pdf4net_symbol09
                         buffer[pos] == '.')
                     {
                         // number(real/integer) or references (e.g. 4 5 R) or object start (e.g. 12 65 obj)
-                        while (pos < buffer.Length && !pdf4net_symbol00(buffer[pos]) && !pdf4net_symbol01(buffer[pos]))
+                        while (pos < buffer.Length && !IsWhiteSpace(buffer[pos]) && !IsDelimiter(buffer[pos]))
                         {// find end of text
                             pos++;
                         }
                         // A number that ends the buffer or runs straight into a delimiter cannot
                         // be part of "n g R", so it is a plain number.
-                        if (pos == buffer.Length || pdf4net_symbol01(buffer[pos]))
+                        if (pos == buffer.Length || IsDelimiter(buffer[pos]))
                         {
-                            type = pdf4net_symbol08.Number;
+                            type = PDFTokenType.Number;
                         }
                         else if (depth < 2)
                         {
-                            type = pdf4net_symbol00(buffer, pos, depth + 1);
+                            type = GetTokenType(buffer, pos, depth + 1);
                             // Only a further number, a reference or an object header keeps the
                             // lookahead's result. Anything else, such as a name, means the first
                             // token was just a number.
-                            if (type != pdf4net_symbol08.Number && type != pdf4net_symbol08.IndirectReference && type != pdf4net_symbol08.ObjectStart)
-                                type = pdf4net_symbol08.Number;
+                            if (type != PDFTokenType.Number && type != PDFTokenType.IndirectReference && type != PDFTokenType.ObjectStart)
+                                type = PDFTokenType.Number;
                         }
-                        else type = pdf4net_symbol08.Number;
+                        else type = PDFTokenType.Number;
                     }
-                    else type = pdf4net_symbol08.Invalid;
+                    else type = PDFTokenType.Invalid;
                     break;
             }
             return type;
@@ -272,14 +272,14 @@ internal class pdf4net_symbol09
         /// is set to the first byte after the number. Unparseable text throws PDFParserException,
         /// including an empty token at a delimiter or the buffer end.
         /// </summary>
-        internal static double pdf4net_symbol00(byte[] buffer, int startIndex, out int endIndex)
+        internal static double ParseNumber(byte[] buffer, int startIndex, out int endIndex)
         {
             int pos = startIndex;
-            while (pos < buffer.Length && pdf4net_symbol00(buffer[pos]))
+            while (pos < buffer.Length && IsWhiteSpace(buffer[pos]))
                 pos++;	// skip to the end of white spaces
 
             endIndex = pos;
-            while (endIndex < buffer.Length && !pdf4net_symbol00(buffer[endIndex]) && !pdf4net_symbol01(buffer[endIndex]))
+            while (endIndex < buffer.Length && !IsWhiteSpace(buffer[endIndex]) && !IsDelimiter(buffer[endIndex]))
                 endIndex++;
 
             byte[] array = new byte[endIndex - pos];
@@ -294,7 +294,7 @@ internal class pdf4net_symbol09
             {
                 // The message carries the start index that was passed in, not the position after
                 // skipped whitespace.
-                pdf4net_symbol00("Can not parse numerical value.", buffer, startIndex);
+                ThrowParseError("Can not parse numerical value.", buffer, startIndex);
             }
             return result;
         }
@@ -303,7 +303,7 @@ internal class pdf4net_symbol09
         /// Always throws. The message includes the whole buffer in Base64, so its size grows with
         /// the input.
         /// </summary>
-        internal static void pdf4net_symbol00(string errorText, byte[] buffer, int startIndex)
+        internal static void ThrowParseError(string errorText, byte[] buffer, int startIndex)
         {
             string binaryView = Convert.ToBase64String(buffer);
             string msg = String.Format(System.Globalization.CultureInfo.InvariantCulture, "\r\n{0}\r\nData: {1}\r\nStart: {2}",

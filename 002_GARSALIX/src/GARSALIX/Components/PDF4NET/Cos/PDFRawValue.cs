@@ -7,7 +7,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
     /// Special PDF object used to place raw strings into the stream.
     /// The data would be written into the output stream without any modifications via "as is" approach.
     /// </summary>
-    internal class pdf4net_symbol011 : PDFObject
+    internal class PDFRawValue : PDFObject
     {
         /// <summary>
         /// Raw string.
@@ -17,7 +17,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// <summary>
         /// Default constructor.
         /// </summary>
-        internal pdf4net_symbol011()
+        internal PDFRawValue()
         {
         }
 
@@ -26,7 +26,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// Constructor.
         /// </summary>
         /// <param name="value">Raw string.</param>
-        internal pdf4net_symbol011(string value)
+        internal PDFRawValue(string value)
         {
             Value = value;
         }
@@ -68,7 +68,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             return _value.Length;
         }
 
-        internal override void Save(pdf4net_symbol021 session, PDFSecurityManager securityManager, long objectNumber)
+        internal override void Save(PDFSaveSession session, PDFSecurityManager securityManager, long objectNumber)
         {
             WriteValueToStream(session.DestinationStream, ToString());
         }
@@ -82,7 +82,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         {
             // The default constructor leaves the value null, so the clone must set Value or it
             // will fail on write.
-            pdf4net_symbol011 readStream = new pdf4net_symbol011();
+            PDFRawValue readStream = new PDFRawValue();
             readStream.Value = Value;
             return readStream;
         }
@@ -94,7 +94,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// <returns>True if the values are the same, else false.</returns>
         protected internal override bool IsLogicalMatch(PDFObject objectToMatch)
         {
-            pdf4net_symbol011 other = objectToMatch as pdf4net_symbol011;
+            PDFRawValue other = objectToMatch as PDFRawValue;
             if (other == null)
                 return false;
 

@@ -1,3 +1,0 @@
-namespace GARSALIX.Components.PDF4NET.Cos
-{
-}
