@@ -222,7 +222,7 @@ namespace PdfUtilities
 					}
 				}
 			}
-			pixels = GARSALIX.Components.PDF4NET.pdf4net_symbol04.pdf4net_symbol05(pixels);
+			pixels = GARSALIX.Components.PDF4NET.PDFUtilities.EncodeFlate(pixels);
 			return pixels;
 		}
 	}

@@ -164,7 +164,7 @@ namespace GARSALIX.Components.PDF4NET
             get
             {
                 // return the unique identifier
-                return pdf4net_symbol03.brw(this.id);
+                return PdfTextHelper.ToHex(this.id);
             }
         }
         #endregion Public properties
@@ -596,7 +596,7 @@ namespace GARSALIX.Components.PDF4NET
 
             // Security is applied only when the manager was set here and was not carried over from
             // the loaded file.
-            int pdfVersion = pdf4net_symbol04.pdf4net_symbol00();
+            int pdfVersion = PDFUtilities.NextRandom();
             // create the file based on modified element
             Cos.PDFSaveSession writeManager = new Cos.PDFSaveSession(pdfVersion, stream, false);
 
@@ -716,7 +716,7 @@ namespace GARSALIX.Components.PDF4NET
                                 && markedContentLayer == 0
                                 && !isEmbeded)
                             {
-                                pdf4net_symbol04.pdf4net_symbol00(
+                                PDFUtilities.WriteString(
                                     PDFCosObject.InternalStream,"Q\n");
                             }
 
@@ -725,7 +725,7 @@ namespace GARSALIX.Components.PDF4NET
                                 && markedContentEndPos == 0 
                                 && !isEmbeded)
                             {
-                                pdf4net_symbol04.pdf4net_symbol00(
+                                PDFUtilities.WriteString(
                                     PDFCosObject.InternalStream,"Q\n");
                             }
                             
@@ -758,7 +758,7 @@ namespace GARSALIX.Components.PDF4NET
                                 PDFCosObject.Dictionary.bpo(
                                     "/Filter", "/FlateDecode");
                                 PDFCosObject.Stream =
-                                    pdf4net_symbol04.pdf4net_symbol05(
+                                    PDFUtilities.EncodeFlate(
                                     PDFCosObject.Stream);
                             }
                         }
@@ -769,14 +769,14 @@ namespace GARSALIX.Components.PDF4NET
             // fix missing Q for page envelop
             if (markedContentCanvasPos != null)
             {
-                pdf4net_symbol04.pdf4net_symbol00(
+                PDFUtilities.WriteString(
                     markedContentCanvasPos.InternalStream,"Q\n");
             }
 
             // fix missing Q for layer
             if (markedContentUnderCanvasPos != null)
             {
-                pdf4net_symbol04.pdf4net_symbol00(
+                PDFUtilities.WriteString(
                     markedContentUnderCanvasPos.InternalStream,"Q\n");
             }
 
@@ -843,7 +843,7 @@ namespace GARSALIX.Components.PDF4NET
                         {
                             // compress stream
                             PDFCosObject.Stream = 
-                                pdf4net_symbol04.pdf4net_symbol05(
+                                PDFUtilities.EncodeFlate(
                                 PDFCosObject.Stream);
                             PDFCosObject.Dictionary.bpo(
                                     "/Filter", "/FlateDecode");

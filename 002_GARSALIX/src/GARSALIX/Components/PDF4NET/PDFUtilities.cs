@@ -709,19 +709,19 @@ namespace GARSALIX.Components.PDF4NET {
         internal static string CryptDataToString(SM.PDFSecurityManager manager, int objectNumber, int generationNumber, byte[] data) {
             byte[] d = CryptData(manager, objectNumber, generationNumber, data);
 
-            return pdf4net_symbol03.pdf4net_symbol01(d);
+            return PdfTextHelper.ToHexString(d);
         }
 
         internal static string CryptStringDataToString(SM.PDFSecurityManager manager, int objectNumber, int generationNumber, byte[] data) {
             byte[] d = CryptStringData(manager, objectNumber, generationNumber, data);
 
-            return pdf4net_symbol03.pdf4net_symbol01(d);
+            return PdfTextHelper.ToHexString(d);
         }
 
         internal static string CryptDataAlternateToString(SM.PDFSecurityManager manager, int objectNumber, int generationNumber, byte[] data) {
             byte[] d = CryptDataAlternate(manager, objectNumber, generationNumber, data);
 
-            return pdf4net_symbol03.pdf4net_symbol01(d);
+            return PdfTextHelper.ToHexString(d);
         }
 
         internal static string DecodeHtmlEntities(string text) {

@@ -97,7 +97,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
                 int i = 0;
                 foreach(byte[] key in _items.Keys)
                 {
-                    rv[i] = GARSALIX.Components.PDF4NET.pdf4net_symbol03.zh(key);
+                    rv[i] = PdfTextHelper.ToLatinString(key);
                     i += 1;
                 }
 
@@ -144,9 +144,9 @@ namespace GARSALIX.Components.PDF4NET.Cos
                 PDFCosObject pdfCosObject = pair.Value as PDFCosObject;
 
                 if(pdfCosObject != null)
-                    rv.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} 0 R\n", GARSALIX.Components.PDF4NET.pdf4net_symbol03.zh(pair.Key), pdfCosObject.ObjectID);
+                    rv.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} 0 R\n", PdfTextHelper.ToLatinString(pair.Key), pdfCosObject.ObjectID);
                 else
-                    rv.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}\n", GARSALIX.Components.PDF4NET.pdf4net_symbol03.zh(pair.Key), pair.Value.ToString());
+                    rv.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}\n", PdfTextHelper.ToLatinString(pair.Key), pair.Value.ToString());
             }
 
             rv.Append(">>");
@@ -500,7 +500,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 
         internal void SetDate(string key, DateTime value)
         {
-            SetString(key, GARSALIX.Components.PDF4NET.pdf4net_symbol03.pdf4net_symbol01(value));
+            SetString(key, PdfTextHelper.FormatPdfDate(value));
             _modified = true;
         }
 
@@ -601,7 +601,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 
             // The key must be encoded to bytes the same way as in the indexer, or the lookup would
             // miss.
-            byte[] keyBytes = GARSALIX.Components.PDF4NET.pdf4net_symbol03.pdf4net_symbol01(key);
+            byte[] keyBytes = PdfTextHelper.ToBytes(key);
 
             if(_items.ContainsKey(keyBytes))
             {
@@ -640,7 +640,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         {
             get
             {
-                byte[] keyBytes = GARSALIX.Components.PDF4NET.pdf4net_symbol03.pdf4net_symbol01(key);
+                byte[] keyBytes = PdfTextHelper.ToBytes(key);
                 if(this.ContainsKey(keyBytes))
                     return base[keyBytes];
                 else
@@ -648,7 +648,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
             }
             set
             {
-                byte[] keyBytes = GARSALIX.Components.PDF4NET.pdf4net_symbol03.pdf4net_symbol01(key);
+                byte[] keyBytes = PdfTextHelper.ToBytes(key);
                 base[keyBytes] = value;
             }
         }
@@ -676,7 +676,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
 
             if(str != null)
             {
-                string str2 = GARSALIX.Components.PDF4NET.pdf4net_symbol03.pdf4net_symbol01(str.BinaryValue);
+                string str2 = PdfTextHelper.ToHexString(str.BinaryValue);
                 // /Contents is stored as a raw value so it is written without further encoding or
                 // encryption, and its span in the output can be filled in afterwards.
                 this.SetRawValue("/Contents", str2);

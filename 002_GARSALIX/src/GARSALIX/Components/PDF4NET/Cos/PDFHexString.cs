@@ -75,13 +75,13 @@ namespace GARSALIX.Components.PDF4NET.Cos
 		{
 			// When binary content is set it takes priority over the text value. The text is still
 			// encoded first.
-			byte[] buff = GARSALIX.Components.PDF4NET.pdf4net_symbol03.brv(_value);
+			byte[] buff = PdfTextHelper.EncodeText(_value);
 			if (_binaryValue != null)
 				buff = _binaryValue;
 
 			// Bytes are passed through the security step with this object's id and generation 0
 			// before being hex encoded.
-			buff = GARSALIX.Components.PDF4NET.pdf4net_symbol04.pdf4net_symbol01(securityManager, (int)parentObjectId, 0, buff);
+			buff = PDFUtilities.CryptData(securityManager, (int)parentObjectId, 0, buff);
 
 			byte[] hexDigits = {(byte)'0',(byte)'1',(byte)'2',(byte)'3',(byte)'4',(byte)'5',(byte)'6',(byte)'7',(byte)'8',(byte)'9',(byte)'A',(byte)'B',(byte)'C',(byte)'D',(byte)'E',(byte)'F'};
 

@@ -85,7 +85,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
         /// </summary>
         internal override long EstimateSize(System.Collections.Generic.Dictionary<PDFObject, bool> visitedObjects)
         {
-            byte[] resArray = GARSALIX.Components.PDF4NET.pdf4net_symbol03.brv(value);
+            byte[] resArray = PdfTextHelper.EncodeText(value);
             if (binaryValue != null)
                 resArray = binaryValue;
             return resArray.Length;
@@ -93,13 +93,13 @@ namespace GARSALIX.Components.PDF4NET.Cos
 
         internal override void Save(PDFSaveSession session, Security.PDFSecurityManager securityManager, long objectNumber)
         {
-            byte[] resArray = GARSALIX.Components.PDF4NET.pdf4net_symbol03.brv(value);
+            byte[] resArray = PdfTextHelper.EncodeText(value);
             if (binaryValue != null)
                 resArray = binaryValue;
 
             // Encryption runs before escaping, so delimiters produced in the ciphertext are
             // escaped too. Generation number 0 is always used.
-            resArray = GARSALIX.Components.PDF4NET.pdf4net_symbol04.pdf4net_symbol01(securityManager, (int)objectNumber, 0, resArray);
+            resArray = PDFUtilities.CryptData(securityManager, (int)objectNumber, 0, resArray);
             session.DestinationStream.WriteByte((byte)'(');
             // Parentheses and backslashes must be escaped, or the reader would end the literal
             // string early. Control characters are escaped so that line-ending conversion cannot

@@ -130,7 +130,7 @@ namespace GARSALIX.Components.PDF4NET.TrueType
             cmap.Append("endcmap\nCMapName currentdict /CMap defineresource pop\nend\nend\n");
 
             PDFCosObject toUnicode = new PDFCosObject();
-            toUnicode.Stream = GARSALIX.Components.PDF4NET.pdf4net_symbol04.pdf4net_symbol05(Encoding.ASCII.GetBytes(cmap.ToString()));
+            toUnicode.Stream = PDFUtilities.EncodeFlate(Encoding.ASCII.GetBytes(cmap.ToString()));
             toUnicode.Dictionary.SetName("/Filter", "/FlateDecode");
             return toUnicode;
         }

@@ -420,7 +420,7 @@ namespace PdfUtilities
 							{
                                 descriptor.bpo("/FontName", baseFont);
 								PDFCosObject fontFile = new PDFCosObject();
-                                fontFile.Stream = GARSALIX.Components.PDF4NET.pdf4net_symbol04.pdf4net_symbol05(data);
+                                fontFile.Stream = PDFUtilities.EncodeFlate(data);
                                 fontFile.Dictionary.bpo("/Filter", "/FlateDecode");
                                 // /Length1 is the uncompressed size that TrueType font files
                                 // require.
@@ -430,7 +430,7 @@ namespace PdfUtilities
 								if (descriptor["/CIDSet"] != null)
 								{
 									PDFCosObject cidSetObject = new PDFCosObject();
-                                    cidSetObject.Stream = GARSALIX.Components.PDF4NET.pdf4net_symbol04.pdf4net_symbol05(cID);
+                                    cidSetObject.Stream = PDFUtilities.EncodeFlate(cID);
                                     cidSetObject.Dictionary.bpo("/Filter", "/FlateDecode");
                                     descriptor["/CIDSet"] = cidSetObject;
 								}

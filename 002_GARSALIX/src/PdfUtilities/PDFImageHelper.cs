@@ -7,7 +7,6 @@ using GARSALIX.Components.PDF4NET.Graphics.Shapes;
 
 namespace PdfUtilities
 {
-	using pdf4net_symbol04 = GARSALIX.Components.PDF4NET.pdf4net_symbol04;
 
 	/// <summary>
 	/// Builds PDF image objects and soft masks from bitmaps.
@@ -42,7 +41,7 @@ namespace PdfUtilities
                 mask.Dictionary.bpo("/Filter", "/FlateDecode");
                 mask.Dictionary.bpo("/Subtype", "/Image");
                 mask.Dictionary.bpo("/ColorSpace", "/DeviceGray");
-                mask.Stream = pdf4net_symbol04.pdf4net_symbol05(maskData);
+                mask.Stream = PDFUtilities.EncodeFlate(maskData);
                 // /Length must match the compressed bytes actually stored, so it is written after
                 // the stream is set.
                 mask.Dictionary.bpn("/Length", mask.Stream.Length);
@@ -52,7 +51,7 @@ namespace PdfUtilities
             string filter = mask.Dictionary.pdf4net_symbol01("/Filter", "");
 			// The existing mask is decoded with its own /Filter before editing, then recompressed
 			// below.
-			byte[] data = pdf4net_symbol04.pdf4net_symbol00(mask.Stream, filter);
+			byte[] data = PDFUtilities.DecodeStream(mask.Stream, filter);
 			byte alpha = (byte)(255.0D * opacity + 0.5D);
 			for (int i = 0; i < data.Length; i++)
 			{
@@ -64,7 +63,7 @@ namespace PdfUtilities
 				}
 			}
             // Recompressing here keeps /Length in step with the new stream.
-            mask.Stream = pdf4net_symbol04.pdf4net_symbol05(data);
+            mask.Stream = PDFUtilities.EncodeFlate(data);
             mask.Dictionary.bpo("/Filter", "/FlateDecode");
             mask.Dictionary.bpn("/Length", mask.Stream.Length);
 		}
