@@ -20,9 +20,9 @@ namespace PdfUtilities
 		/// </summary>
 		internal static void ApplyOpacity(PDFCosObject image, double opacity)
 		{
-			int width = image.Dictionary.pdf4net_symbol01("/Width", 0);
-			int height = image.Dictionary.pdf4net_symbol01("/Height", 0);
-            PDFCosObject mask = image.Dictionary.pdf4net_symbol01("/SMask", (PDFCosObject)null);
+			int width = image.Dictionary.GetValue("/Width", 0);
+			int height = image.Dictionary.GetValue("/Height", 0);
+            PDFCosObject mask = image.Dictionary.GetValue("/SMask", (PDFCosObject)null);
 			if (mask == null)
 			{
                 // One byte per pixel because the mask is 8-bit gray; a missing /Width or /Height
@@ -35,20 +35,20 @@ namespace PdfUtilities
 					maskData[i] = (byte)(255.0D * opacity + 0.5D);
 				}
                 mask = new PDFCosObject();
-                mask.Dictionary.bpn("/Width", width);
-                mask.Dictionary.bpn("/Height", height);
-                mask.Dictionary.bpn("/BitsPerComponent", 8);
-                mask.Dictionary.bpo("/Filter", "/FlateDecode");
-                mask.Dictionary.bpo("/Subtype", "/Image");
-                mask.Dictionary.bpo("/ColorSpace", "/DeviceGray");
+                mask.Dictionary.SetNumber("/Width", width);
+                mask.Dictionary.SetNumber("/Height", height);
+                mask.Dictionary.SetNumber("/BitsPerComponent", 8);
+                mask.Dictionary.SetName("/Filter", "/FlateDecode");
+                mask.Dictionary.SetName("/Subtype", "/Image");
+                mask.Dictionary.SetName("/ColorSpace", "/DeviceGray");
                 mask.Stream = PDFUtilities.EncodeFlate(maskData);
                 // /Length must match the compressed bytes actually stored, so it is written after
                 // the stream is set.
-                mask.Dictionary.bpn("/Length", mask.Stream.Length);
-                image.Dictionary.bpl("/SMask", mask);
+                mask.Dictionary.SetNumber("/Length", mask.Stream.Length);
+                image.Dictionary.SetCosObject("/SMask", mask);
 				return;
 			}
-            string filter = mask.Dictionary.pdf4net_symbol01("/Filter", "");
+            string filter = mask.Dictionary.GetValue("/Filter", "");
 			// The existing mask is decoded with its own /Filter before editing, then recompressed
 			// below.
 			byte[] data = PDFUtilities.DecodeStream(mask.Stream, filter);
@@ -64,8 +64,8 @@ namespace PdfUtilities
 			}
             // Recompressing here keeps /Length in step with the new stream.
             mask.Stream = PDFUtilities.EncodeFlate(data);
-            mask.Dictionary.bpo("/Filter", "/FlateDecode");
-            mask.Dictionary.bpn("/Length", mask.Stream.Length);
+            mask.Dictionary.SetName("/Filter", "/FlateDecode");
+            mask.Dictionary.SetNumber("/Length", mask.Stream.Length);
 		}
 		
 		internal static PDFCosObject CreateImageObject(Bitmap bitmap)
@@ -94,22 +94,22 @@ namespace PdfUtilities
 			int width = bitmap.Width;
 			int height = bitmap.Height;
             PDFCosObject image = new PDFCosObject();
-            image.Dictionary.bpn("/Width", width);
-            image.Dictionary.bpn("/Height", height);
-            image.Dictionary.bpn("/BitsPerComponent", 8);
-            image.Dictionary.bpo("/Subtype", "/Image");
-            image.Dictionary.bpo("/ColorSpace", "/DeviceCMYK");
+            image.Dictionary.SetNumber("/Width", width);
+            image.Dictionary.SetNumber("/Height", height);
+            image.Dictionary.SetNumber("/BitsPerComponent", 8);
+            image.Dictionary.SetName("/Subtype", "/Image");
+            image.Dictionary.SetName("/ColorSpace", "/DeviceCMYK");
             // The inverted decode array maps each CMYK component from 1 down to 0.
-            image.Dictionary.pdf4net_symbol06("/Decode", "[1 0 1 0 1 0 1 0]");
+            image.Dictionary.SetRawValue("/Decode", "[1 0 1 0 1 0 1 0]");
 			
 			// jpg filter!
-            image.Dictionary.bpo("/Filter", "/DCTDecode");
+            image.Dictionary.SetName("/Filter", "/DCTDecode");
             MemoryStream stream = new MemoryStream();
 			// DCTDecode data is the whole JPEG file, so the saved bytes are stored unchanged.
 			bitmap.Save(stream, ImageFormat.Jpeg);
             image.Stream = stream.ToArray();
 			stream.Close();
-            image.Dictionary.bpn("/Length", image.Stream.Length);
+            image.Dictionary.SetNumber("/Length", image.Stream.Length);
 			return image;
 		}
 		
@@ -118,14 +118,14 @@ namespace PdfUtilities
 			int width = bitmap.Width;
 			int height = bitmap.Height;
             PDFCosObject image = new PDFCosObject();
-            image.Dictionary.bpn("/Width", width);
-            image.Dictionary.bpn("/Height", height);
-            image.Dictionary.bpn("/BitsPerComponent", 8);
-            image.Dictionary.bpo("/Subtype", "/Image");
-            image.Dictionary.bpo("/ColorSpace", "/DeviceRGB");
+            image.Dictionary.SetNumber("/Width", width);
+            image.Dictionary.SetNumber("/Height", height);
+            image.Dictionary.SetNumber("/BitsPerComponent", 8);
+            image.Dictionary.SetName("/Subtype", "/Image");
+            image.Dictionary.SetName("/ColorSpace", "/DeviceRGB");
             if (compression == PDFImageCompression.JPEG)
 			{
-                image.Dictionary.bpo("/Filter", "/DCTDecode");
+                image.Dictionary.SetName("/Filter", "/DCTDecode");
                 MemoryStream stream = new MemoryStream();
 				bitmap.Save(stream, ImageFormat.Jpeg);
                 image.Stream = stream.ToArray();
@@ -133,7 +133,7 @@ namespace PdfUtilities
 			}
 			else
 			{
-                image.Dictionary.bpo("/Filter", "/FlateDecode");
+                image.Dictionary.SetName("/Filter", "/FlateDecode");
                 MemoryStream stream = new MemoryStream();
 				// The bitmap is saved as BMP and its bytes passed on, so the image data comes from
 				// the BMP encoding, not raw pixels.
@@ -143,7 +143,7 @@ namespace PdfUtilities
                 image.Stream = BmpDecoder.DecodeToRgb(bmpData);
 			}
             // Set for both branches after the stream exists so it reflects the final stored bytes.
-            image.Dictionary.bpn("/Length", image.Stream.Length);
+            image.Dictionary.SetNumber("/Length", image.Stream.Length);
 			return image;
 		}
         #endregion

@@ -170,7 +170,7 @@ namespace PdfUtilities
             r = x = width = height = 0;
             // /Rotate is read straight from the page dictionary, so an inherited rotation counts
             // as 0.
-            int pageRotation = page.Dictionary.pdf4net_symbol01("/Rotate", 0);
+            int pageRotation = page.Dictionary.GetValue("/Rotate", 0);
 
             // get the crop box, falling back to the media box
             PDFRectangle mediaBox = page.CropBox;
@@ -257,7 +257,7 @@ namespace PdfUtilities
             double pageHeight = Math.Abs(ury_0 - lly_0);
             double pageWidth = Math.Abs(urx_0 - llx_0);
 
-            int pageRotation = page.Dictionary.pdf4net_symbol01("/Rotate", 0);
+            int pageRotation = page.Dictionary.GetValue("/Rotate", 0);
             if (pageRotation == 0)
             {
                 llx = mLLX - llx_0 + rect.Left;
@@ -332,24 +332,24 @@ namespace PdfUtilities
 		private static void MergeResourceCategory(string key, PDFDictionary target, PDFDictionary source)
 		{
 			// A source lacking the category adds nothing, not even an empty dictionary.
-			if (source == null || source.bpi(key) == null)
+			if (source == null || source.GetValue(key) == null)
 			{
 				return;
 			}
             // The target category is created once and then shared by both sources.
-            PDFDictionary category = target.pdf4net_symbol01(key, (PDFDictionary)null);
+            PDFDictionary category = target.GetValue(key, (PDFDictionary)null);
 			if (category == null)
 			{
                 category = new PDFDictionary();
-				target.bpq(key, category);
+				target.SetDictionary(key, category);
 			}
-            source = source.pdf4net_symbol01(key, (PDFDictionary)null);
+            source = source.GetValue(key, (PDFDictionary)null);
 			if (source != null)
 			{
 				string[] names = source.Keys;
 				foreach (string name in names)
 				{
-					category.pdf4net_symbol01(name, source.bpi(name));
+					category.SetValue(name, source.GetValue(name));
 				}
 			}
 		}
@@ -367,20 +367,20 @@ namespace PdfUtilities
 				return;
 			}
 			resources["/SubsetInProgress"] = new PDFBoolean(true);
-			PDFDictionary fonts = resources.pdf4net_symbol01("/Font", (PDFDictionary)null);
+			PDFDictionary fonts = resources.GetValue("/Font", (PDFDictionary)null);
 			if (fonts != null)
 			{
 				string[] fontNames = fonts.Keys;
 				for (int i = 0; i < fontNames.Length; i++)
 				{
-					PDFDictionary fontDict = fonts.pdf4net_symbol01(fontNames[i], (PDFDictionary)null);
+					PDFDictionary fontDict = fonts.GetValue(fontNames[i], (PDFDictionary)null);
 					if (fontDict != null)
 					{
                         GARSALIX.Components.PDF4NET.Cos.PDFDataHolder fontHolder = ((object)fontDict["/PDF4NET:TTP"] as GARSALIX.Components.PDF4NET.Cos.PDFDataHolder);
 						if (fontHolder != null)
 						{
                             GARSALIX.Components.PDF4NET.TrueType.TrueTypeFontProgram trueTypeFont = fontHolder.Data as GARSALIX.Components.PDF4NET.TrueType.TrueTypeFontProgram;
-                            string name = fontDict.pdf4net_symbol01("/Encoding", "");
+                            string name = fontDict.GetValue("/Encoding", "");
                             // Only Identity-H fonts get a ToUnicode map, since their codes are
                             // glyph ids.
                             if (name == "/Identity-H") {
@@ -392,46 +392,46 @@ namespace PdfUtilities
 							byte[] data = trueTypeFont.BuildFontFile();
                             bool bIsFontSubset = trueTypeFont.IsFontSubset;
 							byte[] cID = trueTypeFont.CIDSet;
-                            string baseFont = fontDict.pdf4net_symbol01("/BaseFont", "");
+                            string baseFont = fontDict.GetValue("/BaseFont", "");
 							// A non-subset font must not keep a subset tag; Substring(8) drops a
 							// "/" plus six-letter tag plus "+", e.g. "/ABCDEF+Arial" becomes
 							// "/Arial".
 							if (!bIsFontSubset && baseFont.IndexOf("+") != -1)
 							{
 								baseFont = "/" + baseFont.Substring(8);
-                                fontDict.bpo("/BaseFont", baseFont);
+                                fontDict.SetName("/BaseFont", baseFont);
 							}
-							PDFDictionary descriptor = fontDict.pdf4net_symbol01("/FontDescriptor", (PDFDictionary)null);
+							PDFDictionary descriptor = fontDict.GetValue("/FontDescriptor", (PDFDictionary)null);
 							if (descriptor == null)
 							{
 								// Type0 fonts keep the descriptor in their first descendant font.
-								PDFArray descendants = fontDict.pdf4net_symbol01("/DescendantFonts", (PDFArray)null);
+								PDFArray descendants = fontDict.GetValue("/DescendantFonts", (PDFArray)null);
 								if (descendants != null)
 								{
 									fontDict = descendants.bpf(0);
 									if (fontDict != null)
 									{
-										fontDict.bpo("/BaseFont", baseFont);
-										descriptor = fontDict.pdf4net_symbol01("/FontDescriptor", (PDFDictionary)null);
+										fontDict.SetName("/BaseFont", baseFont);
+										descriptor = fontDict.GetValue("/FontDescriptor", (PDFDictionary)null);
 									}
 								}
 							}
 							if (descriptor != null)
 							{
-                                descriptor.bpo("/FontName", baseFont);
+                                descriptor.SetName("/FontName", baseFont);
 								PDFCosObject fontFile = new PDFCosObject();
                                 fontFile.Stream = PDFUtilities.EncodeFlate(data);
-                                fontFile.Dictionary.bpo("/Filter", "/FlateDecode");
+                                fontFile.Dictionary.SetName("/Filter", "/FlateDecode");
                                 // /Length1 is the uncompressed size that TrueType font files
                                 // require.
-                                fontFile.Dictionary.bpn("/Length1", data.Length);
-								descriptor.bpl("/FontFile2", fontFile);
+                                fontFile.Dictionary.SetNumber("/Length1", data.Length);
+								descriptor.SetCosObject("/FontFile2", fontFile);
 								// A CIDSet is only replaced when the descriptor already has one.
 								if (descriptor["/CIDSet"] != null)
 								{
 									PDFCosObject cidSetObject = new PDFCosObject();
                                     cidSetObject.Stream = PDFUtilities.EncodeFlate(cID);
-                                    cidSetObject.Dictionary.bpo("/Filter", "/FlateDecode");
+                                    cidSetObject.Dictionary.SetName("/Filter", "/FlateDecode");
                                     descriptor["/CIDSet"] = cidSetObject;
 								}
 							}
@@ -439,19 +439,19 @@ namespace PdfUtilities
 					}
 				}
 			}
-			PDFDictionary xobjects = resources.pdf4net_symbol01("/XObject", (PDFDictionary)null);
+			PDFDictionary xobjects = resources.GetValue("/XObject", (PDFDictionary)null);
 			if (xobjects != null)
 			{
 				string[] array = xobjects.Keys;
 				for (int i = 0; i < array.Length; i++)
 				{
-					PDFDictionary xobject = xobjects.pdf4net_symbol01(array[i], (PDFDictionary)null);
+					PDFDictionary xobject = xobjects.GetValue(array[i], (PDFDictionary)null);
 					if (xobject != null)
 					{
-						string subtype = xobject.pdf4net_symbol01("/Subtype", "");
+						string subtype = xobject.GetValue("/Subtype", "");
                         if (subtype == "/Form")
 						{
-							PDFDictionary formResources = xobject.pdf4net_symbol01("/Resources", (PDFDictionary)null);
+							PDFDictionary formResources = xobject.GetValue("/Resources", (PDFDictionary)null);
 							if (formResources != null)
 							{
 								EmbedFontFiles(formResources);
@@ -462,7 +462,7 @@ namespace PdfUtilities
 			}
 			// The marker is removed and Modified cleared so this temporary entry leaves no trace
 			// on the dictionary.
-			resources.pdf4net_symbol05("/SubsetInProgress");
+			resources.Remove("/SubsetInProgress");
 			resources.Modified = false;
 		}
         #endregion

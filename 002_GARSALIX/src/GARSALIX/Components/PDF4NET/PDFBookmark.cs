@@ -35,7 +35,7 @@ namespace GARSALIX.Components.PDF4NET
         {
             // /Count is set to 0 so that a new bookmark counts as expanded, because Expanded is
             // Count >= 0.
-            _rawBookmark.Dictionary.bpn("/Count", 0);
+            _rawBookmark.Dictionary.SetNumber("/Count", 0);
         }
 
 
@@ -83,16 +83,16 @@ namespace GARSALIX.Components.PDF4NET
         {
             get
             {
-                return _rawBookmark.Dictionary.pdf4net_symbol01("/Title", "");
+                return _rawBookmark.Dictionary.GetValue("/Title", "");
             }
             set
             {
                 // Assigning null removes the title. The getter then returns an empty string.
                 if (value == null)
                 {
-                    _rawBookmark.Dictionary.pdf4net_symbol05("/Title");
+                    _rawBookmark.Dictionary.Remove("/Title");
                 }
-                else _rawBookmark.Dictionary.pdf4net_symbol05( "/Title", value );
+                else _rawBookmark.Dictionary.SetString( "/Title", value );
             }
         }
 
@@ -116,9 +116,9 @@ namespace GARSALIX.Components.PDF4NET
 
                     if (_parent != null)
                     {
-                        _rawBookmark.Dictionary.bpl("/Parent", _parent.RawBookmark);
+                        _rawBookmark.Dictionary.SetCosObject("/Parent", _parent.RawBookmark);
                     }
-                    else _rawBookmark.Dictionary.pdf4net_symbol05("/Parent");
+                    else _rawBookmark.Dictionary.Remove("/Parent");
                 }
             }
         }
@@ -144,7 +144,7 @@ namespace GARSALIX.Components.PDF4NET
         {
             get
             {
-                PDFArray colorArray = _rawBookmark.Dictionary.pdf4net_symbol01("/C", (PDFArray)null);
+                PDFArray colorArray = _rawBookmark.Dictionary.GetValue("/C", (PDFArray)null);
                 if (colorArray != null)
                 {
                     // The stored components run from 0 to 1 and are scaled with rounding. For
@@ -159,7 +159,7 @@ namespace GARSALIX.Components.PDF4NET
             {
                 double[] color = new double[] { value.R / 255.0, value.G / 255.0, value.B / 255.0 };
                 PDFArray colorArray = new PDFArray(color);
-                _rawBookmark.Dictionary.bpk( "/C", colorArray );
+                _rawBookmark.Dictionary.SetArray( "/C", colorArray );
             }
         }
 
@@ -172,7 +172,7 @@ namespace GARSALIX.Components.PDF4NET
             get
             {
                 // Values above 3 read back as the default style 0.
-                int style = _rawBookmark.Dictionary.pdf4net_symbol01("/F", 0);
+                int style = _rawBookmark.Dictionary.GetValue("/F", 0);
                 if (style > 3)
                     style = 0;
                 return (PDFBookmarkDisplayStyle)style;
@@ -187,7 +187,7 @@ namespace GARSALIX.Components.PDF4NET
                     if (style < 0 || style > 3)
                         style = 0;
 
-                    _rawBookmark.Dictionary.bpn( "/F", style);
+                    _rawBookmark.Dictionary.SetNumber( "/F", style);
                 }
             }
         }
@@ -210,11 +210,11 @@ namespace GARSALIX.Components.PDF4NET
 
                     if (_action == null)
                     {
-                        _rawBookmark.Dictionary.pdf4net_symbol05( "/A");
+                        _rawBookmark.Dictionary.Remove( "/A");
                     }
                     else
                     {
-                        _rawBookmark.Dictionary.bpq( "/A", _action.Dictionary);
+                        _rawBookmark.Dictionary.SetDictionary( "/A", _action.Dictionary);
                     }
                 }
             }
@@ -250,12 +250,12 @@ namespace GARSALIX.Components.PDF4NET
         {
             get
             {
-                return _rawBookmark.Dictionary.pdf4net_symbol01("/Count", 0);
+                return _rawBookmark.Dictionary.GetValue("/Count", 0);
             }
             set
             {
                 if (value != this.Count)
-                    _rawBookmark.Dictionary.bpn( "/Count", value);
+                    _rawBookmark.Dictionary.SetNumber( "/Count", value);
             }
         }
     }

@@ -58,7 +58,7 @@ namespace GARSALIX.Components.PDF4NET
             if (parent == null)
             {
                 //this is an outline item so
-                PDFCosObject parentObject = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFCosObject)null);
+                PDFCosObject parentObject = document.File.Parser.DocumentCatalog.Dictionary.GetValue("/Outlines", (PDFCosObject)null);
                 // Top-level items point at the /Outlines dictionary. This requires Document to
                 // have been set on a root collection.
                 if (parentObject != null)
@@ -72,16 +72,16 @@ namespace GARSALIX.Components.PDF4NET
             PDFDictionary countDictionary = null;
             if (parent != null)
                 countDictionary = parent.RawBookmark.Dictionary;
-            else countDictionary = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFDictionary)null);
+            else countDictionary = document.File.Parser.DocumentCatalog.Dictionary.GetValue("/Outlines", (PDFDictionary)null);
 
             // The magnitude grows by one while the sign, and so the open or closed state, is kept.
             // A 0 count becomes 1, so a first child leaves the parent open.
-            int count = countDictionary.pdf4net_symbol01("/Count", 0);
+            int count = countDictionary.GetValue("/Count", 0);
             if (count >= 0)
                 ++count;
             else --count;
 
-            countDictionary.bpn("/Count", count);
+            countDictionary.SetNumber("/Count", count);
         }
 
         /// <summary>
@@ -98,19 +98,19 @@ namespace GARSALIX.Components.PDF4NET
             // SetLinks then rewires its neighbours.
             PDFBookmark oldItem = Items[index];
 
-            oldItem.RawBookmark.Dictionary.pdf4net_symbol05("/Prev");
-            oldItem.RawBookmark.Dictionary.pdf4net_symbol05("/Next");
+            oldItem.RawBookmark.Dictionary.Remove("/Prev");
+            oldItem.RawBookmark.Dictionary.Remove("/Next");
 
             oldItem.Parent = null;
             if (parent == null)
-                oldItem.RawBookmark.Dictionary.pdf4net_symbol05("/Parent");
+                oldItem.RawBookmark.Dictionary.Remove("/Parent");
 
             base.SetItem(index, newItem);
             
             newItem.Parent = parent;
             if (parent == null)
             {
-                PDFCosObject parentObject = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFCosObject)null);
+                PDFCosObject parentObject = document.File.Parser.DocumentCatalog.Dictionary.GetValue("/Outlines", (PDFCosObject)null);
                 if (parentObject != null)
                     newItem.Dictionary["/Parent"] = parentObject;
             }
@@ -131,52 +131,52 @@ namespace GARSALIX.Components.PDF4NET
             base.RemoveItem(index);
 
             //check to see if the previous item needs to be relinked
-            PDFDictionary previous = itemToRemove.RawBookmark.Dictionary.pdf4net_symbol01("/Prev", (PDFDictionary)null);
+            PDFDictionary previous = itemToRemove.RawBookmark.Dictionary.GetValue("/Prev", (PDFDictionary)null);
             if (previous != null)
-                previous.pdf4net_symbol05("/Next");
+                previous.Remove("/Next");
 
             //check to see if the next item needs to be relinked
-            PDFDictionary next = itemToRemove.RawBookmark.Dictionary.pdf4net_symbol01("/Next", (PDFDictionary)null);
+            PDFDictionary next = itemToRemove.RawBookmark.Dictionary.GetValue("/Next", (PDFDictionary)null);
             if (next != null)
-                next.pdf4net_symbol05("/Prev");
+                next.Remove("/Prev");
 
             // The /Next and /Prev removals above leave the neighbours unlinked. These writes then
             // join the neighbours to each other using the removed item's own links.
             if (previous != null && next != null)
             {
-                previous.pdf4net_symbol01("/Next", itemToRemove.RawBookmark.Dictionary.bpi("/Next"));
-                next.pdf4net_symbol01("/Prev", itemToRemove.RawBookmark.Dictionary.bpi("/Prev"));
+                previous.SetValue("/Next", itemToRemove.RawBookmark.Dictionary.GetValue("/Next"));
+                next.SetValue("/Prev", itemToRemove.RawBookmark.Dictionary.GetValue("/Prev"));
             }
-            itemToRemove.RawBookmark.Dictionary.pdf4net_symbol05("/Prev");
-            itemToRemove.RawBookmark.Dictionary.pdf4net_symbol05("/Next");
+            itemToRemove.RawBookmark.Dictionary.Remove("/Prev");
+            itemToRemove.RawBookmark.Dictionary.Remove("/Next");
 
             //get the count for bookmarks
             PDFDictionary countDictionary = null;
             if (parent != null)
                 countDictionary = parent.RawBookmark.Dictionary;
-            else countDictionary = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFDictionary)null);
+            else countDictionary = document.File.Parser.DocumentCatalog.Dictionary.GetValue("/Outlines", (PDFDictionary)null);
 
             //delete First,Last
             if (index == 0)
             {
-                countDictionary.pdf4net_symbol05("/First");
+                countDictionary.Remove("/First");
                 if (this.Count > 0)
-                    countDictionary.pdf4net_symbol01("/First", (PDFObject)Items[0].RawBookmark);
+                    countDictionary.SetValue("/First", Items[0].RawBookmark);
             }
             if (index == this.Count)
             {
-                countDictionary.pdf4net_symbol05("/Last");
+                countDictionary.Remove("/Last");
                 if (this.Count > 0)
-                    countDictionary.pdf4net_symbol01("/Last", (PDFObject)Items[this.Count - 1].RawBookmark);
+                    countDictionary.SetValue("/Last", Items[this.Count - 1].RawBookmark);
             }
 
             // The magnitude shrinks by one and the sign is kept. A 0 count becomes +1.
-            int count = countDictionary.pdf4net_symbol01("/Count", 0);
+            int count = countDictionary.GetValue("/Count", 0);
             if (count > 0)
                 --count;
             else ++count;
 
-            countDictionary.bpn("/Count", count);
+            countDictionary.SetNumber("/Count", count);
 
             itemToRemove.Parent = null;
         }
@@ -193,14 +193,14 @@ namespace GARSALIX.Components.PDF4NET
             if (parent != null)
                 firstLink = parent.RawBookmark.Dictionary;
             else
-                firstLink = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFDictionary)null);
+                firstLink = document.File.Parser.DocumentCatalog.Dictionary.GetValue("/Outlines", (PDFDictionary)null);
             
             //reset pointers
-            firstLink.pdf4net_symbol05("/First");
-            firstLink.pdf4net_symbol05("/Last");
+            firstLink.Remove("/First");
+            firstLink.Remove("/Last");
 
             //reset count
-            firstLink.bpn("/Count", 0);
+            firstLink.SetNumber("/Count", 0);
 
             //clear children
             foreach(PDFBookmark item in this.Items)
@@ -219,52 +219,52 @@ namespace GARSALIX.Components.PDF4NET
         {
             if (index == 0)
             {
-                newItem.RawBookmark.Dictionary.pdf4net_symbol05("/Prev");
+                newItem.RawBookmark.Dictionary.Remove("/Prev");
                 if (this.Count > 1)
                 {
-                    newItem.RawBookmark.Dictionary.pdf4net_symbol01("/Next", (PDFObject)Items[1].RawBookmark);
-                    Items[1].RawBookmark.Dictionary.pdf4net_symbol01("/Prev", (PDFObject)newItem.RawBookmark);
+                    newItem.RawBookmark.Dictionary.SetValue("/Next", Items[1].RawBookmark);
+                    Items[1].RawBookmark.Dictionary.SetValue("/Prev", newItem.RawBookmark);
                     Items[1].RawBookmark.Dictionary.Modified = false;
                 }
-                else newItem.RawBookmark.Dictionary.pdf4net_symbol05("/Next");
+                else newItem.RawBookmark.Dictionary.Remove("/Next");
 
                 PDFDictionary countDictionary = null;
                 if (parent != null)
                     countDictionary = parent.RawBookmark.Dictionary;
                 else
-                    countDictionary = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFDictionary)null);
+                    countDictionary = document.File.Parser.DocumentCatalog.Dictionary.GetValue("/Outlines", (PDFDictionary)null);
                 
-                countDictionary.pdf4net_symbol01("/First", (PDFObject)newItem.RawBookmark);
+                countDictionary.SetValue("/First", newItem.RawBookmark);
             }
             // When the list has a single item, both branches run: the item becomes /First and
             // /Last and has no links.
             if (index == this.Count - 1)
             {
-                newItem.RawBookmark.Dictionary.pdf4net_symbol05("/Next");
+                newItem.RawBookmark.Dictionary.Remove("/Next");
                 if (this.Count > 1)
                 {
-                    newItem.RawBookmark.Dictionary.pdf4net_symbol01("/Prev", (PDFObject)Items[index - 1].RawBookmark);
-                    Items[index - 1].RawBookmark.Dictionary.pdf4net_symbol01("/Next", (PDFObject)newItem.RawBookmark);
+                    newItem.RawBookmark.Dictionary.SetValue("/Prev", Items[index - 1].RawBookmark);
+                    Items[index - 1].RawBookmark.Dictionary.SetValue("/Next", newItem.RawBookmark);
                     Items[index - 1].RawBookmark.Dictionary.Modified = false;
                 }
-                else newItem.RawBookmark.Dictionary.pdf4net_symbol05("/Prev");
+                else newItem.RawBookmark.Dictionary.Remove("/Prev");
 
                 
                 PDFDictionary countDictionary = null;
                 if (parent != null)
                     countDictionary = parent.RawBookmark.Dictionary;
                 else
-                    countDictionary = document.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines", (PDFDictionary)null);
+                    countDictionary = document.File.Parser.DocumentCatalog.Dictionary.GetValue("/Outlines", (PDFDictionary)null);
 
-                countDictionary.pdf4net_symbol01("/Last", (PDFObject)newItem.RawBookmark);
+                countDictionary.SetValue("/Last", newItem.RawBookmark);
             }
             if (index > 0 && index < this.Count - 1)
             {
-                newItem.RawBookmark.Dictionary.pdf4net_symbol01("/Prev", (PDFObject)Items[index - 1].RawBookmark);
-                Items[index - 1].RawBookmark.Dictionary.pdf4net_symbol01("/Next", (PDFObject)newItem.RawBookmark);
+                newItem.RawBookmark.Dictionary.SetValue("/Prev", Items[index - 1].RawBookmark);
+                Items[index - 1].RawBookmark.Dictionary.SetValue("/Next", newItem.RawBookmark);
                 Items[index - 1].RawBookmark.Dictionary.Modified = false;
-                newItem.RawBookmark.Dictionary.pdf4net_symbol01("/Next", (PDFObject)Items[index + 1].RawBookmark);
-                Items[index + 1].RawBookmark.Dictionary.pdf4net_symbol01("/Prev", (PDFObject)newItem.RawBookmark);
+                newItem.RawBookmark.Dictionary.SetValue("/Next", Items[index + 1].RawBookmark);
+                Items[index + 1].RawBookmark.Dictionary.SetValue("/Prev", newItem.RawBookmark);
                 Items[index + 1].RawBookmark.Dictionary.Modified = false;
             }
         }

@@ -197,7 +197,7 @@ namespace GARSALIX.Components.PDF4NET
             PDFCosObject documentCatalog = file.Parser.DocumentCatalog;
             // /Perms is removed from every loaded catalog. Permissions from the source file are
             // therefore not carried into the output.
-            documentCatalog.Dictionary.pdf4net_symbol05("/Perms");
+            documentCatalog.Dictionary.Remove("/Perms");
 
             // create new page collection
             this.pages = new PDFPageCollection(this, newFile);
@@ -229,13 +229,13 @@ namespace GARSALIX.Components.PDF4NET
         {
             // parse the attachments
             PDFCosObject catalog = this.File.Parser.DocumentCatalog;
-            PDFDictionary names = catalog.Dictionary.pdf4net_symbol01(
+            PDFDictionary names = catalog.Dictionary.GetValue(
                 "/Names",(PDFDictionary)null);
             if (names != null)
             {
                 // parse the attachments
                 PDFCosObject embeddedFilesDictionary =
-                    names.bpi("/EmbeddedFiles") as PDFCosObject;
+                    names.GetValue("/EmbeddedFiles") as PDFCosObject;
                 // This branch and the else branch below yield the same result: an empty collection
                 // when there are no embedded files.
                 if (embeddedFilesDictionary == null)
@@ -256,12 +256,12 @@ namespace GARSALIX.Components.PDF4NET
         {
             // parse the javascripts
             PDFCosObject catalog = this.File.Parser.DocumentCatalog;
-            PDFDictionary names = catalog.Dictionary.pdf4net_symbol01("/Names", (PDFDictionary)null);
+            PDFDictionary names = catalog.Dictionary.GetValue("/Names", (PDFDictionary)null);
             if (names != null)
             {
                 // parse the javascripts
                 PDFCosObject javaScriptDictionary = 
-                    names.bpi("/JavaScript") as PDFCosObject;
+                    names.GetValue("/JavaScript") as PDFCosObject;
                 if (javaScriptDictionary == null)
                     javascripts = new PDFJavaScriptCollection(catalog);
             }
@@ -284,7 +284,7 @@ namespace GARSALIX.Components.PDF4NET
 
             // check the exitence of bookmarks
             PDFCosObject outlines = this.File.Parser.
-                DocumentCatalog.Dictionary.pdf4net_symbol01("/Outlines",(PDFCosObject)null);
+                DocumentCatalog.Dictionary.GetValue("/Outlines",(PDFCosObject)null);
             // /Outlines may be stored as a direct dictionary rather than an indirect object. In
             // that case it is wrapped in a new indirect object and stored back, so bookmarks can
             // link to it.
@@ -292,13 +292,13 @@ namespace GARSALIX.Components.PDF4NET
             {
                 // check the outlines dictionary
                 outlinesDictionary = this.File.Parser.
-                    DocumentCatalog.Dictionary.pdf4net_symbol01(
+                    DocumentCatalog.Dictionary.GetValue(
                     "/Outlines",(PDFDictionary)null);
                 if (outlinesDictionary != null)
                 {
                     outlines = new PDFCosObject(outlinesDictionary);
                     this.File.Parser.DocumentCatalog.
-                        Dictionary.bpl("/Outlines",outlines);
+                        Dictionary.SetCosObject("/Outlines",outlines);
                 }
             }
             else
@@ -311,7 +311,7 @@ namespace GARSALIX.Components.PDF4NET
             {
                 // get the first child
                 PDFCosObject first = outlinesDictionary.
-                    pdf4net_symbol01("/First",(PDFCosObject)null);
+                    GetValue("/First",(PDFCosObject)null);
 
                 // recursivelly parse the bookmarks
                 this.parseBookmarks(first, this.bookmarks, openWithRepair);
@@ -323,13 +323,13 @@ namespace GARSALIX.Components.PDF4NET
             {
                 // add an empty bookmark dictionary
                 outlines = new PDFCosObject();
-                outlines.Dictionary.bpo("/Type", "/Outlines");
-                outlines.Dictionary.bpn("/Count", 0);
+                outlines.Dictionary.SetName("/Type", "/Outlines");
+                outlines.Dictionary.SetNumber("/Count", 0);
                 // /New marks an outline root created here and not read from the file. Its Modified
                 // flag is cleared so it does not count as a user edit.
-                outlines.Dictionary.bpp("/New", true);
+                outlines.Dictionary.SetBoolean("/New", true);
                 outlines.Dictionary.Modified=false;
-                this.File.Parser.DocumentCatalog.Dictionary.bpl
+                this.File.Parser.DocumentCatalog.Dictionary.SetCosObject
                     ("/Outlines", outlines);
             }
         }
@@ -346,9 +346,9 @@ namespace GARSALIX.Components.PDF4NET
             {
                 // get the next bookmark item
                 PDFCosObject nextBookmark = 
-                    bookmarkObject.Dictionary.pdf4net_symbol01("/Next", (PDFCosObject)null);
+                    bookmarkObject.Dictionary.GetValue("/Next", (PDFCosObject)null);
 
-                PDFCosObject prevBookmark = bookmarkObject.Dictionary.pdf4net_symbol01("/Prev", (PDFCosObject)null);
+                PDFCosObject prevBookmark = bookmarkObject.Dictionary.GetValue("/Prev", (PDFCosObject)null);
 
                 // When repair is requested, the /Prev chain of the current item is walked
                 // backwards. If it reaches the /Next item or loops back on an already seen item,
@@ -421,11 +421,11 @@ namespace GARSALIX.Components.PDF4NET
                         {
                             // get the catalog dictionary
                             PDFDictionary documentCatalog = 
-                                this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01(
+                                this.File.Parser.DocumentCatalog.Dictionary.GetValue(
                                 "/Pages", (PDFDictionary)null);
                             // get the kid array
                             PDFArray kidArray = documentCatalog.
-                                pdf4net_symbol01("/Kids", (PDFArray)null);
+                                GetValue("/Kids", (PDFArray)null);
                             // get the index of the page object
                             int index = kidArray.IndexOf(destObject);
                             if (index != -1 && index < Pages.Count)
@@ -440,7 +440,7 @@ namespace GARSALIX.Components.PDF4NET
                 }
 
                 // parse the bookmark child
-                this.parseBookmarks(bookmarkObject.Dictionary.pdf4net_symbol01(
+                this.parseBookmarks(bookmarkObject.Dictionary.GetValue(
                     "/First",(PDFCosObject)null), bookmark.Bookmarks,openWithRepair);
 
                 // go to the next bookmark
@@ -467,14 +467,14 @@ namespace GARSALIX.Components.PDF4NET
 
             // parse viewer preferences
             PDFDictionary vpDicionary = 
-                this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01(
+                this.File.Parser.DocumentCatalog.Dictionary.GetValue(
                 "/ViewerPreferences",(PDFDictionary)null);
             if (vpDicionary != null)
                 this.viewerPreferences = new PDFViewerPreferences(vpDicionary);
 
             // parse metadata
             PDFCosObject metadataDicionary = 
-                this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01(
+                this.File.Parser.DocumentCatalog.Dictionary.GetValue(
                 "/Metadata",(PDFCosObject)null);
             if (metadataDicionary != null)
                 this.metadata = new PDFXMPMetadata(metadataDicionary);
@@ -488,7 +488,7 @@ namespace GARSALIX.Components.PDF4NET
         {
             // parse portfolio information 
             PDFDictionary coldict = 
-                this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01(
+                this.File.Parser.DocumentCatalog.Dictionary.GetValue(
                 "/Collection",(PDFDictionary)null);
 
             if (coldict != null)
@@ -498,7 +498,7 @@ namespace GARSALIX.Components.PDF4NET
 
                 // get the document startup document
                 string startupDocName = 
-                    portfolioInformation.Dictionary.pdf4net_symbol01("/D","");
+                    portfolioInformation.Dictionary.GetValue("/D","");
                 
                 // check for startup document
                 if (startupDocName!="")
@@ -531,7 +531,7 @@ namespace GARSALIX.Components.PDF4NET
             {
                 // check the AA type and create it if not exists
                 PDFDictionary aaType = 
-                    this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/AA",(PDFDictionary)null);
+                    this.File.Parser.DocumentCatalog.Dictionary.GetValue("/AA",(PDFDictionary)null);
                 
                 // check for existence of the AA type
                 if (aaType == null)
@@ -539,26 +539,26 @@ namespace GARSALIX.Components.PDF4NET
                     // /AA is created on demand when the first document-level additional action is
                     // set.
                     aaType = new PDFDictionary();
-                    this.File.Parser.DocumentCatalog.Dictionary.bpq("/AA", aaType);
+                    this.File.Parser.DocumentCatalog.Dictionary.SetDictionary("/AA", aaType);
                 }
 
                 // add the dictionary to the catalog
-                aaType.bpq(key,action.Dictionary);
+                aaType.SetDictionary(key,action.Dictionary);
             }
             else
             {
                 // get AA type and remove it if exists
-                PDFDictionary aaType = this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/AA",(PDFDictionary)null);
+                PDFDictionary aaType = this.File.Parser.DocumentCatalog.Dictionary.GetValue("/AA",(PDFDictionary)null);
                 
                 // check for existence of the AA type
                 if (aaType!=null)
                 {
                     // remove the dictionary to the catalog
-                    aaType.pdf4net_symbol05(key);
+                    aaType.Remove(key);
 
                     // check for empty AA type and remove it
                     if (aaType.Count==0)
-                        this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol05("/AA");
+                        this.File.Parser.DocumentCatalog.Dictionary.Remove("/AA");
                 }
             }
         }
@@ -681,7 +681,7 @@ namespace GARSALIX.Components.PDF4NET
 
             // find envelop start
             PDFArray environmentArray = 
-                contents.pdf4net_symbol01("/Contents",new PDFArray());
+                contents.GetValue("/Contents",new PDFArray());
 
             // Only sections without /Filter are processed, because appending "Q\n" or compressing
             // requires raw, unencoded bytes.
@@ -697,7 +697,7 @@ namespace GARSALIX.Components.PDF4NET
                 {
                     // get the filter type
                     string filter =
-                        PDFCosObject.Dictionary.pdf4net_symbol01("/Filter","");
+                        PDFCosObject.Dictionary.GetValue("/Filter","");
 
                     // check only for decoded streams
                     if (filter=="")
@@ -705,7 +705,7 @@ namespace GARSALIX.Components.PDF4NET
 
                         // get the type of the section of the stream of 
                         // PDFCosObject
-                        string type = PDFCosObject.Dictionary.pdf4net_symbol01(
+                        string type = PDFCosObject.Dictionary.GetValue(
                             "/PDF4NET:Type","");
 
                         // process only attached objects
@@ -745,7 +745,7 @@ namespace GARSALIX.Components.PDF4NET
                             // remove the section type
                             if (!isEmbeded)
                             {
-                                PDFCosObject.Dictionary.pdf4net_symbol05(
+                                PDFCosObject.Dictionary.Remove(
                                     "/PDF4NET:Type");
                             }
 
@@ -755,7 +755,7 @@ namespace GARSALIX.Components.PDF4NET
                                && type != "/PageEnvelope")
                             {
                                 // compress section
-                                PDFCosObject.Dictionary.bpo(
+                                PDFCosObject.Dictionary.SetName(
                                     "/Filter", "/FlateDecode");
                                 PDFCosObject.Stream =
                                     PDFUtilities.EncodeFlate(
@@ -782,7 +782,7 @@ namespace GARSALIX.Components.PDF4NET
 
             // get resources dictionary
             PDFDictionary resources = 
-                contents.pdf4net_symbol01("/Resources",(PDFDictionary)null);
+                contents.GetValue("/Resources",(PDFDictionary)null);
 
             // embed the TrueType font programs that the fonts carry (PDF4NET:TTP)
             if (resources != null)
@@ -814,7 +814,7 @@ namespace GARSALIX.Components.PDF4NET
 
             // get XObject dictionary
             PDFDictionary xobject = 
-                resources.pdf4net_symbol01("/XObject",(PDFDictionary)null);
+                resources.GetValue("/XObject",(PDFDictionary)null);
 
             // compress xobjects
             if (xobject!=null)
@@ -826,15 +826,15 @@ namespace GARSALIX.Components.PDF4NET
                 {
                     // get the object
                     PDFCosObject PDFCosObject = 
-                        xobject.pdf4net_symbol01(key,(PDFCosObject)null);
+                        xobject.GetValue(key,(PDFCosObject)null);
                     if (PDFCosObject != null)
                     {
                         // get the subtype, filter
                         string subtype =
-                            PDFCosObject.Dictionary.pdf4net_symbol01(
+                            PDFCosObject.Dictionary.GetValue(
                             "/Subtype","");
                         string filter =
-                            PDFCosObject.Dictionary.pdf4net_symbol01(
+                            PDFCosObject.Dictionary.GetValue(
                             "/Filter","");
 
                         // if the object is a form XObejct and not compressed
@@ -845,13 +845,13 @@ namespace GARSALIX.Components.PDF4NET
                             PDFCosObject.Stream = 
                                 PDFUtilities.EncodeFlate(
                                 PDFCosObject.Stream);
-                            PDFCosObject.Dictionary.bpo(
+                            PDFCosObject.Dictionary.SetName(
                                     "/Filter", "/FlateDecode");
                         }
 
                         // get the XObject resource dictionary
                         PDFDictionary subResources = 
-                            PDFCosObject.Dictionary.pdf4net_symbol01(
+                            PDFCosObject.Dictionary.GetValue(
                             "/Resources",(PDFDictionary)null);
                         if (subResources != null)
                         {
@@ -863,7 +863,7 @@ namespace GARSALIX.Components.PDF4NET
             }
 
             // reset the flag
-            resources.pdf4net_symbol05("/IsCompressing");
+            resources.Remove("/IsCompressing");
 
             // restore modificaiton status
             resources.Modified = modified;
@@ -884,20 +884,20 @@ namespace GARSALIX.Components.PDF4NET
 
                 // get or create the names dictionary
                 PDFDictionary names =
-                    documentCatalog.Dictionary.pdf4net_symbol01("/Names",(PDFDictionary)null);
+                    documentCatalog.Dictionary.GetValue("/Names",(PDFDictionary)null);
                 if (names==null)
                 {
                     names = new PDFDictionary();
-                    documentCatalog.Dictionary.bpq("/Names",names);
+                    documentCatalog.Dictionary.SetDictionary("/Names",names);
                 }
 
                 // get or create the embedded file dictionary
                 PDFCosObject ef = 
-                    names.pdf4net_symbol01("/EmbeddedFiles",(PDFCosObject)null);
+                    names.GetValue("/EmbeddedFiles",(PDFCosObject)null);
                 if (ef==null)
                 {
                     ef = new PDFCosObject();
-                    names.bpl("/EmbeddedFiles",ef);
+                    names.SetCosObject("/EmbeddedFiles",ef);
                 }
 
                 // rebuild the attachment names from the file names
@@ -927,7 +927,7 @@ namespace GARSALIX.Components.PDF4NET
                 // a name tree as per definition
                 PDFArray namesArray = 
                     this.attachments.pdf4net_symbol01();
-                ef.Dictionary.bpk("/Names",namesArray);
+                ef.Dictionary.SetArray("/Names",namesArray);
             }
         }
 
@@ -947,20 +947,20 @@ namespace GARSALIX.Components.PDF4NET
 
                 // get or create the names dictionary
                 PDFDictionary names =
-                    documentCatalog.Dictionary.pdf4net_symbol01("/Names",(PDFDictionary)null);
+                    documentCatalog.Dictionary.GetValue("/Names",(PDFDictionary)null);
                 if (names==null)
                 {
                     names = new PDFDictionary();
-                    documentCatalog.Dictionary.bpq("/Names",names);
+                    documentCatalog.Dictionary.SetDictionary("/Names",names);
                 }
 
                 // create javascripts dictionary
                 PDFCosObject jsDictionary = 
-                    names.pdf4net_symbol01("/JavaScript",(PDFCosObject)null);
+                    names.GetValue("/JavaScript",(PDFCosObject)null);
                 if (jsDictionary==null)
                 {
                     jsDictionary = new PDFCosObject();
-                    names.bpl("/JavaScript",jsDictionary);
+                    names.SetCosObject("/JavaScript",jsDictionary);
                 }
 
                 // sort the javascripts
@@ -984,7 +984,7 @@ namespace GARSALIX.Components.PDF4NET
                 javascriptsSorted.Clear();
 
                 // assing javascirpts
-                jsDictionary.Dictionary.bpk(
+                jsDictionary.Dictionary.SetArray(
                     "/Names",this.javascripts.JavaScriptArray);
             }
         }
@@ -1026,13 +1026,13 @@ namespace GARSALIX.Components.PDF4NET
 
                 // add metadata
                 if (this.metadata.MetadataObject.SourceObjectID==0)
-                    this.File.Parser.DocumentCatalog.Dictionary.bpl(
+                    this.File.Parser.DocumentCatalog.Dictionary.SetCosObject(
                         "/Metadata",this.metadata.MetadataObject);
             }
             else
             {
                 // remove metadata
-                this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol05(
+                this.File.Parser.DocumentCatalog.Dictionary.Remove(
                     "/Metadata");
             }
         }
@@ -1069,19 +1069,19 @@ namespace GARSALIX.Components.PDF4NET
                 {
                     // access page resources 
                     PDFDictionary resources =
-                        this.Pages[index].Dictionary.pdf4net_symbol01("/Resources",(PDFDictionary)null);
+                        this.Pages[index].Dictionary.GetValue("/Resources",(PDFDictionary)null);
                     if (resources==null)
                     {
                         resources = new PDFDictionary();
-                        this.Pages[index].Dictionary.bpq("/Resources",resources);
+                        this.Pages[index].Dictionary.SetDictionary("/Resources",resources);
                     }
 
                     // access page properties 
-                    PDFDictionary properties = resources.pdf4net_symbol01("/Properties",(PDFDictionary)null);
+                    PDFDictionary properties = resources.GetValue("/Properties",(PDFDictionary)null);
                     if (properties==null)
                     {
                         properties = new PDFDictionary();
-                        resources.bpq("/Properties",properties);
+                        resources.SetDictionary("/Properties",properties);
                     }
 
                     // add local layers to properties
@@ -1089,7 +1089,7 @@ namespace GARSALIX.Components.PDF4NET
                     for (i = 0; i < localLayers.Count; i++)
                     {
                         // add dict layer to page properties
-                        properties.bpl(
+                        properties.SetCosObject(
                             localLayers[i].ID,
                             localLayers[i].LayerObject);
                     }
@@ -1098,14 +1098,14 @@ namespace GARSALIX.Components.PDF4NET
                     for (i = 0; i < currentLayers.Count; i++)
                     {
                         // add dict layer to page properties
-                        properties.bpl(
+                        properties.SetCosObject(
                             currentLayers[i].ID,
                             currentLayers[i].LayerObject);
                     }
 
                     // get contents
                     PDFArray contents = 
-                        this.Pages[index].Dictionary.pdf4net_symbol01("/Contents",(PDFArray)null);
+                        this.Pages[index].Dictionary.GetValue("/Contents",(PDFArray)null);
 
                     // remove old edit additions if any
                     int startIndex = 0;
@@ -1144,7 +1144,7 @@ namespace GARSALIX.Components.PDF4NET
                         newContents.Add(markedContentStreams.pdf4net_symbol01(j));
 
                     // save new array
-                    this.Pages[index].Dictionary.bpk("/Contents",newContents);
+                    this.Pages[index].Dictionary.SetArray("/Contents",newContents);
 
                     // clear cached layers
                     currentLayers.Clear();
@@ -1179,42 +1179,42 @@ namespace GARSALIX.Components.PDF4NET
             {
                 // access layout catalog dictionary 
                 PDFDictionary ocProperties = 
-                    this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/OCProperties",(PDFDictionary)null);
+                    this.File.Parser.DocumentCatalog.Dictionary.GetValue("/OCProperties",(PDFDictionary)null);
                 // Builds /OCProperties: /OCGs lists every layer, and the default config /D holds
                 // the ON, OFF, Order and Locked lists plus usage entries for view, print and
                 // export.
                 if (ocProperties==null)
                 {
                     ocProperties = new PDFDictionary();
-                    this.File.Parser.DocumentCatalog.Dictionary.bpq("/OCProperties",ocProperties);
+                    this.File.Parser.DocumentCatalog.Dictionary.SetDictionary("/OCProperties",ocProperties);
                 }
 
                 // add the optional content groups
                 PDFArray camera = this.getLayers(
                     "flat");
-                ocProperties.bpk("/OCGs",camera);
+                ocProperties.SetArray("/OCGs",camera);
 
                 // create the default view
                 PDFDictionary dicProperties = new PDFDictionary();
-                ocProperties.bpq("/D",dicProperties);
+                ocProperties.SetDictionary("/D",dicProperties);
                 PDFArray zoomObject = this.getLayers(
                     "visible");
-                dicProperties.bpk("/ON",zoomObject);
+                dicProperties.SetArray("/ON",zoomObject);
                 PDFArray invisibleObject = this.getLayers(
                     "invisible");
-                dicProperties.bpk("/OFF",invisibleObject);
+                dicProperties.SetArray("/OFF",invisibleObject);
                 PDFArray orderedArray = this.getLayers(
                     "ordered");
-                dicProperties.bpk("/Order",orderedArray);
+                dicProperties.SetArray("/Order",orderedArray);
                 PDFArray lockedArray = this.getLayers(
                     "locked");
-                dicProperties.bpk("/Locked",lockedArray);
-                dicProperties.pdf4net_symbol05("/Name","Layers");
+                dicProperties.SetArray("/Locked",lockedArray);
+                dicProperties.SetString("/Name","Layers");
                 
                 // create layer usage application elements 
                 PDFArray usageArray = 
                     this.createLayersUsage();
-                dicProperties.bpk("/AS",usageArray);
+                dicProperties.SetArray("/AS",usageArray);
             }
         }
 
@@ -1250,7 +1250,7 @@ namespace GARSALIX.Components.PDF4NET
                                 {
                                     // get the locked flag
                                     bool locked = 
-                                        obj.Dictionary.pdf4net_symbol01("/Locked",false);
+                                        obj.Dictionary.GetValue("/Locked",false);
                                     if (!locked)
                                         pageArray.RemoveAt(count);
                                 }
@@ -1297,25 +1297,25 @@ namespace GARSALIX.Components.PDF4NET
                 new PDFArray();
 
             PDFDictionary viewObject = new PDFDictionary();
-            viewObject.bpo("/Event","/View");
-            viewObject.pdf4net_symbol06("/Category","[/View]");
+            viewObject.SetName("/Event","/View");
+            viewObject.SetRawValue("/Category","[/View]");
             PDFArray viewArray = this.getLayers(
                 "flat");
-            viewObject.bpk("/OCGs",viewArray);
+            viewObject.SetArray("/OCGs",viewArray);
 
             PDFDictionary printObject = new PDFDictionary();
-            printObject.bpo("/Event","/Print");
-            printObject.pdf4net_symbol06("/Category","[/Print]");
+            printObject.SetName("/Event","/Print");
+            printObject.SetRawValue("/Category","[/Print]");
             PDFArray printArray = this.getLayers(
                 "flat");
-            printObject.bpk("/OCGs",printArray);
+            printObject.SetArray("/OCGs",printArray);
 
             PDFDictionary exportObject = new PDFDictionary();
-            exportObject.bpo("/Event","/Export");
-            exportObject.pdf4net_symbol06("/Category","[/Export]");
+            exportObject.SetName("/Event","/Export");
+            exportObject.SetRawValue("/Category","[/Export]");
             PDFArray exportArray = this.getLayers(
                 "flat");
-            exportObject.bpk("/OCGs",exportArray);
+            exportObject.SetArray("/OCGs",exportArray);
 
             usage.Add(viewObject);
             usage.Add(printObject);
@@ -1382,7 +1382,7 @@ namespace GARSALIX.Components.PDF4NET
                 PDFVersion version = PDFVersion.Unknown;
 
                 // get the version name
-                string versionName = this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01(
+                string versionName = this.File.Parser.DocumentCatalog.Dictionary.GetValue(
                     "/Version","");
 
                 // parse the name
@@ -1455,7 +1455,7 @@ namespace GARSALIX.Components.PDF4NET
                 }
 
                 // update the structure
-                this.File.Parser.DocumentCatalog.Dictionary.bpo(
+                this.File.Parser.DocumentCatalog.Dictionary.SetName(
                     "/Version",version);
             }
         }
@@ -1485,14 +1485,14 @@ namespace GARSALIX.Components.PDF4NET
                     {
                         // get or create extension dictionary
                         extensionsDict = 
-                            this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Extensions",(PDFDictionary)null);
+                            this.File.Parser.DocumentCatalog.Dictionary.GetValue("/Extensions",(PDFDictionary)null);
                         if (extensionsDict == null)
                         {
                             extensionsDict = new PDFDictionary();
                             this.File.Parser.DocumentCatalog.Dictionary["/Extensions"] = extensionsDict;
                         }
                         adbeExtensionDict =
-                            extensionsDict.pdf4net_symbol01("/ADBE",(PDFDictionary)null);
+                            extensionsDict.GetValue("/ADBE",(PDFDictionary)null);
                         if (adbeExtensionDict==null)
                         {
                             adbeExtensionDict = new PDFDictionary();
@@ -1511,15 +1511,15 @@ namespace GARSALIX.Components.PDF4NET
                     {
                         // remove document extensions
                         extensionsDict = 
-                            this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol01("/Extensions",(PDFDictionary)null);
+                            this.File.Parser.DocumentCatalog.Dictionary.GetValue("/Extensions",(PDFDictionary)null);
                         if (extensionsDict != null)
                         {
                             adbeExtensionDict =
-                                extensionsDict.pdf4net_symbol01("/ADBE",(PDFDictionary)null);
+                                extensionsDict.GetValue("/ADBE",(PDFDictionary)null);
                             if (adbeExtensionDict!=null)
                             {
-                                adbeExtensionDict.pdf4net_symbol05("/ExtensionLevel");
-                                adbeExtensionDict.pdf4net_symbol05("/BaseVersion");                        
+                                adbeExtensionDict.Remove("/ExtensionLevel");
+                                adbeExtensionDict.Remove("/BaseVersion");                        
                             }
                         }
                     }
@@ -1702,13 +1702,13 @@ namespace GARSALIX.Components.PDF4NET
                     if (this.portfolioInformation != null)
                     {
                         // add the dictionary to the documentcatalog
-                        this.File.Parser.DocumentCatalog.Dictionary.bpq(
+                        this.File.Parser.DocumentCatalog.Dictionary.SetDictionary(
                             "/Collection", this.portfolioInformation.Dictionary);
                     }
                     else
                     {
                         // remove the dictionary to the documentcatalog
-                        this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol05(
+                        this.File.Parser.DocumentCatalog.Dictionary.Remove(
                             "/Collection");
                     }
                 }
@@ -1750,7 +1750,7 @@ namespace GARSALIX.Components.PDF4NET
                     {
                         // remove the information dictionary and the metadata
                         this.File.Parser.DocumentInformation = null;
-                        this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol05(
+                        this.File.Parser.DocumentCatalog.Dictionary.Remove(
                             "/Metadata");
                     }
                 }
@@ -1772,13 +1772,13 @@ namespace GARSALIX.Components.PDF4NET
                     if (this.viewerPreferences != null)
                     {
                         // add the dictionary to the documentcatalog
-                        this.File.Parser.DocumentCatalog.Dictionary.bpq(
+                        this.File.Parser.DocumentCatalog.Dictionary.SetDictionary(
                             "/ViewerPreferences", this.viewerPreferences.Dictionary);
                     }
                     else
                     {
                         // remove the dictionary to the documentcatalog
-                        this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol05(
+                        this.File.Parser.DocumentCatalog.Dictionary.Remove(
                             "/ViewerPreferences");
                     }
                 }
@@ -1802,7 +1802,7 @@ namespace GARSALIX.Components.PDF4NET
                     // get the mode value
                     string modeVal = 
                         this.File.Parser.DocumentCatalog.Dictionary.
-                        pdf4net_symbol01("/PageMode", "/UseNone").Substring(1);
+                        GetValue("/PageMode", "/UseNone").Substring(1);
 
                     // parsing the string
                     mode = (PDFDisplayMode)Enum.Parse(
@@ -1819,7 +1819,7 @@ namespace GARSALIX.Components.PDF4NET
                 if (this.DisplayMode!=value)
                 {
                     // set new display mode
-                    this.File.Parser.DocumentCatalog.Dictionary.bpo(
+                    this.File.Parser.DocumentCatalog.Dictionary.SetName(
                         "/PageMode","/"+value);
                 }            
             }
@@ -1840,7 +1840,7 @@ namespace GARSALIX.Components.PDF4NET
                     // get the mode value
                     string modeVal = 
                         this.File.Parser.DocumentCatalog.Dictionary.
-                        pdf4net_symbol01("/PageLayout", "/SinglePage").Substring(1);
+                        GetValue("/PageLayout", "/SinglePage").Substring(1);
 
                     // parsing the string
                     layout = (PDFPageLayout)Enum.Parse(
@@ -1855,7 +1855,7 @@ namespace GARSALIX.Components.PDF4NET
                 if (this.PageLayout!=value)
                 {
                     // set new page layout
-                    this.File.Parser.DocumentCatalog.Dictionary.bpo(
+                    this.File.Parser.DocumentCatalog.Dictionary.SetName(
                         "/PageLayout","/"+value);
                 }            
             }
@@ -1901,12 +1901,12 @@ namespace GARSALIX.Components.PDF4NET
                 // add the open action
                 if (this.openAction!=null)
                 {
-                    this.File.Parser.DocumentCatalog.Dictionary.bpq(
+                    this.File.Parser.DocumentCatalog.Dictionary.SetDictionary(
                         "/OpenAction",openAction.Dictionary);
                 }
                 else
                 {
-                    this.File.Parser.DocumentCatalog.Dictionary.pdf4net_symbol05(
+                    this.File.Parser.DocumentCatalog.Dictionary.Remove(
                         "/OpenAction");
                 }
             }

@@ -8,6 +8,5 @@ namespace GARSALIX.Components.PDF4NET.Cos
         internal int Integer(string key, int defaultValue) { return GetValue(key, defaultValue); }
         internal string TextString(string key, string defaultValue) { return GetValue(key, defaultValue); }
         internal string Date(string key, string defaultValue) { return GetValue(key, defaultValue); }
-        internal void bpm(string key, double value) { SetNumber(key, value); }
     }
 }

@@ -14,26 +14,6 @@ namespace GARSALIX.Components.PDF4NET.Cos
         internal PDFDictionary this[string key, PDFDictionary defaultValue] { get { return GetValue(key, defaultValue); } }
         internal PDFArray this[string key, PDFArray defaultValue] { get { return GetValue(key, defaultValue); } }
 
-        // pdf4net_symbol01(key, default) reads; with a PDFObject value it sets.
-        internal string pdf4net_symbol01(string key, string defaultValue) { return GetValue(key, defaultValue); }
-        internal int pdf4net_symbol01(string key, int defaultValue) { return GetValue(key, defaultValue); }
-        internal double pdf4net_symbol01(string key, double defaultValue) { return GetValue(key, defaultValue); }
-        internal bool pdf4net_symbol01(string key, bool defaultValue) { return GetValue(key, defaultValue); }
-        internal PDFArray pdf4net_symbol01(string key, PDFArray defaultValue) { return GetValue(key, defaultValue); }
-        internal PDFCosObject pdf4net_symbol01(string key, PDFCosObject defaultValue) { return GetValue(key, defaultValue); }
-        internal PDFDictionary pdf4net_symbol01(string key, PDFDictionary defaultValue) { return GetValue(key, defaultValue); }
-        internal void pdf4net_symbol01(string key, PDFObject value) { SetValue(key, value); }
-        internal PDFObject bpi(string key) { return GetValue(key); }
-        internal void pdf4net_symbol05(string key) { Remove(key); }
-        internal void pdf4net_symbol05(string key, string value) { SetString(key, value); }
-        internal void pdf4net_symbol06(string key, string value) { SetRawValue(key, value); }
-        internal void bpk(string key, PDFArray value) { SetArray(key, value); }
-        internal void bpl(string key, PDFCosObject value) { SetCosObject(key, value); }
-        internal void bpn(string key, int value) { SetNumber(key, value); }
-        internal void bpo(string key, string value) { SetName(key, value); }
-        internal void bpp(string key, bool value) { SetBoolean(key, value); }
-        internal void bpq(string key, PDFDictionary value) { SetDictionary(key, value); }
-
         // Add*/Get*/GetValueAs*/SetValueAs*/SetItem
         internal void AddName(string key, string value) { SetName(key, value); }
         internal void AddInt(string key, int value) { SetNumber(key, value); }

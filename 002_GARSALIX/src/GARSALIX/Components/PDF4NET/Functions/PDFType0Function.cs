@@ -19,7 +19,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 		{
 			// Marks the dictionary as function type 0. Every other setting lives as a dictionary
 			// entry, and the sample bytes live in the stream.
-			RawFunction.Dictionary.bpn("/FunctionType", 0);
+			RawFunction.Dictionary.SetNumber("/FunctionType", 0);
 		}
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			get 
 			{
 				int[] size = null;
-				PDFArray rawSize = RawFunction.Dictionary.pdf4net_symbol01("/Size", (PDFArray)null);
+				PDFArray rawSize = RawFunction.Dictionary.GetValue("/Size", (PDFArray)null);
 
 				if( rawSize != null )
 				{
@@ -88,7 +88,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 				{
 					throw new ArgumentNullException( "Size", "Size cannot be null." );
 				}
-				RawFunction.Dictionary.bpk( "/Size", new PDFArray( value ));
+				RawFunction.Dictionary.SetArray( "/Size", new PDFArray( value ));
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			get 
 			{
 				double[] encode = null;
-				PDFArray rawEncode = RawFunction.Dictionary.pdf4net_symbol01("/Encode", (PDFArray)null);
+				PDFArray rawEncode = RawFunction.Dictionary.GetValue("/Encode", (PDFArray)null);
 
 				if( rawEncode != null )
 				{
@@ -113,11 +113,11 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			{
 				if( value != null )
 				{
-					RawFunction.Dictionary.bpk( "/Encode", new PDFArray( value ));
+					RawFunction.Dictionary.SetArray( "/Encode", new PDFArray( value ));
 				}
 				else
 				{
-					RawFunction.Dictionary.pdf4net_symbol05( "/Encode" );
+					RawFunction.Dictionary.Remove( "/Encode" );
 				}
 			}
 		}
@@ -131,7 +131,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			get 
 			{
 				double[] decode = null;
-				PDFArray rawDecode = RawFunction.Dictionary.pdf4net_symbol01("/Decode", (PDFArray)null);
+				PDFArray rawDecode = RawFunction.Dictionary.GetValue("/Decode", (PDFArray)null);
 
 				if( rawDecode != null )
 				{
@@ -143,11 +143,11 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			{
 				if( value != null )
 				{
-					RawFunction.Dictionary.bpk( "/Decode", new PDFArray( value ));
+					RawFunction.Dictionary.SetArray( "/Decode", new PDFArray( value ));
 				}
 				else
 				{
-					RawFunction.Dictionary.pdf4net_symbol05( "/Decode" );
+					RawFunction.Dictionary.Remove( "/Decode" );
 				}
 			}
 		}
@@ -161,11 +161,11 @@ namespace GARSALIX.Components.PDF4NET.Functions
 		{
 			get 
 			{
-				return RawFunction.Dictionary.pdf4net_symbol01( "/BitsPerSample", 0 );
+				return RawFunction.Dictionary.GetValue( "/BitsPerSample", 0 );
 			}
 			set
 			{
-				RawFunction.Dictionary.bpn( "/BitsPerSample", value );
+				RawFunction.Dictionary.SetNumber( "/BitsPerSample", value );
 			}
 		}
 
@@ -177,11 +177,11 @@ namespace GARSALIX.Components.PDF4NET.Functions
 		{
 			get 
 			{
-				return (InterpolationMode)RawFunction.Dictionary.pdf4net_symbol01( "/Order", 1 );
+				return (InterpolationMode)RawFunction.Dictionary.GetValue( "/Order", 1 );
 			}
 			set
 			{
-				RawFunction.Dictionary.bpn( "/Order", (int)value );
+				RawFunction.Dictionary.SetNumber( "/Order", (int)value );
 			}
 		}
 

@@ -18,7 +18,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
         /// </summary>
         public PDFType2Function()
         {
-            RawFunction.Dictionary.bpn("/FunctionType", 2);
+            RawFunction.Dictionary.SetNumber("/FunctionType", 2);
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
             double[] c0 = new double[4];
 			C0 = c0;
             
-			RawFunction.Dictionary.bpn("/FunctionType", 2);
+			RawFunction.Dictionary.SetNumber("/FunctionType", 2);
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
             this.C0 = c0;
             this.C1 = c1;
             this.Exponent = exponent;
-            RawFunction.Dictionary.bpn("/FunctionType", 2);
+            RawFunction.Dictionary.SetNumber("/FunctionType", 2);
         }
 
 		/// <summary>
@@ -65,7 +65,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			get 
 			{
 				double[] c0 = null;
-				PDFArray array = RawFunction.Dictionary.pdf4net_symbol01( "/C0", (PDFArray)null );
+				PDFArray array = RawFunction.Dictionary.GetValue( "/C0", (PDFArray)null );
 				
 				if( array != null )
 				{
@@ -77,11 +77,11 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			{
 				if( value != null )
 				{
-					RawFunction.Dictionary.bpk( "/C0", new PDFArray( value ));
+					RawFunction.Dictionary.SetArray( "/C0", new PDFArray( value ));
 				}
 				else
 				{
-					RawFunction.Dictionary.pdf4net_symbol05( "/C0" );
+					RawFunction.Dictionary.Remove( "/C0" );
 				}
 			}
 		}
@@ -94,7 +94,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			get 
 			{
 				double[] c1 = null;
-				PDFArray array = RawFunction.Dictionary.pdf4net_symbol01( "/C1", (PDFArray)null );
+				PDFArray array = RawFunction.Dictionary.GetValue( "/C1", (PDFArray)null );
 				
 				if( array != null )
 				{
@@ -106,11 +106,11 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			{
 				if( value != null )
 				{
-					RawFunction.Dictionary.bpk( "/C1", new PDFArray( value ));
+					RawFunction.Dictionary.SetArray( "/C1", new PDFArray( value ));
 				}
 				else
 				{
-					RawFunction.Dictionary.pdf4net_symbol05( "/C1" );
+					RawFunction.Dictionary.Remove( "/C1" );
 				}
 			}
 		}
@@ -124,11 +124,11 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			get 
 			{
 				// A missing /N reads as 0.
-				return RawFunction.Dictionary.pdf4net_symbol01( "/N", 0d );
+				return RawFunction.Dictionary.GetValue( "/N", 0d );
 			}
 			set 
 			{
-				RawFunction.Dictionary.bpm( "/N", value );
+				RawFunction.Dictionary.SetNumber( "/N", value );
 			}
 		}
          

@@ -15,11 +15,11 @@ namespace GARSALIX.Components.PDF4NET.Functions
 		{
 			// An empty /Functions array is created when missing, so the collection is always
 			// backed by an array stored in the dictionary.
-			PDFArray rawFunctions = RawFunction.Dictionary.pdf4net_symbol01( "/Functions", (PDFArray)null );
+			PDFArray rawFunctions = RawFunction.Dictionary.GetValue( "/Functions", (PDFArray)null );
 			if( rawFunctions == null )
 			{
 				rawFunctions = new PDFArray();
-				RawFunction.Dictionary.bpk( "/Functions", rawFunctions );
+				RawFunction.Dictionary.SetArray( "/Functions", rawFunctions );
 			}
 			functions = new PDFFunctionCollection( rawFunctions );
 		}
@@ -30,12 +30,12 @@ namespace GARSALIX.Components.PDF4NET.Functions
 		public PDFType3Function()
 		{
 			PDFArray rawFunctions = new PDFArray();
-			RawFunction.Dictionary.bpk( "/Functions", rawFunctions );
+			RawFunction.Dictionary.SetArray( "/Functions", rawFunctions );
 			// The collection wraps the same array that is stored under /Functions, so functions
 			// added to it are written into the dictionary.
 			functions = new PDFFunctionCollection( rawFunctions );
 
-			RawFunction.Dictionary.bpn( "/FunctionType", 3 );
+			RawFunction.Dictionary.SetNumber( "/FunctionType", 3 );
 		}
 
 		/// <summary>
@@ -67,7 +67,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			get
 			{
 				double[] bounds = null;
-				PDFArray rawBounds = RawFunction.Dictionary.pdf4net_symbol01( "/Bounds", (PDFArray)null );
+				PDFArray rawBounds = RawFunction.Dictionary.GetValue( "/Bounds", (PDFArray)null );
 
 				if( rawBounds != null )
 				{
@@ -81,7 +81,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 				{
 					throw new ArgumentNullException( "Bounds", "Bounds cannot be null." );
 				}
-				RawFunction.Dictionary.bpk( "/Bounds", new PDFArray( value ));
+				RawFunction.Dictionary.SetArray( "/Bounds", new PDFArray( value ));
 			}
 
 		}
@@ -95,7 +95,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 			get 
 			{
 				double[] encode = null;
-				PDFArray rawEncode = RawFunction.Dictionary.pdf4net_symbol01( "/Encode", (PDFArray)null );
+				PDFArray rawEncode = RawFunction.Dictionary.GetValue( "/Encode", (PDFArray)null );
 
 				if( rawEncode != null )
 				{
@@ -111,7 +111,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 				{
 					throw new ArgumentNullException( "Encode", "Encode cannot be null." );
 				}
-				RawFunction.Dictionary.bpk( "/Encode", new PDFArray( value ));
+				RawFunction.Dictionary.SetArray( "/Encode", new PDFArray( value ));
 			}
 		}
 	}

@@ -18,7 +18,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 		/// </summary>
 		public PDFType4Function()
 		{
-			RawFunction.Dictionary.bpn( "/FunctionType", 4 );
+			RawFunction.Dictionary.SetNumber( "/FunctionType", 4 );
 		}
 
 		/// <summary>
@@ -29,7 +29,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 		{
 			// this() has already set /FunctionType. The Stream setter throws on null code.
 			this.Stream = code;
-			RawFunction.Dictionary.bpn( "/FunctionType", 4 );
+			RawFunction.Dictionary.SetNumber( "/FunctionType", 4 );
 		}
 
 		/// <summary>
