@@ -23,9 +23,9 @@ namespace GARSALIX.Tests
         {
             // y = C0 + x^N (C1 - C0); without Range the outputs are as many as C0 holds
             PDFType2Function function = new PDFType2Function(new double[] { 0, 0.2, 1 }, new double[] { 1, 0.8, 0 }, 2);
-            Near(new double[] { 0, 0.2, 1 }, function.pdf4net_symbol00(new double[] { 0 }));
-            Near(new[] { 0.25, 0.35, 0.75 }, function.pdf4net_symbol00(new double[] { 0.5 }));
-            Near(new double[] { 1, 0.8, 0 }, function.pdf4net_symbol00(new double[] { 1 }));
+            Near(new double[] { 0, 0.2, 1 }, function.Evaluate(new double[] { 0 }));
+            Near(new[] { 0.25, 0.35, 0.75 }, function.Evaluate(new double[] { 0.5 }));
+            Near(new double[] { 1, 0.8, 0 }, function.Evaluate(new double[] { 1 }));
             Assert.Equal(2, function.RawFunction.Dictionary.GetValue("/FunctionType", 0));
         }
 
@@ -35,19 +35,19 @@ namespace GARSALIX.Tests
             // 2 x 2 samples, one output: the first input varies fastest in the table
             PDFType0Function eightBits = new PDFType0Function(new[] { 2, 2 }, 8, InterpolationMode.Linear, null, null,
                 new byte[] { 0, 51, 102, 255 }) { Domain = new double[] { 0, 1, 0, 1 }, Range = new double[] { 0, 1 } };
-            Near(new[] { 0.0 }, eightBits.pdf4net_symbol00(new double[] { 0, 0 }));
-            Near(new[] { 0.2 }, eightBits.pdf4net_symbol00(new double[] { 1, 0 }));
-            Near(new[] { 0.4 }, eightBits.pdf4net_symbol00(new double[] { 0, 1 }));
+            Near(new[] { 0.0 }, eightBits.Evaluate(new double[] { 0, 0 }));
+            Near(new[] { 0.2 }, eightBits.Evaluate(new double[] { 1, 0 }));
+            Near(new[] { 0.4 }, eightBits.Evaluate(new double[] { 0, 1 }));
             // inputs outside Domain are clipped to it
-            Near(new[] { 1.0 }, eightBits.pdf4net_symbol00(new double[] { 3, 2 }));
+            Near(new[] { 1.0 }, eightBits.Evaluate(new double[] { 3, 2 }));
 
             // 4-bit samples 1, 5, 10, 15 packed two a byte, decoded onto [0, 3]
             PDFType0Function fourBits = new PDFType0Function(new[] { 2, 2 }, 4, InterpolationMode.Linear, null, new double[] { 0, 3 },
                 new byte[] { 0x15, 0xAF }) { Domain = new double[] { 0, 1, 0, 1 }, Range = new double[] { 0, 3 } };
-            Near(new[] { 0.2 }, fourBits.pdf4net_symbol00(new double[] { 0, 0 }));
-            Near(new[] { 1.0 }, fourBits.pdf4net_symbol00(new double[] { 1, 0 }));
-            Near(new[] { 2.0 }, fourBits.pdf4net_symbol00(new double[] { 0, 1 }));
-            Near(new[] { 3.0 }, fourBits.pdf4net_symbol00(new double[] { 1, 1 }));
+            Near(new[] { 0.2 }, fourBits.Evaluate(new double[] { 0, 0 }));
+            Near(new[] { 1.0 }, fourBits.Evaluate(new double[] { 1, 0 }));
+            Near(new[] { 2.0 }, fourBits.Evaluate(new double[] { 0, 1 }));
+            Near(new[] { 3.0 }, fourBits.Evaluate(new double[] { 1, 1 }));
         }
 
         [Fact]
@@ -57,23 +57,23 @@ namespace GARSALIX.Tests
             PDFType3Function function = new PDFType3Function { Domain = new double[] { 0, 1 }, Bounds = new[] { 0.5 }, Encode = new double[] { 0, 1, 0, 1 } };
             function.Functions.Add(new PDFType2Function(new double[] { 0 }, new double[] { 1 }, 1));
             function.Functions.Add(new PDFType2Function(new double[] { 1 }, new double[] { 0 }, 1));
-            Near(new[] { 0.0 }, function.pdf4net_symbol00(new double[] { 0 }));
-            Near(new[] { 0.5 }, function.pdf4net_symbol00(new double[] { 0.25 }));
-            Near(new[] { 1.0 }, function.pdf4net_symbol00(new double[] { 0.5 }));
-            Near(new[] { 0.5 }, function.pdf4net_symbol00(new double[] { 0.75 }));
-            Near(new[] { 0.0 }, function.pdf4net_symbol00(new double[] { 1 }));
-            Near(new[] { 0.0 }, function.pdf4net_symbol00(new double[] { 1.5 }));
+            Near(new[] { 0.0 }, function.Evaluate(new double[] { 0 }));
+            Near(new[] { 0.5 }, function.Evaluate(new double[] { 0.25 }));
+            Near(new[] { 1.0 }, function.Evaluate(new double[] { 0.5 }));
+            Near(new[] { 0.5 }, function.Evaluate(new double[] { 0.75 }));
+            Near(new[] { 0.0 }, function.Evaluate(new double[] { 1 }));
+            Near(new[] { 0.0 }, function.Evaluate(new double[] { 1.5 }));
             Assert.Equal(2, function.RawFunction.Dictionary.GetValue("/Functions", (GARSALIX.Components.PDF4NET.Cos.PDFArray)null).Length);
 
             // Encode reversed: the first subdomain runs its function backwards
             function.Encode = new double[] { 1, 0, 0, 1 };
-            Near(new[] { 0.75 }, function.pdf4net_symbol00(new double[] { 0.125 }));
+            Near(new[] { 0.75 }, function.Evaluate(new double[] { 0.125 }));
         }
 
         private static double[] Calculate(string program, double[] domain, double[] range, params double[] inputs)
         {
             PDFType4Function function = new PDFType4Function(Encoding.ASCII.GetBytes(program)) { Domain = domain, Range = range };
-            return function.pdf4net_symbol00(inputs);
+            return function.Evaluate(inputs);
         }
 
         [Fact]

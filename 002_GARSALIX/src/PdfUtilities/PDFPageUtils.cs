@@ -408,7 +408,7 @@ namespace PdfUtilities
 								PDFArray descendants = fontDict.GetValue("/DescendantFonts", (PDFArray)null);
 								if (descendants != null)
 								{
-									fontDict = descendants.bpf(0);
+									fontDict = descendants.GetItemAsDictionary(0);
 									if (fontDict != null)
 									{
 										fontDict.SetName("/BaseFont", baseFont);

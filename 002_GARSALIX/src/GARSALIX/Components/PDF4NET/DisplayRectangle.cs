@@ -159,13 +159,11 @@ namespace GARSALIX.Components.PDF4NET
         /// Converts this object to a GDI+ RectangleF structure.
         /// </summary>
         /// <returns>An equivalent GDI+ RectangleF structure.</returns>
-        internal RectangleF pdf4net_symbol00()
+        internal RectangleF ToRectangleF()
         {
             // The narrowing to float can lose precision for large or finely detailed coordinates.
             return new RectangleF((float) left, (float) top, (float) width, (float) height);
         }
-
-        internal RectangleF ToRectangleF() { return pdf4net_symbol00(); }
 
         /// <summary>
         /// This rectangle, in the page's display coordinates, as a rectangle in PDF coordinates.

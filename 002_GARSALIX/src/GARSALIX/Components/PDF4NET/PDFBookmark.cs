@@ -150,7 +150,7 @@ namespace GARSALIX.Components.PDF4NET
                     // The stored components run from 0 to 1 and are scaled with rounding. For
                     // example, 0.5 gives 128. An array shorter than three entries makes the
                     // indexing throw.
-                    double[] color = colorArray.boy();
+                    double[] color = colorArray.ToArray();
                     return new PDFRgbColor((byte)(255 * color[0] + .5), (byte)(255 * color[1] + .5), (byte)(255 * color[2] + .5));
                 }
                 else return new PDFRgbColor(0, 0, 0);

@@ -416,7 +416,7 @@ namespace GARSALIX.Components.PDF4NET
                         // This mapping holds only for flat page trees, and an index outside Pages
                         // leaves the destination page unset.
                         PDFCosObject destObject = 
-                            goToAction.Destination.RawDestination.bpa(0);
+                            goToAction.Destination.RawDestination.GetObject(0);
                         if (destObject != null)
                         {
                             // get the catalog dictionary
@@ -611,14 +611,14 @@ namespace GARSALIX.Components.PDF4NET
             // write files using filestream or memorystream directly
             if (stream is FileStream || stream is MemoryStream) 
             {
-                this.file.Parser.pdf4net_symbol00(
+                this.file.Parser.SaveTo(
                     writeManager, smgr, this.id);
             }
             else
             {
                 MemoryStream tempstream = new MemoryStream(128000);
                 writeManager.DestinationStream = tempstream;
-                this.file.Parser.pdf4net_symbol00(writeManager, smgr, this.id);
+                this.file.Parser.SaveTo(writeManager, smgr, this.id);
                 tempstream.WriteTo(stream);
                 tempstream.Close();
                 tempstream = null;
@@ -664,7 +664,7 @@ namespace GARSALIX.Components.PDF4NET
         private void drawAppearance(int index,bool isEmbeded)
         {
             // draw appearance contents
-            this.Pages[index].bre();
+            this.Pages[index].DrawAnnotationAppearances();
 
             // get the number of envelops for basic graphic canvas
             int markedContentLayer = 0;
@@ -926,7 +926,7 @@ namespace GARSALIX.Components.PDF4NET
                 // transform the content of the attachment collection in 
                 // a name tree as per definition
                 PDFArray namesArray = 
-                    this.attachments.pdf4net_symbol01();
+                    this.attachments.GetSortedNames();
                 ef.Dictionary.SetArray("/Names",namesArray);
             }
         }
@@ -1013,11 +1013,11 @@ namespace GARSALIX.Components.PDF4NET
                 if (this.documentInfo!=null)
                 {
                     // sinc metadata according informationsss
-                    this.metadata.pdf4net_symbol00(this.documentInfo);
+                    this.metadata.SetDocumentInformation(this.documentInfo);
                 }
 
                 // update metadata
-                this.metadata.pdf4net_symbol00(this);
+                this.metadata.WritePacket(this);
 
                 // if documentInfo modified
                 if (this.documentInfo!=null && 
@@ -1062,7 +1062,7 @@ namespace GARSALIX.Components.PDF4NET
                 // written.
                 List<PDFLayer> localLayers = new List<PDFLayer>();
                 List<PDFLayer> currentLayers = 
-                    this.Pages[index].Canvas.Layers.pdf4net_symbol00();
+                    this.Pages[index].Canvas.Layers.GetLayers();
 
                 // create the layers
                 if (localLayers.Count + currentLayers.Count > 0)
@@ -1132,16 +1132,16 @@ namespace GARSALIX.Components.PDF4NET
                     // collect elements to keep
                     PDFArray newContents = new PDFArray();
                     for (i = startIndex; i <= endIndex; i++)
-                        newContents.Add(contents.pdf4net_symbol01(i));
+                        newContents.Add(contents.GetItem(i));
 
                     // get layers markl content stream
                     PDFArray markedContentStreams = null;
                     markedContentStreams = 
-                        this.Pages[index].Canvas.Layers.bqz();
+                        this.Pages[index].Canvas.Layers.GetLayerContentStreams();
 
                     // write the layers to the content stream
                     for (int j = 0 ; j < markedContentStreams.Length;j++)
-                        newContents.Add(markedContentStreams.pdf4net_symbol01(j));
+                        newContents.Add(markedContentStreams.GetItem(j));
 
                     // save new array
                     this.Pages[index].Dictionary.SetArray("/Contents",newContents);
@@ -1237,7 +1237,7 @@ namespace GARSALIX.Components.PDF4NET
                     switch (type)
                     {
                         case "locked":
-                            pageArray = Pages[i].pdf4net_symbol06();
+                            pageArray = Pages[i].GetAllLayers();
                             int count = pageArray.Length-1;
                             // Iterates from the end so RemoveAt does not shift entries that are
                             // still to be visited. Only layers flagged /Locked are kept.
@@ -1259,26 +1259,26 @@ namespace GARSALIX.Components.PDF4NET
                             break;
 
                         case "flat":
-                            pageArray = Pages[i].pdf4net_symbol06();
+                            pageArray = Pages[i].GetAllLayers();
                             break;
 
                         case "ordered":
-                            pageArray = Pages[i].pdf4net_symbol07();
+                            pageArray = Pages[i].GetLayersInDisplayOrder();
                             break;
 
                         case "visible":
-                            pageArray = Pages[i].pdf4net_symbol08();
+                            pageArray = Pages[i].GetVisibleLayers();
                             break;
 
                         case "invisible":
-                            pageArray = Pages[i].pdf4net_symbol09();
+                            pageArray = Pages[i].GetHiddenLayers();
                             break;
                     }
 
                     // append the elements to the current array
                     for (int j = 0; j < pageArray.Length;j++)
                     {
-                        returnedArray.Add(pageArray.pdf4net_symbol01(j));
+                        returnedArray.Add(pageArray.GetItem(j));
                     }
                 }
             }

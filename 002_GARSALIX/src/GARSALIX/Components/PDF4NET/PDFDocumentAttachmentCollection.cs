@@ -147,7 +147,7 @@ namespace GARSALIX.Components.PDF4NET
         /// <summary>
         /// The /Names array of the embedded files name tree: the pairs sorted by name.
         /// </summary>
-        internal PDFArray pdf4net_symbol01()
+        internal PDFArray GetSortedNames()
         {
             List<int> pairs = new List<int>();
             for (int i = 0; i < documentAttachmentArray.Length; i += 2)

@@ -26,7 +26,7 @@ namespace GARSALIX.Components.PDF4NET
         /// (SelectAppearanceObject), the TrueType fonts drawn in each are embedded as the page's
         /// are, and each appearance's drawing is closed and compressed.
         /// </summary>
-        internal void bre()
+        internal void DrawAnnotationAppearances()
         {
             foreach (PDFAnnotation annotation in this.Annotations)
             {
@@ -49,25 +49,25 @@ namespace GARSALIX.Components.PDF4NET
         }
 
         /// <summary>All layers (optional content groups) of the page canvas.</summary>
-        internal PDFArray pdf4net_symbol06()
+        internal PDFArray GetAllLayers()
         {
             return layerObjects(null);
         }
 
         /// <summary>The layers in display order.</summary>
-        internal PDFArray pdf4net_symbol07()
+        internal PDFArray GetLayersInDisplayOrder()
         {
             return layerObjects(null);
         }
 
         /// <summary>The layers shown when the document opens (/Visible not false).</summary>
-        internal PDFArray pdf4net_symbol08()
+        internal PDFArray GetVisibleLayers()
         {
             return layerObjects(true);
         }
 
         /// <summary>The layers hidden when the document opens (/Visible false).</summary>
-        internal PDFArray pdf4net_symbol09()
+        internal PDFArray GetHiddenLayers()
         {
             return layerObjects(false);
         }

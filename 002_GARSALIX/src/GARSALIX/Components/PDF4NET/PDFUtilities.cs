@@ -681,7 +681,7 @@ namespace GARSALIX.Components.PDF4NET {
                 return data;
             }
 
-            byte[] c7x = manager.brq(data, objectNumber, generationNumber);
+            byte[] c7x = manager.EncryptData(data, objectNumber, generationNumber);
 
             return c7x;
         }
@@ -691,7 +691,7 @@ namespace GARSALIX.Components.PDF4NET {
                 return data;
             }
 
-            byte[] c7x = manager.brq(data, objectNumber, generationNumber);
+            byte[] c7x = manager.EncryptData(data, objectNumber, generationNumber);
 
             return c7x;
         }
@@ -701,7 +701,7 @@ namespace GARSALIX.Components.PDF4NET {
                 return data;
             }
 
-            byte[] c7x = manager.pdf4net_symbol01(data, objectNumber, generationNumber);
+            byte[] c7x = manager.DecryptData(data, objectNumber, generationNumber);
 
             return c7x;
         }

@@ -30,7 +30,7 @@ namespace GARSALIX.Components.PDF4NET
         /// <summary>
         /// Takes the document information that the packet repeats.
         /// </summary>
-        internal void pdf4net_symbol00(PDFDocumentInformation information)
+        internal void SetDocumentInformation(PDFDocumentInformation information)
         {
             this.information = information;
         }
@@ -38,7 +38,7 @@ namespace GARSALIX.Components.PDF4NET
         /// <summary>
         /// Writes the XMP packet of the document into the metadata stream.
         /// </summary>
-        internal void pdf4net_symbol00(PDFDocument document)
+        internal void WritePacket(PDFDocument document)
         {
             StringBuilder xmp = new StringBuilder();
             xmp.Append("<?xpacket begin=\"\uFEFF\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>\n");

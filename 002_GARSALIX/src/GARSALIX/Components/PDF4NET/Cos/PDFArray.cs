@@ -100,17 +100,14 @@ namespace GARSALIX.Components.PDF4NET.Cos
         }
 
         internal PDFObject Get(int index) { return GetItem(index); }
-        internal PDFObject pdf4net_symbol01(int index) { return GetItem(index); }
-        internal PDFCosObject bpa(int index) { return GetItem(index) as PDFCosObject; }
         internal PDFCosObject GetValueAsPDFCosObject(int index) { return GetItem(index) as PDFCosObject; }
         internal PDFCosObject GetObject(int index) { return GetItem(index) as PDFCosObject; }
-        internal PDFDictionary GetDictionary(int index) { return bpf(index); }
+        internal PDFDictionary GetDictionary(int index) { return GetItemAsDictionary(index); }
         internal PDFArray GetArray(int index) { return GetItem(index) as PDFArray; }
         internal double GetNumber(int index) { return GetItemAsDouble(index); }
-        internal void pdf4net_symbol05(bool value) { SetModified(value); }
 
         /// <summary>The item as a dictionary, also when it is an indirect object.</summary>
-        internal PDFDictionary bpf(int index)
+        internal PDFDictionary GetItemAsDictionary(int index)
         {
             PDFCosObject cos = GetItem(index) as PDFCosObject;
             return cos != null ? cos.Dictionary : GetItem(index) as PDFDictionary;
@@ -137,11 +134,10 @@ namespace GARSALIX.Components.PDF4NET.Cos
             return values;
         }
 
-        internal double[] boy() { return ToArray(); }
         internal double[] ToDoubleArray() { return ToArray(); }
 
         /// <summary>The numbers of the array as integers (truncated).</summary>
-        internal int[] box()
+        internal int[] ToIntArray()
         {
             return System.Array.ConvertAll(ToArray(), value => (int)value);
         }

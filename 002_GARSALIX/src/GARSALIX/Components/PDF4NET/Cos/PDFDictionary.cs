@@ -173,7 +173,7 @@ namespace GARSALIX.Components.PDF4NET.Cos
                 PDFArray pdfArray = item.Value as PDFArray;
                 if(pdfArray != null)
                 {
-                    pdfArray.pdf4net_symbol05(modified);
+                    pdfArray.SetModified(modified);
                     continue;
                 }
             }

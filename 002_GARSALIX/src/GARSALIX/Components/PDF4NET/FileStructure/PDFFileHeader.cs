@@ -11,15 +11,3 @@ namespace GARSALIX.Components.PDF4NET.FileStructure
         }
     }
 }
-
-namespace GARSALIX.Components.PDF4NET.FileStructure
-{
-    internal partial class PDFFileStructure
-    {
-        /// <summary>Writes the whole file (SaveTo).</summary>
-        internal void pdf4net_symbol00(GARSALIX.Components.PDF4NET.Cos.PDFSaveSession destination, GARSALIX.Components.PDF4NET.Security.PDFSecurityManager securityManager, byte[] fileID)
-        {
-            SaveTo(destination, securityManager, fileID);
-        }
-    }
-}

@@ -58,7 +58,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
         /// here the stitching (type 3) and PostScript calculator (type 4) functions are evaluated
         /// as PDF defines them, each output clipped to Range where Range is given.
         /// </summary>
-        internal virtual double[] pdf4net_symbol00(double[] args)
+        internal virtual double[] Evaluate(double[] args)
         {
             double[] result;
             PDFType3Function stitching = this as PDFType3Function;
@@ -92,7 +92,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
             double high = k == bounds.Length ? domain[1] : bounds[k];
             double mapped = high == low ? encode[2 * k]
                 : encode[2 * k] + (x - low) * (encode[2 * k + 1] - encode[2 * k]) / (high - low);
-            return function.Functions[k].pdf4net_symbol00(new double[] { mapped });
+            return function.Functions[k].Evaluate(new double[] { mapped });
         }
 
         private double[] ClipToDomain(double[] args)

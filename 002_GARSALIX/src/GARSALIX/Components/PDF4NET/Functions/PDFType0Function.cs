@@ -78,7 +78,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 
 				if( rawSize != null )
 				{
-					size = rawSize.box();
+					size = rawSize.ToIntArray();
 				}
 				return size;
 			}
@@ -105,7 +105,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 
 				if( rawEncode != null )
 				{
-					encode = rawEncode.boy();
+					encode = rawEncode.ToArray();
 				}
 				return encode;
 			}
@@ -135,7 +135,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 
 				if( rawDecode != null )
 				{
-					decode = rawDecode.boy();
+					decode = rawDecode.ToArray();
 				}
 				return decode;
 			}
@@ -187,7 +187,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 
 		// transform this point using the function, according to the specifics
 		// of this function type (0)
-		internal override double[] pdf4net_symbol00( double[] args)
+		internal override double[] Evaluate( double[] args)
 		{
 			// Domain and Range hold min/max pairs, so a Domain of length 4 means two inputs.
 			int domainCount = this.Domain.Length / 2;

@@ -69,7 +69,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 				
 				if( array != null )
 				{
-					c0 = array.boy();
+					c0 = array.ToArray();
 				}
 				return c0;
 			}
@@ -98,7 +98,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 				
 				if( array != null )
 				{
-					c1 = array.boy();
+					c1 = array.ToArray();
 				}
 				return c1;
 			}
@@ -134,7 +134,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
          
 		// transform this point using the function, according to the specifics
 		// of this function type (2)
-		internal override double[] pdf4net_symbol00( double[] args)
+		internal override double[] Evaluate( double[] args)
 		{
 			// The output count comes from Range, else from C0, so C0 and C1 need at least that many
 			// entries. Only args[0] is used and it is not clipped to Domain. With C0 {0}, C1 {1},

@@ -71,7 +71,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 
 				if( rawBounds != null )
 				{
-					bounds = rawBounds.boy();
+					bounds = rawBounds.ToArray();
 				}
 				return bounds;
 			}
@@ -99,7 +99,7 @@ namespace GARSALIX.Components.PDF4NET.Functions
 
 				if( rawEncode != null )
 				{
-					encode = rawEncode.boy();
+					encode = rawEncode.ToArray();
 				}
 				return encode;
 			}

@@ -146,7 +146,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             item.LayerCanvas.Owner = owner;
         }
 
-        internal List<PDFLayer> pdf4net_symbol00()
+        internal List<PDFLayer> GetLayers()
         {
             return new List<PDFLayer>(this.Items);
         }
@@ -156,7 +156,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         /// the save closes the canvas's "q" in: for each layer its opening marker (/OC name BDC),
         /// its canvas (which opens with "q"), "Q" and its closing marker (EMC).
         /// </summary>
-        internal PDFArray bqz()
+        internal PDFArray GetLayerContentStreams()
         {
             PDFArray starts = GetLayerEnvelopeLineStarts();
             PDFArray after = GetLayerEnvelopeLinesAfter();

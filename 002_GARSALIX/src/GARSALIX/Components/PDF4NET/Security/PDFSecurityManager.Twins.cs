@@ -16,15 +16,5 @@ namespace GARSALIX.Components.PDF4NET.Security
         {
             ComputeEncryptionKeys(storedOwnerKey);
         }
-
-        internal byte[] brq(byte[] data, int objectNumber, int generationNumber)
-        {
-            return EncryptData(data, objectNumber, generationNumber);
-        }
-
-        internal byte[] pdf4net_symbol01(byte[] data, int objectNumber, int generationNumber)
-        {
-            return DecryptData(data, objectNumber, generationNumber);
-        }
     }
 }
