@@ -25,7 +25,7 @@ namespace ContentStream
         internal static void Transform(double x1, double y1, double x2, double y2, double r,
             out double x, out double y)
         {
-            Transform(x1, y1, x2, y2, r, global::Geometry.HorizontalDirection.LeftToRight,
+            Transform(x1, y1, x2, y2, r, global::Layout.HorizontalDirection.LeftToRight,
                 global::Layout.VerticalDirection.TopToBottom, out x, out y);
         }
 
@@ -42,7 +42,7 @@ namespace ContentStream
 		/// <param name="x">X coordinate of transformed point.</param>
 		/// <param name="y">Y coordinate of transformed point.</param>
         internal static void Transform(double x1, double y1, double x2, double y2,
-            double r, global::Geometry.HorizontalDirection horizontal, global::Layout.VerticalDirection vertical,
+            double r, global::Layout.HorizontalDirection horizontal, global::Layout.VerticalDirection vertical,
             out double x, out double y)
         {
             x = x2;

@@ -8,10 +8,7 @@ namespace Layout
         TopToBottom,
         BottomToTop
     }
-}
 
-namespace Geometry
-{
     /// <summary>
     /// Which way the x axis runs where text is placed.
     /// </summary>

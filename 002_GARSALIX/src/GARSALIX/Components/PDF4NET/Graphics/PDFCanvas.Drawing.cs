@@ -75,7 +75,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         public void DrawText(string text, PDFFontBase font, PDFPen pen, PDFBrush brush, double x, double y, double angle, PDFTextAlign align)
         {
             TextLayoutHelper.AlignText(text, font, align, ref x, ref y, angle,
-                Geometry.HorizontalDirection.LeftToRight, Layout.VerticalDirection.TopToBottom);
+                Layout.HorizontalDirection.LeftToRight, Layout.VerticalDirection.TopToBottom);
             string fontName = RegisterFont(font);
             font.OnStringRegistered(text);
             MemoryStream stream = BeginText(pen, brush);

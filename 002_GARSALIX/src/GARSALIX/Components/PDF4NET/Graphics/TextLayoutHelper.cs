@@ -4,8 +4,7 @@ using System.Text;
 using GARSALIX.Components.PDF4NET.Graphics;
 using GARSALIX.Components.PDF4NET.Graphics.Fonts;
 using GARSALIX.Components.PDF4NET.Graphics.Shapes;
-using TextDirection = Layout.VerticalDirection;
-using LayoutContext = Geometry.HorizontalDirection;
+using Layout;
 
 namespace GARSALIX.Components.PDF4NET.Graphics
 {
@@ -33,7 +32,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             return mode;
         }
 
-        internal static void AlignText(string text, PDFFontBase font, PDFTextAlign align, ref double x, ref double y, double angle, LayoutContext context, TextDirection direction)
+        internal static void AlignText(string text, PDFFontBase font, PDFTextAlign align, ref double x, ref double y, double angle, HorizontalDirection context, VerticalDirection direction)
         {
             double width = font.MeasureString(text);
             AlignText(width, font, align, ref x, ref y, angle, context, direction);
@@ -45,7 +44,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
         /// later matches overwrite earlier ones, so with several vertical or horizontal flags set
         /// the last one tested wins.
         /// </summary>
-        internal static void AlignText(double width, PDFFontBase font, PDFTextAlign align, ref double x, ref double y, double angle, LayoutContext context, TextDirection direction)
+        internal static void AlignText(double width, PDFFontBase font, PDFTextAlign align, ref double x, ref double y, double angle, HorizontalDirection context, VerticalDirection direction)
         {
             double shiftX = 0;
             double shiftY = 0;
@@ -53,11 +52,11 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             {
                 // Under top-to-bottom direction the y axis runs the other way, so every vertical
                 // shift flips its sign with the direction.
-                shiftY = direction == TextDirection.TopToBottom ? font.AbsoluteHeight : -font.AbsoluteHeight;
+                shiftY = direction == VerticalDirection.TopToBottom ? font.AbsoluteHeight : -font.AbsoluteHeight;
             }
             if ((align & PDFTextAlign.VCenter) == PDFTextAlign.VCenter)
             {
-                shiftY = direction == TextDirection.TopToBottom ? font.AbsoluteHeight / 2 : -font.AbsoluteHeight / 2;
+                shiftY = direction == VerticalDirection.TopToBottom ? font.AbsoluteHeight / 2 : -font.AbsoluteHeight / 2;
             }
             if ((align & PDFTextAlign.Bottom) == PDFTextAlign.Bottom)
             {
@@ -67,11 +66,11 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             {
                 // Descent is in thousandths of the font size and is usually negative, so for a 10
                 // pt font with descent -200 the shift is 1.2 * -200 * 10 / 1000 = -2.4.
-                shiftY = direction == TextDirection.TopToBottom ? 1.2 * font.Metrics.Descent * font.Size / 1000 : -1.2 * font.Metrics.Descent * font.Size / 1000;
+                shiftY = direction == VerticalDirection.TopToBottom ? 1.2 * font.Metrics.Descent * font.Size / 1000 : -1.2 * font.Metrics.Descent * font.Size / 1000;
             }
             if ((align & PDFTextAlign.DescCenter) == PDFTextAlign.DescCenter)
             {
-                shiftY = direction == TextDirection.TopToBottom ? (font.AbsoluteHeight + font.Metrics.Descent * font.Size / 1000) / 2 : -(font.AbsoluteHeight + font.Metrics.Descent * font.Size / 1000) / 2;
+                shiftY = direction == VerticalDirection.TopToBottom ? (font.AbsoluteHeight + font.Metrics.Descent * font.Size / 1000) / 2 : -(font.AbsoluteHeight + font.Metrics.Descent * font.Size / 1000) / 2;
             }
             if ((align & PDFTextAlign.Left) == PDFTextAlign.Left)
             {
@@ -90,7 +89,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics
             ApplyOffset(ref x, ref y, shiftX, shiftY, angle, context, direction);
         }
 
-        internal static void ApplyOffset(ref double x, ref double y, double shiftX, double shiftY, double angle, LayoutContext context, TextDirection direction)
+        internal static void ApplyOffset(ref double x, ref double y, double shiftX, double shiftY, double angle, HorizontalDirection context, VerticalDirection direction)
         {
             // The horizontal shift is subtracted and the vertical shift added; the rotated point
             // is written back into x and y.
