@@ -11,7 +11,7 @@ namespace TextEncoding
         /// Windows-1252 bytes as the Mac Roman codes of the same characters; a character that Mac
         /// Roman lacks keeps its byte.
         /// </summary>
-        internal static byte[] MacRomanToWin1252(byte[] data)
+        internal static byte[] Win1252ToMacRoman(byte[] data)
         {
             Encoding winAnsi = Encoding.GetEncoding(1252);
             Encoding macRoman = Encoding.GetEncoding(10000, EncoderFallback.ExceptionFallback, DecoderFallback.ReplacementFallback);

@@ -527,7 +527,7 @@ namespace GARSALIX.Components.PDF4NET.Graphics.Fonts
 				// the font's encoding.
 				if (encoding == "/MacRomanEncoding")
 				{
-					Data = TextEncoding.EncodingConverter.MacRomanToWin1252(Data);
+					Data = TextEncoding.EncodingConverter.Win1252ToMacRoman(Data);
 				}
             }
             else
