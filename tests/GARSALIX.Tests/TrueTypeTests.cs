@@ -16,6 +16,7 @@ namespace GARSALIX.Tests
     {
         private const string Gothic = "/usr/share/fonts/truetype/nanum/NanumGothic.ttf";
         private const string Myeongjo = "/usr/share/fonts/truetype/nanum/NanumMyeongjo.ttf";
+        private const string DejaVu = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
         private const string Korean = "회계 보고서 Report 2024";
         private static readonly PDFBrush Black = new PDFBrush(new PDFRgbColor(0, 0, 0));
 
@@ -77,6 +78,23 @@ namespace GARSALIX.Tests
                 if (U16(tables["head"] + 50) == 0)
                     return 2 * (U16(loca + 2 * glyph + 2) - U16(loca + 2 * glyph));
                 return (int)(U32(loca + 4 * glyph + 4) - U32(loca + 4 * glyph));
+            }
+
+            /// <summary>The glyphs a composite glyph is made of; none for a simple or empty glyph.</summary>
+            internal List<int> Components(int glyph)
+            {
+                List<int> components = new List<int>();
+                int loca = tables["loca"];
+                int at = tables["glyf"] + (U16(tables["head"] + 50) == 0 ? 2 * U16(loca + 2 * glyph) : (int)U32(loca + 4 * glyph));
+                if (OutlineLength(glyph) == 0 || (short)U16(at) >= 0)
+                    return components;
+                for (int flags = 0x20, p = at + 10; (flags & 0x20) != 0; )
+                {
+                    flags = U16(p);
+                    components.Add(U16(p + 2));
+                    p += 4 + ((flags & 1) != 0 ? 4 : 2) + ((flags & 8) != 0 ? 2 : (flags & 0x40) != 0 ? 4 : (flags & 0x80) != 0 ? 8 : 0);
+                }
+                return components;
             }
         }
 
@@ -206,6 +224,18 @@ namespace GARSALIX.Tests
             HashSet<int> marked = new HashSet<int>(Enumerable.Range(0, cidSet.Length * 8).Where(g => (cidSet[g / 8] & (0x80 >> (g % 8))) != 0));
             Assert.Superset(expected, marked);
             Assert.Contains(0, marked);
+        }
+
+        [Fact]
+        public void SubsetKeepsTheComponentsOfNestedCompositeGlyphs()
+        {
+            // In DejaVu Sans, Ǖ is U and a composite mark, which is itself made of two glyphs.
+            FontFile original = new FontFile(File.ReadAllBytes(DejaVu));
+            PdfFile pdf = PDFDocumentTests.Reopen(DocumentWithText(new TrueTypeFont(DejaVu, 14, true, true), "Ǖ"));
+            FontFile subset = Embedded(pdf, Font(pdf, "DejaVuSans"));
+
+            int mark = original.Components(original.Glyph('Ǖ')).Single(g => original.Components(g).Count > 0);
+            Assert.All(original.Components(mark), g => Assert.Equal(original.OutlineLength(g), subset.OutlineLength(g)));
         }
 
         [Fact]

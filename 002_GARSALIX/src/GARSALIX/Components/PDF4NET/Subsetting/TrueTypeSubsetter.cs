@@ -176,6 +176,7 @@ namespace GARSALIX.Components.PDF4NET.Subsetting
                 if (!usedGlyphs.ContainsKey(glyphIndex))
                 {
                     usedGlyphs.Add(glyphIndex, ' ');
+                    AddCompositeGlyph(glyphIndex, glyphTable, lidx);
                 }
                 if ((flags & MoreComponents) == 0)
                 {
