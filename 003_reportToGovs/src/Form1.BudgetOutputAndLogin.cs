@@ -441,7 +441,7 @@ namespace reportToGovs
                     // lets that term count as 0.
                     startMoney += signs[i] * Convert.ToInt64(oleDbCommand1.ExecuteScalar());
                 }
-                catch (Exception)
+                catch (InvalidCastException)
                 {
                 }
                 oleDbCommand1.Dispose();

@@ -50,7 +50,7 @@ namespace WindowsFormsApp1
                 // zero.
                 il_startMoney = il_startMoney + System.Convert.ToInt64(this.oleDbCommand1.ExecuteScalar());
             }
-            catch (System.Exception ioleDbException)
+            catch (System.InvalidCastException ioleDbException)
             {
                 string ls_message = ioleDbException.Message;
             }
@@ -71,7 +71,7 @@ namespace WindowsFormsApp1
             {
                 il_startMoney = il_startMoney - System.Convert.ToInt64(this.oleDbCommand1.ExecuteScalar());
             }
-            catch (System.Exception ioleDbException)
+            catch (System.InvalidCastException ioleDbException)
             {
                 string ls_message = ioleDbException.Message;
             }
@@ -92,7 +92,7 @@ namespace WindowsFormsApp1
             {
                 il_startMoney = il_startMoney - System.Convert.ToInt64(this.oleDbCommand1.ExecuteScalar());
             }
-            catch (System.Exception ioleDbException)
+            catch (System.InvalidCastException ioleDbException)
             {
                 string ls_message = ioleDbException.Message;
             }
@@ -113,7 +113,7 @@ namespace WindowsFormsApp1
             {
                 il_startMoney = il_startMoney + System.Convert.ToInt64(this.oleDbCommand1.ExecuteScalar());
             }
-            catch (System.Exception ioleDbException)
+            catch (System.InvalidCastException ioleDbException)
             {
                 string ls_message = ioleDbException.Message;
             }

@@ -1053,7 +1053,7 @@ namespace WindowsFormsApp1
                 // mny as it is.
                 mny = mny + Convert.ToInt64(oleDbCommand1.ExecuteScalar());
             }
-            catch (Exception e)
+            catch (InvalidCastException e)
             {
                 String errorLog = e.Message;
             }
@@ -1081,7 +1081,7 @@ namespace WindowsFormsApp1
                 // Type 1 rows marked minus are taken away.
                 mny = mny - Convert.ToInt64(oleDbCommand1.ExecuteScalar());
             }
-            catch (Exception e)
+            catch (InvalidCastException e)
             {
                 String errorLog = e.Message;
             }
@@ -1109,7 +1109,7 @@ namespace WindowsFormsApp1
                 // Type 2 rows count against the balance.
                 mny = mny - Convert.ToInt64(oleDbCommand1.ExecuteScalar());
             }
-            catch (Exception e)
+            catch (InvalidCastException e)
             {
                 String errorLog = e.Message;
             }
@@ -1137,7 +1137,7 @@ namespace WindowsFormsApp1
                 // Type 2 rows marked minus are added back.
                 mny = mny + Convert.ToInt64(oleDbCommand1.ExecuteScalar());
             }
-            catch (Exception e)
+            catch (InvalidCastException e)
             {
                 String errorLog = e.Message;
             }

@@ -174,6 +174,10 @@ namespace reportToGovs.Tests
             Assert.Equal("전년도 이월금", Grid().Rows[0]["notememo"]);
             Assert.Equal(136000, Grid().Rows[0]["remain"]);
             Assert.Equal(70000, form.getStartMoney(2015));
+
+            // a query that fails is not taken for a sum of no rows
+            typeof(Form1).GetField("userTableID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, "_missing");
+            Assert.ThrowsAny<Exception>(() => form.getStartMoney(2024));
         }
 
         [Fact]
