@@ -82,8 +82,8 @@ namespace BankStatementImport
         private string is_fileName = "";
 
         /// <summary>
-        /// Set to true when the data provider cannot open the file, finds too few tables, or a row
-        /// throws outside the amount blocks. Nothing sets it back to false after construction, so
+        /// Set to true when the data provider cannot open the file, finds too few tables, cannot
+        /// read the table, or a row throws outside the amount blocks. Nothing sets it back to false after construction, so
         /// once true it stays true for this instance.
         /// </summary>
         private bool ib_sendFile = false;
@@ -349,6 +349,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -534,6 +537,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -757,6 +763,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -965,6 +974,9 @@ namespace BankStatementImport
 
                     File.Delete(infile);
                     File.Delete(outfile);
+                    ib_sendFile = true;
+                    oleDbConnection1.Close();
+                    return false;
                 }
                 finally
                 {
@@ -1210,6 +1222,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -1491,6 +1506,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -1688,6 +1706,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -1907,6 +1928,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -2067,6 +2091,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -2289,6 +2316,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -2534,6 +2564,10 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                File.Delete(ls_tmpFile);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -2709,6 +2743,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -2925,6 +2962,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -3089,6 +3129,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -3313,6 +3356,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -3546,6 +3592,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -3835,6 +3884,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -4019,6 +4071,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -4290,6 +4345,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -4513,6 +4571,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -4762,6 +4823,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -4940,6 +5004,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -5110,6 +5177,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -5302,6 +5372,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {
@@ -5569,6 +5642,9 @@ namespace BankStatementImport
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ib_sendFile = true;
+                oleDbConnection1.Close();
+                return false;
             }
             finally
             {

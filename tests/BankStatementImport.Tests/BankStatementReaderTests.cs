@@ -318,6 +318,13 @@ namespace BankStatementImport.Tests
 
 			Assert.Equal(0, (int)result[0]);
 			Assert.True(reader.checkSendFile());
+
+			// a table whose caption breaks the select is shown, reported, and the next file still reads
+			Html(Table(R("계좌번호", "1002-123-456789")), "<table><caption>거래내역[보통예금]</caption>" + Tr("거래일시", "구분", "적요", "출금", "입금", "잔액") + "</table>")(path);
+			Assert.Equal(1, ClosingDialogs(() => result = reader.getDataByExcel("우리은행", path)));
+			Assert.Equal(0, (int)result[0]);
+			Formats["Woori"].Write(path);
+			Assert.Equal(Formats["Woori"].Rows, Rows(reader.getDataByExcel("우리은행", path)));
 		}
 	}
 }
