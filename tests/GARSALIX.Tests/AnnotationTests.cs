@@ -21,6 +21,12 @@ namespace GARSALIX.Tests
             {
                 Dictionary["/Subtype"] = new PDFName("/Square");
             }
+
+            /// <summary>Wraps an annotation dictionary as one read from a file.</summary>
+            public SquareAnnotation(PDFCosObject rawAnnotation)
+                : base(rawAnnotation)
+            {
+            }
         }
 
         private static List<object> Annots(PdfFile pdf, int page)
@@ -121,17 +127,23 @@ namespace GARSALIX.Tests
         {
             SquareAnnotation square = new SquareAnnotation();
             square.Dictionary["/A"] = new PDFGoToAction().Dictionary;
-            PDFJavaScriptAction script = new PDFJavaScriptAction();
             Action<PDFAction>[] setters = { a => square.MouseEnter = a, a => square.MouseLeave = a, a => square.MouseDown = a,
                 a => square.MouseUp = a, a => square.PageOpen = a, a => square.PageClose = a, a => square.PageShow = a, a => square.PageHide = a };
             string[] triggers = { "/E", "/X", "/D", "/U", "/PO", "/PC", "/PV", "/PI" };
             for (int i = 0; i < setters.Length; i++)
             {
+                PDFJavaScriptAction script = new PDFJavaScriptAction();
                 setters[i](script);
                 Assert.Same(script.Dictionary, square.Dictionary.Dictionary("/AA", null)[triggers[i]]);
             }
             // the mouse-up action replaces the plain /A action
             Assert.Null(square.Dictionary["/A"]);
+
+            // an annotation read from a file gets each action back from its trigger
+            SquareAnnotation loaded = new SquareAnnotation(new PDFCosObject(square.Dictionary));
+            PDFAction[] actions = { loaded.MouseEnter, loaded.MouseLeave, loaded.MouseDown, loaded.MouseUp, loaded.PageOpen, loaded.PageClose, loaded.PageShow, loaded.PageHide };
+            for (int i = 0; i < actions.Length; i++)
+                Assert.Same(square.Dictionary.Dictionary("/AA", null)[triggers[i]], actions[i].Dictionary);
 
             for (int i = 0; i < setters.Length - 1; i++)
                 setters[i](null);

@@ -16,9 +16,33 @@ namespace GARSALIX.Components.PDF4NET.Actions
             this.dictionary.SetName("/S", actionType);
         }
 
+        internal PDFAction(PDFDictionary dictionary)
+        {
+            this.dictionary = dictionary;
+        }
+
+        /// <summary>
+        /// Wraps an action dictionary read from a file, of any type; null gives null.
+        /// </summary>
+        internal static PDFAction FromDictionary(PDFDictionary dictionary)
+        {
+            return dictionary != null ? new PDFLoadedAction(dictionary) : null;
+        }
+
         public PDFDictionary Dictionary
         {
             get { return this.dictionary; }
+        }
+    }
+
+    /// <summary>
+    /// An action read from a file: its dictionary is kept as it is.
+    /// </summary>
+    internal class PDFLoadedAction : PDFAction
+    {
+        internal PDFLoadedAction(PDFDictionary dictionary)
+            : base(dictionary)
+        {
         }
     }
 

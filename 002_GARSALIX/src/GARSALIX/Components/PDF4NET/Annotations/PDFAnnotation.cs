@@ -714,6 +714,20 @@ namespace GARSALIX.Components.PDF4NET.Annotations
 
 		internal virtual void ExtractActionsAndAppearance()
 		{
+			// extract the actions
+			PDFDictionary aa = RawAnnotation.Dictionary("/AA", null);
+			if (aa != null)
+			{
+				this.mouseEnter = PDFAction.FromDictionary(aa.Dictionary("/E", null));
+				this.mouseLeave = PDFAction.FromDictionary(aa.Dictionary("/X", null));
+				this.mouseDown = PDFAction.FromDictionary(aa.Dictionary("/D", null));
+				this.mouseUp = PDFAction.FromDictionary(aa.Dictionary("/U", null));
+				this.pageOpen = PDFAction.FromDictionary(aa.Dictionary("/PO", null));
+				this.pageClose = PDFAction.FromDictionary(aa.Dictionary("/PC", null));
+				this.pageShow = PDFAction.FromDictionary(aa.Dictionary("/PV", null));
+				this.pageHide = PDFAction.FromDictionary(aa.Dictionary("/PI", null));
+			}
+
 			// extract the appearance
 			PDFDictionary ap = RawAnnotation.Dictionary("/AP", null);
 			if (ap != null)
