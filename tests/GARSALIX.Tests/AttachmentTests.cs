@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Xml;
 using GARSALIX.Components.PDF4NET;
@@ -121,6 +122,30 @@ namespace GARSALIX.Tests
             Dictionary<string, object> action = pdf.Dict(scripts[1].Value);
             Assert.Equal("/JavaScript", action["/S"].ToString());
             Assert.Equal("app.alert('B');", PdfFile.Text(action["/JS"]));
+        }
+
+        [Fact]
+        public void ACatalogThatHoldsTheNameTreesGivesBackTheirFilesAndScripts()
+        {
+            PDFDocument saved = new PDFDocument();
+            saved.AddPage();
+            saved.Attachments.Add(Attachment("ledger.csv", new byte[] { 1, 2, 3 }));
+            PDFJavaScript script = new PDFJavaScript();
+            script.Name = "init";
+            script.Script = "app.alert('init');";
+            saved.JavaScripts.Add(script);
+            PDFDocumentTests.Reopen(saved);
+
+            // the trees as a read file's catalog holds them, parsed as the document's start does
+            PDFDocument loaded = new PDFDocument();
+            loaded.File.Parser.DocumentCatalog.Dictionary.SetDictionary("/Names", saved.File.Parser.DocumentCatalog.Dictionary.GetValue("/Names", (PDFDictionary)null));
+            foreach (string parse in new[] { "parseAttachments", "parseJavaScripts" })
+                typeof(PDFDocument).GetMethod(parse, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(loaded, null);
+
+            Assert.Equal("ledger.csv", loaded.Attachments.Single().FileName);
+            Assert.Equal(new byte[] { 1, 2, 3 }, loaded.Attachments[0].Data);
+            Assert.Equal("app.alert('init');", loaded.JavaScripts.Single(s => s.Name == "init").Script);
+            loaded.Dispose();
         }
         [Fact]
         public void PortfolioCarriesViewSchemaSortFoldersAndStartupDocumentAndPassesQpdfCheck()

@@ -222,8 +222,8 @@ namespace GARSALIX.Components.PDF4NET
         }
 
         /// <summary>
-        /// Creates the attachment collection only when the catalog has no /EmbeddedFiles name tree.
-        /// When one exists, the field is left as it was.
+        /// Creates the attachment collection, filled with the files of the catalog's
+        /// /EmbeddedFiles name tree when it has one.
         /// </summary>
         private void parseAttachments()
         {
@@ -236,10 +236,17 @@ namespace GARSALIX.Components.PDF4NET
                 // parse the attachments
                 PDFCosObject embeddedFilesDictionary =
                     names.GetValue("/EmbeddedFiles") as PDFCosObject;
-                // This branch and the else branch below yield the same result: an empty collection
-                // when there are no embedded files.
-                if (embeddedFilesDictionary == null)
-                    attachments = new PDFDocumentAttachmentCollection(this);
+                attachments = new PDFDocumentAttachmentCollection(this);
+                if (embeddedFilesDictionary != null)
+                {
+                    // each file keeps its key in the tree, such as <2>name for a file in a portfolio folder
+                    List<PDFObject> pairs = PDFNameTree.Pairs(embeddedFilesDictionary.Dictionary);
+                    for (int i = 0; i + 1 < pairs.Count; i += 2)
+                    {
+                        attachments.Add(new PDFDocumentAttachment((PDFCosObject)pairs[i + 1]));
+                        attachments.DocumentAttachmentArray[i] = pairs[i];
+                    }
+                }
             }
             else
             {
@@ -249,8 +256,7 @@ namespace GARSALIX.Components.PDF4NET
         }
 
         /// <summary>
-        /// Mirrors parseAttachments for the /JavaScript name tree. The collection is created only
-        /// when no such tree exists.
+        /// Mirrors parseAttachments for the /JavaScript name tree.
         /// </summary>
         private void parseJavaScripts()
         {
@@ -262,8 +268,13 @@ namespace GARSALIX.Components.PDF4NET
                 // parse the javascripts
                 PDFCosObject javaScriptDictionary = 
                     names.GetValue("/JavaScript") as PDFCosObject;
-                if (javaScriptDictionary == null)
-                    javascripts = new PDFJavaScriptCollection(catalog);
+                javascripts = new PDFJavaScriptCollection(catalog);
+                if (javaScriptDictionary != null)
+                {
+                    List<PDFObject> pairs = PDFNameTree.Pairs(javaScriptDictionary.Dictionary);
+                    for (int i = 0; i + 1 < pairs.Count; i += 2)
+                        javascripts.Add(new PDFJavaScript(((PDFString)pairs[i]).Value, (PDFCosObject)pairs[i + 1]));
+                }
             }
             else
             {
@@ -2051,10 +2062,6 @@ namespace GARSALIX.Components.PDF4NET
 
         #region IDisposable Members
 
-        /// <summary>
-        /// attachments or javascripts can be null when the loaded file already has those name
-        /// trees, because the parse methods do not create collections then.
-        /// </summary>
         public void Dispose()
         {
             // clear pages

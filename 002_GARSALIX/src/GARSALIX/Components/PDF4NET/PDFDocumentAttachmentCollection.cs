@@ -35,6 +35,16 @@ namespace GARSALIX.Components.PDF4NET
             ModifyDate = DateTime.Now;
         }
 
+        /// <summary>
+        /// Wraps a file specification read from a name tree.
+        /// </summary>
+        internal PDFDocumentAttachment(PDFCosObject attachmentObject)
+        {
+            this.attachmentObject = attachmentObject;
+            this.fileObject = attachmentObject.Dictionary.GetValue("/EF", (PDFDictionary)null).GetValue("/F", (PDFCosObject)null);
+            this.data = this.fileObject.DecodedStream;
+        }
+
         internal PDFCosObject AttachmentObject
         {
             get { return attachmentObject; }
@@ -42,7 +52,7 @@ namespace GARSALIX.Components.PDF4NET
 
         public string FileName
         {
-            get { return attachmentObject.Dictionary.GetValue("/UF", ""); }
+            get { return attachmentObject.Dictionary.GetValue("/UF", attachmentObject.Dictionary.GetValue("/F", "")); }
             set
             {
                 attachmentObject.Dictionary.SetString("/F", value);
@@ -208,6 +218,21 @@ namespace GARSALIX.Components.PDF4NET
                     return a[i].CompareTo(b[i]);
             return a.Length.CompareTo(b.Length);
         }
+
+        /// <summary>
+        /// The key and value pairs of a name tree, from the node's kids and then its own /Names.
+        /// </summary>
+        internal static List<PDFObject> Pairs(PDFDictionary node)
+        {
+            List<PDFObject> pairs = new List<PDFObject>();
+            PDFArray kids = node.GetValue("/Kids", (PDFArray)null);
+            for (int i = 0; kids != null && i < kids.Length; i++)
+                pairs.AddRange(Pairs(((PDFCosObject)kids[i]).Dictionary));
+            PDFArray names = node.GetValue("/Names", (PDFArray)null);
+            for (int i = 0; names != null && i < names.Length; i++)
+                pairs.Add(names[i]);
+            return pairs;
+        }
     }
 
     /// <summary>
@@ -222,6 +247,15 @@ namespace GARSALIX.Components.PDF4NET
         public PDFJavaScript()
         {
             scriptObject.Dictionary.SetName("/S", "/JavaScript");
+        }
+
+        /// <summary>
+        /// Wraps a JavaScript action read from a name tree under its name.
+        /// </summary>
+        internal PDFJavaScript(string name, PDFCosObject scriptObject)
+        {
+            this.name = name;
+            this.scriptObject = scriptObject;
         }
 
         public string Name
